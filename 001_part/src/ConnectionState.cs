@@ -1,0 +1,9 @@
+/// <summary>
+/// Zero is the default, so an unset value means Disconnected.
+/// </summary>
+public enum ConnectionState
+{
+	Connecting = 2,
+	Connected = 1,
+	Disconnected = 0
+}

@@ -1,0 +1,18 @@
+using System;
+
+public partial class DiscOpener : DiscSessionBase
+{
+	/// <summary>
+	/// A null path throws before any drive session is created.
+	/// </summary>
+	public static DiscOpener Open(string path)
+	{
+		if (path == null)
+		{
+			throw new ArgumentNullException();
+		}
+		DiscOpener opener = new DiscOpener(new DriveSession());
+		opener.g(path);
+		return opener;
+	}
+}

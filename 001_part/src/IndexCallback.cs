@@ -1,0 +1,6 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices.ComTypes;
+/// <summary>
+/// Callback that takes one integer.
+/// </summary>
+public delegate void IndexCallback(int p0);

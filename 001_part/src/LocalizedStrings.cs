@@ -1,0 +1,17 @@
+using System.Runtime.InteropServices;
+
+public class LocalizedStrings : TableBase
+{
+    /// <summary>
+    /// Both branches defer to the base with the same flag.
+    /// </summary>
+    protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        if (disposing)
+        {
+            base.DisposeCore(true);
+            return;
+        }
+        base.DisposeCore(false);
+    }
+}

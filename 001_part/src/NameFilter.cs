@@ -1,0 +1,9 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+/// <summary>
+/// Returning true accepts the given type Guid and name.
+/// </summary>
+[return: MarshalAs(UnmanagedType.U1)]
+public delegate bool NameFilter(Guid guidType, string objName);

@@ -1,0 +1,10 @@
+public class NativeFont : PointerGuidStore
+{
+    /// <summary>
+    /// Passes the font pointer to the base as a NativeCore pointer.
+    /// </summary>
+    internal unsafe NativeFont(FontHandle* e)
+        : base((NativeCore*)e)
+    {
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+/// <summary>
+/// Same locking and release scheme as NativeResourceBase6, for stream handles.
+/// </summary>
+public abstract class NativeStreamBase2 : IDisposable
+{
+	private unsafe NativeStreamHandle* handle;
+
+	private readonly ReaderWriterLock handleLock = new ReaderWriterLock();
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	private protected abstract unsafe bool TryCloseStream(NativeStreamHandle* nativeHandle);
+
+	internal unsafe NativeStreamHandle* Handle
+	{
+		get
+		{
+			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			try
+			{
+				srhLock = new ReaderLockGuard(this.handleLock);
+				// Nested reader lock acquisition is allowed by ReaderWriterLock.
+				this.RequireStreamAlive();
+				return this.handle;
+			}
+			finally
+			{
+				((IDisposable)(object)srhLock).Dispose();
+			}
+		}
+	}
+
+	internal ReaderWriterLock HandleLock
+	{
+		get
+		{
+			return this.handleLock;
+		}
+	}
+
+	private protected unsafe void RequireStreamAlive()
+	{
+		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		try
+		{
+			srhLock = new ReaderLockGuard(this.handleLock);
+			if (this.handle == null)
+			{
+				throw new ObjectDisposedException("");
+			}
+		}
+		finally
+		{
+			((IDisposable)(object)srhLock).Dispose();
+		}
+	}
+
+	/// <summary>
+	/// No lock or alive check, so the result may be null.
+	/// </summary>
+	private protected unsafe NativeStreamHandle* RawHandle
+	{
+		get
+		{
+			return this.handle;
+		}
+	}
+
+	private protected virtual void OnStreamOpened()
+	{
+	}
+
+	private protected virtual void OnStreamClosing()
+	{
+	}
+
+	private protected unsafe void ReleaseStreamHandle()
+	{
+		WriterLockGuard writeLock = default(WriterLockGuard);
+		try
+		{
+			writeLock = new WriterLockGuard(this.handleLock);
+			NativeStreamHandle* ptr = this.handle;
+			// On a failed close the handle is kept so a later call can retry.
+			if (ptr != null && this.TryCloseStream(ptr))
+			{
+				this.OnStreamClosing();
+				this.handle = null;
+			}
+		}
+		finally
+		{
+			((IDisposable)(object)writeLock).Dispose();
+		}
+	}
+
+	private protected unsafe NativeStreamBase2(NativeStreamHandle* nativeHandle)
+	{
+		this.handle = nativeHandle;
+		// Runs before any derived constructor body.
+		this.OnStreamOpened();
+	}
+
+	private void ReleaseOnFinalize()
+	{
+		// Guards against a null lock during finalization.
+		if (this.handleLock != null)
+		{
+			this.ReleaseStreamHandle();
+		}
+	}
+
+	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			this.ReleaseStreamHandle();
+		}
+		else
+		{
+			this.ReleaseOnFinalize();
+		}
+	}
+
+	public void Dispose()
+	{
+		this.DisposeCore(true);
+		GC.SuppressFinalize(this);
+	}
+}

@@ -1,0 +1,10 @@
+public class NativeTexture : PointerGuidStore
+{
+    /// <summary>
+    /// Passes the view pointer to the base as a NativeCore pointer.
+    /// </summary>
+    internal unsafe NativeTexture(NativeViewBase* e)
+        : base((NativeCore*)e)
+    {
+    }
+}

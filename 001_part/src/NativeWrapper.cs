@@ -1,0 +1,10 @@
+/// <summary>
+/// Passes the context pointer to the base as a NativeCore pointer.
+/// </summary>
+public class NativeWrapper : PointerGuidStore
+{
+    private protected unsafe NativeWrapper(NativeContext2* e)
+        : base((NativeCore*)e)
+    {
+    }
+}

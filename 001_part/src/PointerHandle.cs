@@ -1,0 +1,65 @@
+using Microsoft.VisualC;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+public partial class PointerHandle : UnmanagedHandleBase2
+{
+	/// <summary>
+	/// Allocates native storage and initializes it. If initialization throws, the finally block
+	/// frees the raw allocation, so nothing is left allocated.
+	/// </summary>
+	private static unsafe i1* CreateNative()
+	{
+		checked
+		{
+			i1* value = (i1*)Module1.b(200u);
+			bool created = false;
+			try
+			{
+				i1* result = null;
+				// When the allocation returns null, the result is null and no initialization is
+				// attempted.
+				if (value != null)
+				{
+					result = Module1.a(value);
+				}
+				// Set only after initialization returns, so the finally block frees the storage
+				// only on an exception.
+				created = true;
+				return result;
+			}
+			finally
+			{
+				if (!created)
+				{
+					Module1.j((void*)value);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The base release sits in a finally block after an empty try so that it still runs on an
+	/// abort.
+	/// </summary>
+	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool d)
+	{
+		if (d)
+		{
+			checked
+			{
+				try
+				{
+				}
+				finally
+				{
+					base.DisposeCore(c: true);
+				}
+			}
+		}
+		else
+		{
+			base.DisposeCore(c: false);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices.ComTypes;
+/// <summary>
+/// Two values, 0 and 1.
+/// </summary>
+public enum ProviderService
+{
+    Value1 = 1,
+    Value0 = 0
+}

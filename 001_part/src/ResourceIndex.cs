@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members to ResourceBase.
+/// </summary>
+public class ResourceIndex : ResourceBase
+{
+}

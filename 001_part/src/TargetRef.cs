@@ -1,0 +1,17 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices.ComTypes;
+/// <summary>
+/// Values from 0 to 8.
+/// </summary>
+public enum TargetRef
+{
+	Value8 = 8,
+	Value7 = 7,
+	Value6 = 6,
+	Value5 = 5,
+	Value4 = 4,
+	Value3 = 3,
+	Value2 = 2,
+	Value1 = 1,
+	Value0 = 0
+}

@@ -1,0 +1,7 @@
+public class AlternateRegistration : RegistrationBase
+{
+	public AlternateRegistration(NativeResource2 resource)
+		: base(resource)
+	{
+	}
+}

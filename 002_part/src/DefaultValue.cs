@@ -1,0 +1,10 @@
+/// <summary>
+/// Typed value with no payload, tagged Order.Default.
+/// </summary>
+public class DefaultValue : TypedValueBase
+{
+    public DefaultValue()
+        : base(Order.Default)
+    {
+    }
+}

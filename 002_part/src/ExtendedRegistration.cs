@@ -1,0 +1,7 @@
+public class ExtendedRegistration : RegistrationBase
+{
+	public ExtendedRegistration(NativeResource2 resource)
+		: base(resource)
+	{
+	}
+}

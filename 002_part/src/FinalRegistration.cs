@@ -1,0 +1,7 @@
+public class FinalRegistration : RegistrationBase
+{
+	public FinalRegistration(NativeResource2 resource)
+		: base(resource)
+	{
+	}
+}

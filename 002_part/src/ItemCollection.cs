@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Guarded list of device bindings plus list, timestamp and item events; mutations throw while
+/// isLocked is set.
+/// </summary>
+public class ItemCollection : ObservableBase
+{
+    private int GetCount()
+    {
+        // Reads Count without the monitor, so a count taken while another thread mutates may be
+        // stale.
+        return this.bindings.Count;
+    }
+
+    private void ClearBindings()
+    {
+        using (new MonitorLock(this.syncRoot))
+        {
+            bool flag = this.isLocked;
+            if (flag)
+            {
+                // Clearing is refused while locked, so holders of the current bindings keep valid
+                // objects.
+                throw new InvalidOperationException();
+            }
+            // Every binding is disposed before the list empties, so no native binding is orphaned.
+            foreach (NativeDeviceBinding binding in this.bindings)
+            {
+                IDisposable disposable = binding;
+                bool flag2 = disposable != null;
+                if (flag2)
+                {
+                    disposable.Dispose();
+                }
+            }
+            this.bindings.Clear();
+        }
+    }
+
+    private NativeDeviceBinding GetAt(int n)
+    {
+        // Unlocked, and throws ArgumentOutOfRangeException for an index outside 0..Count-1.
+        return this.bindings[n];
+    }
+
+    private void AddBinding(NativeDeviceBinding item)
+    {
+        using (new MonitorLock(this.syncRoot))
+        {
+            bool flag = this.isLocked;
+            if (flag)
+            {
+                throw new InvalidOperationException();
+            }
+            bool flag2 = item == null;
+            if (flag2)
+            {
+                throw new ArgumentNullException();
+            }
+            // Wraps the item in a new binding, so the list owns the binding, not the caller's
+            // item.
+            NativeDeviceBinding binding = new NativeDeviceBinding((ItemBase)item);
+            try
+            {
+                this.bindings.Add(binding);
+            }
+            catch (Exception)
+            {
+                // If the add fails, the new binding is disposed so its native resources do not
+                // leak, and the exception still propagates.
+                bool flag3 = binding != null;
+                if (flag3)
+                {
+                    ((IDisposable)binding).Dispose();
+                }
+                throw;
+            }
+        }
+    }
+
+    internal void RaiseListChanged(ListChangedEventArgs e)
+    {
+        // Local copy keeps a concurrent unsubscribe from nulling the delegate between check and
+        // call.
+        ArgHandler handler = this.listChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(this, e);
+        }
+    }
+
+    internal void RaiseTimestampChanged(TimestampedEventArgs e)
+    {
+        OpenedHandler handler = this.timestampChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(this, e);
+        }
+    }
+
+    internal void RaiseItemChanged(ItemEventArgs e)
+    {
+        MetaHandler handler = this.itemChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(this, e);
+        }
+    }
+
+    private void OnFinalize()
+    {
+        bool flag = this != null;
+        if (flag)
+        {
+            ((IDisposable)this).Dispose();
+        }
+    }
+
+    /// <summary>
+    /// A separate list from the bindings; its contents are managed elsewhere.
+    /// </summary>
+    public ResettableList<NativeDeviceBinding> Items
+    {
+        get
+        {
+            return this.items;
+        }
+    }
+
+    public event ArgHandler ListChanged
+    {
+        // Instance-locked accessors keep concurrent subscribes and unsubscribes from losing
+        // updates.
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        add
+        {
+            this.listChanged = (ArgHandler)Delegate.Combine(this.listChanged, value);
+        }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        remove
+        {
+            this.listChanged = (ArgHandler)Delegate.Remove(this.listChanged, value);
+        }
+    }
+
+    protected void OnListChanged(object sender, ListChangedEventArgs e)
+    {
+        ArgHandler handler = this.listChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(sender, e);
+        }
+    }
+
+    public event OpenedHandler TimestampChanged
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        add
+        {
+            this.timestampChanged = (OpenedHandler)Delegate.Combine(this.timestampChanged, value);
+        }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        remove
+        {
+            this.timestampChanged = (OpenedHandler)Delegate.Remove(this.timestampChanged, value);
+        }
+    }
+
+    protected void OnTimestampChanged(object sender, TimestampedEventArgs e)
+    {
+        OpenedHandler handler = this.timestampChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(sender, e);
+        }
+    }
+
+    public event MetaHandler ItemChanged
+    {
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        add
+        {
+            this.itemChanged = (MetaHandler)Delegate.Combine(this.itemChanged, value);
+        }
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        remove
+        {
+            this.itemChanged = (MetaHandler)Delegate.Remove(this.itemChanged, value);
+        }
+    }
+
+    protected void OnItemChanged(object sender, ItemEventArgs e)
+    {
+        MetaHandler handler = this.itemChanged;
+        bool flag = handler != null;
+        if (flag)
+        {
+            handler(sender, e);
+        }
+    }
+
+    /// <summary>
+    /// Bindings are not cleared here; disposal delegates to the base, and the finalizer path adds
+    /// OnFinalize first.
+    /// </summary>
+    protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        bool flag = disposing;
+        if (flag)
+        {
+            base.DisposeCore(true);
+        }
+        else
+        {
+            try
+            {
+                this.OnFinalize();
+            }
+            finally
+            {
+                base.DisposeCore(false);
+            }
+        }
+    }
+
+    private readonly object syncRoot;
+
+    private ResettableList<NativeDeviceBinding> items;
+
+    private List<NativeDeviceBinding> bindings;
+
+    private bool isLocked;
+
+    private ArgHandler listChanged;
+
+    private OpenedHandler timestampChanged;
+
+    private MetaHandler itemChanged;
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// Adds a quality value to the code carried by CodeEventArgs.
+/// </summary>
+public class ItemEventArgs : CodeEventArgs
+{
+    internal ItemEventArgs(Quality quality, int code)
+        : base(code)
+    {
+        this.quality = quality;
+    }
+
+    public Quality Quality
+    {
+        get
+        {
+            return this.quality;
+        }
+    }
+
+    private Quality quality;
+}

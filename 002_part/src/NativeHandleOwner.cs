@@ -1,0 +1,85 @@
+using System;
+using System.Runtime.InteropServices;
+
+public class NativeHandleOwner : NativeContextBase
+{
+    internal unsafe NativeHandleOwner(NativeContext* ptr)
+        : base(ptr)
+    {
+        // Stays false until the body completes, so any throw below releases the base state before
+        // the exception leaves the constructor.
+        bool flag = false;
+        try
+        {
+            // A null context is rejected after the base constructor already ran, which is why
+            // cleanup sits in the finally block.
+            bool flag2 = ptr == null;
+            if (flag2)
+            {
+                throw new ArgumentNullException();
+            }
+            this.wrapper = null;
+            flag = true;
+        }
+        finally
+        {
+            bool flag3 = !flag;
+            if (flag3)
+            {
+                // Runs only when construction failed part way, undoing what the base constructor
+                // set up.
+                base.DisposeCore(true);
+            }
+        }
+    }
+
+    public HandleWrapper Wrapper
+    {
+        get
+        {
+            // Reads under the same monitor that guards writes to the field, so callers never see a
+            // half-published reference.
+            using (new MonitorLock(this.syncRoot))
+            {
+                return this.wrapper;
+            }
+        }
+    }
+
+    private void OnFinalize()
+    {
+        bool flag = this != null;
+        if (flag)
+        {
+            ((IDisposable)this).Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Disposing releases through the base only; the finalizer path goes through OnFinalize first
+    /// and still reaches the base in the finally block.
+    /// </summary>
+    protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        bool flag = disposing;
+        if (flag)
+        {
+            base.DisposeCore(true);
+        }
+        else
+        {
+            try
+            {
+                this.OnFinalize();
+            }
+            finally
+            {
+                base.DisposeCore(false);
+            }
+        }
+    }
+
+    private readonly object syncRoot = new object();
+
+    private HandleWrapper wrapper;
+}

@@ -1,0 +1,37 @@
+/// <summary>
+/// ReleaseNative always reports success, so the first Release clears the pointer.
+/// </summary>
+public class NativeHandleWrapper : NativeHandleBase3
+{
+	private readonly object primarySync = null;
+
+	private readonly object secondarySync = null;
+
+	private protected override unsafe bool ReleaseNative(at4* nativePointer)
+	{
+		Module1.d(nativePointer);
+		return true;
+	}
+
+	private void DisposeManaged()
+	{
+	}
+
+	protected override void Dispose6(bool disposing)
+	{
+		if (disposing)
+		{
+			try
+			{
+				DisposeManaged();
+				return;
+			}
+			finally
+			{
+				// In finally so the base release still runs if the managed step throws.
+				base.Dispose6(true);
+			}
+		}
+		base.Dispose6(false);
+	}
+}

@@ -1,0 +1,24 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Sequential layout of 28 bytes must match the native struct exactly; changing size or field order
+/// corrupts native memory.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass, Microsoft.VisualC.MiscellaneousBits(64), Microsoft.VisualC.DebugInfoInPDB, UnsafeValueType]
+internal struct NativeRecord
+{
+    [SpecialName]
+    public static unsafe void Assign(NativeRecord* ptr, NativeRecord* ptr2)
+    {
+        // Copy-assigns the second record into the first through the native helper.
+        Module1.a(ptr, ptr2);
+    }
+
+    [SpecialName]
+    public static unsafe void Release(NativeRecord* ptr)
+    {
+        // Releases the record in place; the memory itself is not freed here.
+        Module1.a(ptr);
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// Same single-release, reader/writer-locked ownership as the other native bases, for an em
+/// pointer.
+/// </summary>
+public abstract class NativeStreamBase : IDisposable
+{
+	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
+
+	private unsafe em* native;
+
+	private protected abstract unsafe bool ReleaseNative(em* nativePointer);
+
+	internal unsafe em* Native
+	{
+		get
+		{
+			ReadLockScope scope = null;
+			try
+			{
+				scope = new ReadLockScope(nativeLock);
+				EnsureNotDisposed();
+				return native;
+			}
+			finally
+			{
+				((IDisposable)scope)?.Dispose();
+			}
+		}
+	}
+
+	internal ReaderWriterLock NativeLock => nativeLock;
+
+	private protected unsafe void EnsureNotDisposed()
+	{
+		ReadLockScope scope = null;
+		try
+		{
+			scope = new ReadLockScope(nativeLock);
+			if (native == null)
+			{
+				throw new ObjectDisposedException("");
+			}
+		}
+		finally
+		{
+			((IDisposable)scope)?.Dispose();
+		}
+	}
+
+	private protected unsafe em* RawNative => native;
+
+	private protected unsafe NativeStreamBase(em* nativePointer)
+	{
+		native = nativePointer;
+		OnAttached();
+	}
+
+	private protected virtual void OnAttached()
+	{
+	}
+
+	private protected virtual void OnBeforeRelease()
+	{
+	}
+
+	private protected unsafe void Release()
+	{
+		WriteLockScope scope = null;
+		try
+		{
+			scope = new WriteLockScope(nativeLock);
+			em* ptr = native;
+			if (ptr != null)
+			{
+				// A false result leaves the stream attached so a later call can retry.
+				if (!ReleaseNative(ptr))
+				{
+					return;
+				}
+				// Runs before the pointer is cleared so the hook can still reach the stream.
+				OnBeforeRelease();
+				native = null;
+			}
+		}
+		finally
+		{
+			((IDisposable)scope)?.Dispose();
+		}
+	}
+
+	private void DisposeManaged()
+	{
+		Release();
+	}
+
+	private void DisposeUnmanaged()
+	{
+		if (nativeLock != null)
+		{
+			Release();
+		}
+	}
+
+	protected virtual void Dispose7(bool disposing)
+	{
+		if (disposing)
+		{
+			Release();
+			return;
+		}
+		DisposeUnmanaged();
+	}
+
+	public void Dispose()
+	{
+		Dispose7(true);
+		GC.SuppressFinalize(this);
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members; its type identity is all it carries.
+/// </summary>
+public class Placeholder
+{
+}

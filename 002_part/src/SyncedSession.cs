@@ -1,0 +1,86 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Owns a long-value source that is disposed only on the explicit path.
+/// </summary>
+public class SyncedSession : ManagedDisposable
+{
+    /// <summary>
+    /// Only the source is disposed; the wrapper is not released here.
+    /// </summary>
+    private void DisposeMembers()
+    {
+        IDisposable disposable = this.source;
+        bool flag = disposable != null;
+        if (flag)
+        {
+            disposable.Dispose();
+        }
+    }
+
+    private void OnFinalize()
+    {
+        bool flag = this != null;
+        if (flag)
+        {
+            ((IDisposable)this).Dispose();
+        }
+    }
+
+    public LongValueSource Source
+    {
+        get
+        {
+            return this.source;
+        }
+    }
+
+    public NativeWrapper Wrapper
+    {
+        get
+        {
+            // Read under the monitor so other threads see a published value.
+            using (new MonitorLock(this.syncRoot))
+            {
+                return this.wrapper;
+            }
+        }
+    }
+
+    protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        bool flag = disposing;
+        if (flag)
+        {
+            try
+            {
+                this.DisposeMembers();
+            }
+            finally
+            {
+                // The finally block ensures base disposal even if disposing the source throws.
+                base.DisposeCore(true);
+            }
+        }
+        else
+        {
+            try
+            {
+                // Finalizer path runs Dispose, then the base finalizer cleanup in the finally
+                // block.
+                this.OnFinalize();
+            }
+            finally
+            {
+                base.DisposeCore(false);
+            }
+        }
+    }
+
+    private LongValueSource source;
+
+    private readonly object syncRoot;
+
+    private NativeWrapper wrapper;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The target pointer is never assigned here, so it stays null unless set elsewhere.
+/// </summary>
+public class TargetedWrapper : NativeWrapper
+{
+	private unsafe alr* target;
+
+	private protected unsafe alr* Target => target;
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows;
+
+public partial class BitmapConverter
+{
+  /// <summary>
+  /// Renders at the page state's own size i by j.
+  /// </summary>
+  public static BitmapSource RenderBitmap(PageState pageState, [MarshalAs(UnmanagedType.U1)] bool flag, double dpiX, double dpiY, aw3 settings)
+             {
+    return BitmapConverter.RenderBitmap(pageState, pageState.i, pageState.j, flag, dpiX, dpiY, settings);
+  }
+
+  public static BitmapSource RenderBitmap(PageState pageState, int width, int height, double dpiX, double dpiY, aw3 settings)
+             {
+    return BitmapConverter.RenderBitmap(pageState, width, height, false, dpiX, dpiY, settings);
+  }
+
+  public static BitmapSource RenderBitmap(PageState pageState, double dpiX, double dpiY, aw3 settings)
+             {
+    return BitmapConverter.RenderBitmap(pageState, pageState.i, pageState.j, false, dpiX, dpiY, settings);
+  }
+
+  /// <summary>
+  /// Copies a BitmapSource into a new native image; only Bgr24, Bgr32 and Bgra32 are accepted, and
+  /// any other format throws ArgumentException.
+  /// </summary>
+  public static am4<PageState> ConvertToImage(BitmapSource source)
+             {
+    PageState pageState = new PageState();
+    PixelFormat format1 = source.Format;
+    PixelFormat pixelFormat1 = PixelFormats.Bgr24;
+    if (format1 == pixelFormat1)
+    {
+      pageState.a = aq0.Bgr24;
+    }
+    else
+    {
+      PixelFormat format2 = source.Format;
+      PixelFormat pixelFormat2 = PixelFormats.Bgr32;
+      if (format2 == pixelFormat2)
+      {
+        pageState.a = aq0.Bgr32;
+      }
+      else
+      {
+        PixelFormat format3 = source.Format;
+        PixelFormat pixelFormat3 = PixelFormats.Bgra32;
+        if (format3 != pixelFormat3)
+        {
+          throw new ArgumentException();
+        }
+        {
+          pageState.a = aq0.Bgra32;
+        }
+      }
+    }
+    pageState.i = source.PixelWidth;
+    pageState.j = source.PixelHeight;
+    // Fixed values for k, c and d; only the size and format come from the source.
+    pageState.k.a = 1;
+    pageState.k.b = 1;
+    pageState.c = 0L;
+    pageState.d = 1L;
+    am4<PageState> image = new am4<PageState>(pageState);
+    IntPtr data = image.e();
+    // Int32Rect.Empty makes CopyPixels copy the whole bitmap into the image buffer, using the
+    // buffer's own size and stride.
+    Int32Rect empty = Int32Rect.Empty;
+    int bufferSize = image.b();
+    int stride = image.g();
+    source.CopyPixels(empty, data, bufferSize, stride);
+    return image;
+  }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns a Surface on demand with no arguments.
+/// </summary>
+internal delegate Surface SourceProvider();
