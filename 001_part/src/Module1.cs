@@ -406,12 +406,12 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static char * GetBufferPointer(NativeBuffer *h)
+	internal unsafe static char * GetBufferPointer(NativeBuffer5 *h)
 	{
 		return (char*)(*(int *)(nint)h);
 	}
 
-	internal unsafe static char * EnsureCapacity(NativeBuffer *h, int i)
+	internal unsafe static char * EnsureCapacity(NativeBuffer5 *h, int i)
 	{
 		BufferHeader *ptr = (BufferHeader *)(*(int *)(nint)h - 16);
 		// Grows when the buffer is shared (ref count at offset 12 above 1) or the capacity at
@@ -423,7 +423,7 @@ internal unsafe partial class Module1
 		return (char*)(*(int *)(nint)h);
 	}
 
-	internal unsafe static void GrowBuffer(NativeBuffer *h, int i)
+	internal unsafe static void GrowBuffer(NativeBuffer5 *h, int i)
 	{
 		// The header sits 16 bytes before the character pointer; offset 4 holds a minimum length,
 		// offset 8 the capacity and offset 12 the reference count.
@@ -484,13 +484,13 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal unsafe static NativeObject * ResetNativeHandle(NativeObject *h)
+	internal unsafe static NativeObject4 * ResetNativeHandle(NativeObject4 *h)
 	{
 		*(int *)(nint)h = 0;
 		return h;
 	}
 
-	internal unsafe static int CreateNativeObject(NativeObject *h, char *char1, uint uint1, uint uint2, uint uint3, uint uint4, NativeAttributes *h1, void *void1)
+	internal unsafe static int CreateNativeObject(NativeObject4 *h, char *char1, uint uint1, uint uint2, uint uint3, uint uint4, NativeAttributes *h1, void *void1)
 	{
 		void* intPtr = OpenNative(char1, uint1, uint2, h1, uint3, uint4, void1);
 		// -1 is the failed-open value; only a real handle is stored, and failure returns the last
@@ -503,7 +503,7 @@ internal unsafe partial class Module1
 		return GetLastHResult();
 	}
 
-	internal unsafe static void ReleaseNativeObject(NativeObject *h)
+	internal unsafe static void ReleaseNativeObject(NativeObject4 *h)
 	{
 		int num = *(int *)(nint)h;
 		if (num != 0)

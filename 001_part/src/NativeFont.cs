@@ -4,7 +4,7 @@ public class NativeFont : PointerGuidStore
     /// Passes the font pointer to the base as a NativeCore pointer.
     /// </summary>
     internal unsafe NativeFont(FontHandle* e)
-        : base((NativeCore*)e)
+        : base((NativeCore2*)e)
     {
     }
 }

@@ -4,7 +4,7 @@ public class NativeTexture : PointerGuidStore
     /// Passes the view pointer to the base as a NativeCore pointer.
     /// </summary>
     internal unsafe NativeTexture(NativeViewBase* e)
-        : base((NativeCore*)e)
+        : base((NativeCore2*)e)
     {
     }
 }

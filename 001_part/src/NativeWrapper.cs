@@ -4,7 +4,7 @@
 public class NativeWrapper : PointerGuidStore
 {
     private protected unsafe NativeWrapper(NativeContext2* e)
-        : base((NativeCore*)e)
+        : base((NativeCore2*)e)
     {
     }
 }

@@ -1,7 +1,7 @@
 public class PageReader : PointerGuidStore
 {
     internal unsafe PageReader(ReaderContext* e)
-        : base((NativeCore*)e)
+        : base((NativeCore2*)e)
     {
     }
 

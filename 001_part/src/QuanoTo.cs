@@ -1247,7 +1247,7 @@ public class FlagHandle : FlagBase
 public class PointerStoreView : PointerGuidStore
 {
     private protected unsafe PointerStoreView(NativeSeed* seed)
-      : base((NativeCore*) seed)
+      : base((NativeCore2*) seed)
     {
     }
 }

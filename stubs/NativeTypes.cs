@@ -1,0 +1,117 @@
+// Stand-in for the native engine's opaque types: the C++ structs that the managed code only
+// handles through pointers. Their layouts live in the native engine, which is not here; each is
+// an empty blittable struct, sized where the managed code reads fixed offsets.
+using System.Runtime.InteropServices;
+
+public struct a11 { }
+public struct a18 { }
+public struct aj6 { }
+public struct ano { }
+public struct atc { }
+public struct axa { }
+public struct axh { }
+public struct gb { }
+[StructLayout(LayoutKind.Sequential, Size = 200)]
+public struct i1 { }
+public struct mx { }
+public struct qu { }
+public struct BitmapHandle { }
+public struct BrushHandle { }
+public struct BufferHandle { }
+public struct BufferHeader { }
+public struct CanvasContext { }
+public struct ComBinding { }
+public struct ComBindingCore { }
+public struct ComPointer { }
+public struct DriveHandle { }
+public struct DriveNativeHandle { }
+public struct FontHandle { }
+public struct GCHandleSlot { }
+public struct GCHandleSlot2 { }
+public struct HandleSlot { }
+public struct HandleValue { }
+public struct HandleValue2 { }
+public struct ImageNativeHandle { }
+public struct NameBuffer { }
+public struct NativeAttributes { }
+public struct NativeBlock2 { }
+public struct NativeBlockHandle2 { }
+public struct NativeBuffer3 { }
+public struct NativeBufferHandle { }
+public struct NativeContext2 { }
+public struct NativeContext3 { }
+public struct NativeCursor2 { }
+[StructLayout(LayoutKind.Sequential, Size = 28)]
+public struct NativeDescriptor { }
+public struct NativeDeviceHandle { }
+[StructLayout(LayoutKind.Sequential, Size = 48)]
+public struct NativeEventSink { }
+[StructLayout(LayoutKind.Sequential, Size = 48)]
+public struct NativeValueSink { }
+public struct NativeFileHandle { }
+public struct NativeHandle { }
+public struct NativeHandle3 { }
+public struct NativeHandle4 { }
+public struct NativeHandle5 { }
+public struct NativeIoHandle { }
+public struct NativeItem { }
+public struct NativeLayout { }
+public struct NativeModule { }
+public struct NativeNode { }
+public struct NativeObject2 { }
+public struct NativeObject3 { }
+public struct NativeRecord3 { }
+public struct NativeRef2 { }
+public struct NativeResourceHandle { }
+public struct NativeSectorHandle { }
+public struct NativeSeed { }
+public struct NativeSession2 { }
+public struct NativeStream2 { }
+public struct NativeStreamHandle { }
+public struct NativeToken { }
+public struct NativeTrackHandle { }
+[StructLayout(LayoutKind.Sequential, Size = 24)]
+public struct NativeTriple { }
+public struct NativeViewBase { }
+public struct OpenTarget { }
+[StructLayout(LayoutKind.Sequential, Size = 152)]
+public struct PageData { }
+public struct ProviderTable { }
+public struct ReaderContext { }
+public struct RefSlotA { }
+public struct RefSlotB { }
+public struct ResourceRef { }
+public struct SectionData { }
+public struct SocketHandle { }
+public struct StreamHandle2 { }
+public struct SurfaceHandle { }
+public struct TargetSlot { }
+public struct WrappedSlot { }
+public struct oq { }
+public struct dq { }
+public struct atn { }
+public struct rs { }
+public struct aoq { }
+public struct a39 { }
+public struct ak7 { }
+public struct alo { }
+public struct v9 { }
+public struct ajh { }
+public struct alr { }
+public struct lg { }
+public struct at4 { }
+public struct em { }
+public struct we { }
+public struct a69 { }
+public struct NativeSource { }
+public struct NativeContext { }
+public struct NativeRecordHandle { }
+public struct NativeTarget { }
+public struct NativeObjectData { }
+public struct NativeHandleData { }
+public struct AnalyzeCallbackData { }
+public struct AnalyzeCallbackNative { }
+public struct jh { }
+public struct NativeCore2 { }
+public struct NativeBuffer5 { }
+public struct NativeObject4 { }
