@@ -8,5 +8,9 @@ public enum AccessLevel
     Value3 = 3,
     Value2 = 2,
     Value1 = 1,
-    Value0 = 0
+    Value0 = 0,
+    Full = 3,
+    Write = 2,
+    Read = 1,
+    None = 0
 }

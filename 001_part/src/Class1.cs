@@ -211,7 +211,7 @@ public class UnmanagedHandleReleaser : kt
 {
 }
 
-internal unsafe struct NativeRecord
+internal unsafe partial struct NativeRecord
 {
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
     public static void CopyFrom(NativeRecord* target, NativeRecord* source)

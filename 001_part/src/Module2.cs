@@ -1560,20 +1560,3 @@ public class RegionChangedEventArgs : EventArgs
     }
 }
 
-public class MessageEventArgs : EventArgs
-{
-    private string message;
-
-    public string Message
-    {
-        get
-        {
-            return this.message;
-        }
-    }
-
-    internal MessageEventArgs(string message)
-    {
-        this.message = message;
-    }
-}

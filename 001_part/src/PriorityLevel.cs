@@ -7,5 +7,8 @@ public enum PriorityLevel
 {
 	Value2 = 2,
 	Value1 = 1,
-	Value0 = 0
+	Value0 = 0,
+	High = 2,
+	Medium = 1,
+	Low = 0
 }

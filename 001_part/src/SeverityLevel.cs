@@ -8,5 +8,8 @@ public enum SeverityLevel
 	Value3 = 3,
 	Value2 = 2,
 	Value1 = 1,
-	Value0 = 0
+	Value0 = 0,
+	Critical = 2,
+	Warning = 1,
+	Info = 0
 }

@@ -46,7 +46,7 @@ public delegate void MovedHandler(object sender, MoveInfo info);
 
 public delegate void DataHandler(object sender, ContextEventArgs e);
 
-public delegate void MetaHandler(object sender, ItemEventArgs e);
+public delegate void MetaHandler(object sender, ItemEventArgs2 e);
 
 public delegate void RecordHandler(object sender, CodeEventArgs e);
 

@@ -478,6 +478,7 @@ internal class WriteLockScope : IDisposable
 {
     private System.Threading.ReaderWriterLock rwLock;
     private System.Threading.LockCookie cookie;
+    private bool upgraded;
 
     /// <summary>
     /// A thread that already holds a reader lock must upgrade instead of calling AcquireWriterLock,
@@ -490,6 +491,7 @@ internal class WriteLockScope : IDisposable
         {
             System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(timeout);
             cookie = upgradeCookie;
+            upgraded = true;
         }
         else
         {
@@ -503,6 +505,7 @@ internal class WriteLockScope : IDisposable
         {
             System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(timeout);
             cookie = upgradeCookie;
+            upgraded = true;
         }
         else
         {
@@ -516,6 +519,7 @@ internal class WriteLockScope : IDisposable
         {
             System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(-1);
             cookie = upgradeCookie;
+            upgraded = true;
         }
         else
         {
@@ -524,15 +528,12 @@ internal class WriteLockScope : IDisposable
         rwLock = lockObject;
     }
     /// <summary>
-    /// A reader lock still held after the write scope means the write lock came from an upgrade, so
-    /// it is downgraded with the saved cookie to hand the caller back its read lock rather than
-    /// releasing it.
+    /// A write lock that came from an upgrade is downgraded with the saved cookie to hand the
+    /// caller back its read lock rather than releasing it.
     /// </summary>
     private void Release()
     {
-        // This test assumes the reader-held state is the same as when the scope was entered;
-        // taking or releasing reader locks inside the scope changes which branch runs.
-        if (rwLock.IsReaderLockHeld)
+        if (upgraded)
         {
             rwLock.DowngradeFromWriterLock(ref cookie);
         }
@@ -680,17 +681,11 @@ public class CodeEventArgs : EventArgs
 }
 
 
-public class DefaultOptions
-{
-}
-
-
-
 public class DefaultContext
 {
 }
 
-public abstract class NativeHandleBase : IDisposable
+public abstract class NativeHandleBase4 : IDisposable
 {
     private unsafe rs* handle;
     private readonly System.Threading.ReaderWriterLock handleLock = new System.Threading.ReaderWriterLock();
@@ -803,7 +798,7 @@ public abstract class NativeHandleBase : IDisposable
     /// OnCreated is a virtual call from the base constructor, so an override runs before the
     /// derived constructor body has set its own fields.
     /// </summary>
-    private protected unsafe NativeHandleBase(rs* value)
+    private protected unsafe NativeHandleBase4(rs* value)
     {
         handle = value;
         OnCreated();

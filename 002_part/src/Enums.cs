@@ -326,17 +326,6 @@ public enum Stage : int
     None = 0,
 }
 
-/// <summary>
-/// The numeric values rise with access: None 0, Read 1, Write 2, Full 3.
-/// </summary>
-public enum AccessLevel : int
-{
-    Full = 3,
-    Write = 2,
-    None = 0,
-    Read = 1,
-}
-
 public enum Direction : int
 {
     Both = 2,

@@ -104,7 +104,7 @@ public class ItemCollection : ObservableBase
         }
     }
 
-    internal void RaiseItemChanged(ItemEventArgs e)
+    internal void RaiseItemChanged(ItemEventArgs2 e)
     {
         MetaHandler handler = this.itemChanged;
         bool flag = handler != null;
@@ -198,7 +198,7 @@ public class ItemCollection : ObservableBase
         }
     }
 
-    protected void OnItemChanged(object sender, ItemEventArgs e)
+    protected void OnItemChanged(object sender, ItemEventArgs2 e)
     {
         MetaHandler handler = this.itemChanged;
         bool flag = handler != null;

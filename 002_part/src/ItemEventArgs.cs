@@ -1,9 +1,9 @@
 /// <summary>
 /// Adds a quality value to the code carried by CodeEventArgs.
 /// </summary>
-public class ItemEventArgs : CodeEventArgs
+public class ItemEventArgs2 : CodeEventArgs
 {
-    internal ItemEventArgs(Quality quality, int code)
+    internal ItemEventArgs2(Quality quality, int code)
         : base(code)
     {
         this.quality = quality;

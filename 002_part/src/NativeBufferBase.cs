@@ -5,7 +5,7 @@ using System.Threading;
 /// Same single-release, reader/writer-locked ownership as the other native bases, for an a69
 /// pointer.
 /// </summary>
-public abstract class NativeBufferBase : IDisposable
+public abstract class NativeBufferBase2 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
@@ -52,7 +52,7 @@ public abstract class NativeBufferBase : IDisposable
 
 	private protected unsafe a69* RawNative => native;
 
-	private protected unsafe NativeBufferBase(a69* nativePointer)
+	private protected unsafe NativeBufferBase2(a69* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();

@@ -5,7 +5,7 @@ using System.Threading;
 /// Owns one native pointer; reads take the read lock and release takes the write lock, so no reader
 /// sees a pointer mid-release.
 /// </summary>
-public abstract class NativeHandleBase3 : IDisposable
+public abstract class NativeHandleBase5 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
@@ -59,7 +59,7 @@ public abstract class NativeHandleBase3 : IDisposable
 	/// </summary>
 	private protected unsafe at4* RawNative => native;
 
-	private protected unsafe NativeHandleBase3(at4* nativePointer)
+	private protected unsafe NativeHandleBase5(at4* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();

@@ -6,20 +6,20 @@ using System.Threading;
 /// Same pattern as the other holders, for NativeRecordHandle: null means released, guarded by a
 /// reader-writer lock.
 /// </summary>
-public abstract class NativeHandleHolder : IDisposable
+public abstract class NativeHandleHolder3 : IDisposable
 {
     private unsafe NativeRecordHandle* handle;
 
     private readonly ReaderWriterLock handleLock = new ReaderWriterLock();
 
-    private protected unsafe NativeHandleHolder(NativeRecordHandle* handle)
+    private protected unsafe NativeHandleHolder3(NativeRecordHandle* handle)
     {
         this.handle = handle;
         // Virtual call in the constructor runs derived overrides before their constructors finish.
         this.OnCreated();
     }
 
-    ~NativeHandleHolder()
+    ~NativeHandleHolder3()
     {
         this.DisposeCore(false);
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// ReleaseNative always reports success, so the first Release clears the pointer.
 /// </summary>
-public class NativeHandleWrapper : NativeHandleBase3
+public class NativeHandleWrapper2 : NativeHandleBase5
 {
 	private readonly object primarySync = null;
 

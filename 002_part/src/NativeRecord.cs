@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 /// corrupts native memory.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 28), NativeCppClass, Microsoft.VisualC.MiscellaneousBits(64), Microsoft.VisualC.DebugInfoInPDB, UnsafeValueType]
-internal struct NativeRecord
+internal partial struct NativeRecord
 {
     [SpecialName]
     public static unsafe void Assign(NativeRecord* ptr, NativeRecord* ptr2)

@@ -5,7 +5,7 @@ using System.Threading;
 /// Same single-release, reader/writer-locked ownership as the other native bases, for an lg
 /// pointer.
 /// </summary>
-public abstract class NativeResourceBase : IDisposable
+public abstract class NativeResourceBase5 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
@@ -54,7 +54,7 @@ public abstract class NativeResourceBase : IDisposable
 
 	private protected unsafe lg* RawNative => native;
 
-	private protected unsafe NativeResourceBase(lg* nativePointer)
+	private protected unsafe NativeResourceBase5(lg* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();

@@ -4,7 +4,7 @@ using System.Threading;
 /// <summary>
 /// Same single-release, reader/writer-locked ownership as the other native bases, for a we pointer.
 /// </summary>
-public abstract class NativeSessionBase : IDisposable
+public abstract class NativeSessionBase2 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
@@ -51,7 +51,7 @@ public abstract class NativeSessionBase : IDisposable
 
 	private protected unsafe we* RawNative => native;
 
-	private protected unsafe NativeSessionBase(we* nativePointer)
+	private protected unsafe NativeSessionBase2(we* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();

@@ -5,7 +5,7 @@ using System.Threading;
 /// Same single-release, reader/writer-locked ownership as the other native bases, for an em
 /// pointer.
 /// </summary>
-public abstract class NativeStreamBase : IDisposable
+public abstract class NativeStreamBase3 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
@@ -52,7 +52,7 @@ public abstract class NativeStreamBase : IDisposable
 
 	private protected unsafe em* RawNative => native;
 
-	private protected unsafe NativeStreamBase(em* nativePointer)
+	private protected unsafe NativeStreamBase3(em* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();

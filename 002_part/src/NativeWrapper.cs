@@ -1,6 +1,6 @@
-public class NativeWrapper : o9, IRenderTarget
+public class NativeWrapper2 : o9, IRenderTarget
 {
-	private protected unsafe NativeWrapper(ajh* nativePointer)
+	private protected unsafe NativeWrapper2(ajh* nativePointer)
 		: base(nativePointer)
 	{
 	}

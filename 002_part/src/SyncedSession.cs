@@ -36,7 +36,7 @@ public class SyncedSession : ManagedDisposable
         }
     }
 
-    public NativeWrapper Wrapper
+    public NativeWrapper2 Wrapper
     {
         get
         {
@@ -82,5 +82,5 @@ public class SyncedSession : ManagedDisposable
 
     private readonly object syncRoot;
 
-    private NativeWrapper wrapper;
+    private NativeWrapper2 wrapper;
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The target pointer is never assigned here, so it stays null unless set elsewhere.
 /// </summary>
-public class TargetedWrapper : NativeWrapper
+public class TargetedWrapper : NativeWrapper2
 {
 	private unsafe alr* target;
 

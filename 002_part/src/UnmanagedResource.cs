@@ -5,9 +5,9 @@ using System.Threading;
 /// <summary>
 /// Holder for a raw NativeContext; null means released, guarded by a reader-writer lock.
 /// </summary>
-public abstract class UnmanagedResource : IDisposable
+public abstract class UnmanagedResource2 : IDisposable
 {
-    private protected unsafe UnmanagedResource(NativeContext* context)
+    private protected unsafe UnmanagedResource2(NativeContext* context)
     {
         this.context = context;
         // Virtual call before derived constructors run; overrides must not rely on their own
@@ -15,7 +15,7 @@ public abstract class UnmanagedResource : IDisposable
         this.OnCreated();
     }
 
-    ~UnmanagedResource()
+    ~UnmanagedResource2()
     {
         this.DisposeCore(false);
     }

@@ -1,4 +1,4 @@
-public delegate void ItemEventHandler(object sender, ElementEventArgs e);
+public delegate void ItemEventHandler2(object sender, ElementEventArgs e);
 
 /// <summary>
 /// Ascending is zero, so an unset value means ascending.

@@ -101,12 +101,12 @@ public partial class MediaTimelineView : IDisposable
     private readonly object messageLock = new object();
     private bool canShowMessage;
     private CursorHandler cursorHandler;
-    private ItemEventHandler elementWheel;
+    private ItemEventHandler2 elementWheel;
     private RecordEventHandler positionUpdated;
 
     private static readonly object staticLock = new object();
     private static bool featureFlagsLoaded = false;
-    private static AccessFlags accessFlags = AccessFlags.None;
+    private static AccessFlags2 accessFlags = AccessFlags2.None;
     private static SortOptions sortOptions = SortOptions.None;
     private static LookupFlags lookupFlags = LookupFlags.None;
     private static string messageCaption = null;
@@ -135,7 +135,7 @@ public partial class MediaTimelineView : IDisposable
     {
         EnsureFeatureFlags();
         // Construction fails when no access flags are available.
-        if (accessFlags == AccessFlags.None)
+        if (accessFlags == AccessFlags2.None)
         {
             throw new InvalidOperationException();
         }
@@ -202,7 +202,7 @@ public partial class MediaTimelineView : IDisposable
         positionChanged = null;
         normalMode = new NormalMode();
         // The Archived flag decides which handler later serves as the alternate mode.
-        if ((accessFlags & AccessFlags.Archived) == AccessFlags.Archived)
+        if ((accessFlags & AccessFlags2.Archived) == AccessFlags2.Archived)
         {
             alternateMode = new AltMode();
         }
@@ -764,7 +764,7 @@ public partial class MediaTimelineView : IDisposable
             if (point.X >= 0d && point.X < size.Width && point.Y >= 0d && point.Y < size.Height)
             {
                 ElementEventArgs args = new ElementEventArgs(element, e.Delta);
-                ItemEventHandler handler = elementWheel;
+                ItemEventHandler2 handler = elementWheel;
                 if (handler != null)
                 {
                     handler(this, args);
@@ -916,7 +916,7 @@ public partial class MediaTimelineView : IDisposable
         }
     }
 
-    public event ItemEventHandler ElementWheel
+    public event ItemEventHandler2 ElementWheel
     {
         [MethodImpl(MethodImplOptions.Synchronized)]
         add
@@ -932,7 +932,7 @@ public partial class MediaTimelineView : IDisposable
 
     protected void RaiseElementWheel(object sender, ElementEventArgs e)
     {
-        ItemEventHandler handler = elementWheel;
+        ItemEventHandler2 handler = elementWheel;
         if (handler != null)
         {
             handler(sender, e);
@@ -989,7 +989,7 @@ public partial class MediaTimelineView : IDisposable
             using (new MonitorLock(staticLock))
             {
                 EnsureFeatureFlags();
-                return (accessFlags & AccessFlags.Archived) == AccessFlags.Archived;
+                return (accessFlags & AccessFlags2.Archived) == AccessFlags2.Archived;
             }
         }
     }

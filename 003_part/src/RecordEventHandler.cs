@@ -6,7 +6,7 @@ public delegate void RecordEventHandler(object sender, LongPairEventArgs e);
 /// Bits 1, 2 and 4 combine; Visible with Archived gives 5.
 /// </summary>
 [Flags]
-public enum AccessFlags
+public enum AccessFlags2
 {
 	None = 0,
 	Archived = 4,

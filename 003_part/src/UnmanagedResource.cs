@@ -5,7 +5,7 @@ using System.Threading;
 /// <summary>
 /// Owns a native handle guarded by a ReaderWriterLock; a null handle marks the object as disposed.
 /// </summary>
-public abstract class UnmanagedResource : IDisposable
+public abstract class UnmanagedResource3 : IDisposable
 {
     private unsafe jh* handle;
 
@@ -90,7 +90,7 @@ public abstract class UnmanagedResource : IDisposable
         }
     }
 
-    private protected unsafe UnmanagedResource(jh* nativeHandle)
+    private protected unsafe UnmanagedResource3(jh* nativeHandle)
     {
         handle = nativeHandle;
         OnInitialized();

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System;
 using System.Windows.Threading;
 
-public partial class WriteableFrameSource : UnmanagedResource
+public partial class WriteableFrameSource : UnmanagedResource3
 {
     /// <summary>
     /// Guards startTime and the playback state that both the timer tick and ResetClock use.
