@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 public struct a11 { }
 public struct a18 { }
-public struct aj6 { }
+[StructLayout(LayoutKind.Sequential, Size = 48)] public struct aj6 { }
 public struct ano { }
 public struct atc { }
 public struct axa { }
@@ -32,7 +32,7 @@ public struct HandleSlot { }
 public struct HandleValue { }
 public struct HandleValue2 { }
 public struct ImageNativeHandle { }
-public struct NameBuffer { }
+public struct NameBuffer { [StructLayout(LayoutKind.Sequential, Size = 12)] public struct Data { } }
 public struct NativeAttributes { }
 public struct NativeBlock2 { }
 public struct NativeBlockHandle2 { }
@@ -88,7 +88,7 @@ public struct SurfaceHandle { }
 public struct TargetSlot { }
 public struct WrappedSlot { }
 public struct oq { }
-public struct dq { }
+[StructLayout(LayoutKind.Sequential, Size = 48)] public struct dq { }
 public struct atn { }
 public struct rs { }
 public struct aoq { }
@@ -109,6 +109,7 @@ public struct NativeRecordHandle { }
 public struct NativeTarget { }
 public struct NativeObjectData { }
 public struct NativeHandleData { }
+[StructLayout(LayoutKind.Sequential, Size = 48)]
 public struct AnalyzeCallbackData { }
 public struct AnalyzeCallbackNative { }
 public struct jh { }

@@ -1,15 +1,19 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices.ComTypes;
 /// <summary>
-/// Contiguous values from 0 to 211. Default shares the value 0 with Value0, so the two compare
+/// Contiguous values from 0 to 215. Default shares the value 0 with Value0, so the two compare
 /// equal, and ToString on 0 may return either name. Any code that switches on this enum cannot have
-/// separate cases for Default and Value0. Values cast from integers outside 0 to 211 are accepted
+/// separate cases for Default and Value0. Values cast from integers outside 0 to 215 are accepted
 /// by the cast but match no name, so checks should use Enum.IsDefined or a range test. When adding
 /// members, keep each name matching its number, because the names carry no other meaning and code
 /// elsewhere may store or compare the raw integer.
 /// </summary>
 public enum AppPathKind
 {
+	CacheDirectory = 215,
+	LogDirectory = 214,
+	DataDirectory = 213,
+	Log = 212,
 	Value211 = 211,
 	Value210 = 210,
 	Value209 = 209,

@@ -704,6 +704,10 @@ public abstract unsafe class NativeSlotBase : System.IDisposable
 
 public class OwnedHandleWrapper : ak1
 {
+    private protected OwnedHandleWrapper()
+    {
+    }
+
     internal unsafe OwnedHandleWrapper(ano* nativePointer) : base(nativePointer)
     {
     }

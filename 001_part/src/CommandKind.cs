@@ -1,10 +1,17 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices.ComTypes;
 /// <summary>
-/// Values from 0 to 20 with no gaps; Value0 is declared in the middle.
+/// Values from 0 to 20 with no gaps; Value0 is declared in the middle. 21 to 26 are the transport
+/// commands of the WPF timeline view.
 /// </summary>
 public enum CommandKind
 {
+	Play = 21,
+	Pause = 22,
+	Stop = 23,
+	Step = 24,
+	GoToStart = 25,
+	GoToEnd = 26,
 	Value20 = 20,
 	Value19 = 19,
 	Value18 = 18,

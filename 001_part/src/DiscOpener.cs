@@ -2,6 +2,11 @@ using System;
 
 public partial class DiscOpener : DiscSessionBase
 {
+	private DiscOpener(DriveSession session)
+		: base(session)
+	{
+	}
+
 	/// <summary>
 	/// A null path throws before any drive session is created.
 	/// </summary>

@@ -3,6 +3,10 @@
 /// </summary>
 public class DriveSession : GuidStore
 {
+	public DriveSession()
+	{
+	}
+
 	internal unsafe DriveSession(DriveNativeHandle* handle)
 		: base((DriveHandle*)handle)
 	{

@@ -80,7 +80,8 @@ public class DvdTimeHelper
 		{
 			return $"--{timeSeparator}--{timeSeparator}--";
 		}
-		// Adding 0.005 and truncating keeps 59.996 s at 59 s, but 59.9999 s shows as 00:01:00.
+		// Adding 0.005 and truncating rounds up from .995, so 59.994 s stays at 59 s but 59.996 s
+		// shows as 00:01:00, as FormatTimecode shows 00:01:00.00.
 		decimal total = (int)(seconds + 0.005);
 		int hours = decimal.ToInt32(total / (decimal)secondsPerHour);
 		decimal remainder = total - (decimal)(hours * 3600);
@@ -228,7 +229,7 @@ public class DvdTimeHelper
 	/// </summary>
 	public static unsafe void LoadDiscFileLists()
 	{
-		DiscTitleItem[] items = DiscTitleSource.a();
+		DiscTitleInfo[] items = DiscTitleSource.a();
 		DiscTitleInfo info = DiscTitleSource.a((DiscTitleInfo[])items);
 		// The disc formats .vob and .vro are always appended to the muxed and video lists.
 		string muxedList = string.Concat(info.j(), ";*.vob;*.vro");

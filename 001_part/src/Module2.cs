@@ -116,10 +116,16 @@ public abstract class NativeHandleBase : IDisposable
     }
 }
 
-public class ConnectionHandle2 : NativeObjectBase2
+public class ConnectionHandle2 : NativeHandleBase
 {
     internal unsafe ConnectionHandle2(NativeHandle4* nativeHandle) : base(nativeHandle)
     {
+    }
+
+    private protected override unsafe bool TryReleaseHandle(NativeHandle4* nativeHandle)
+    {
+        Module1.j(nativeHandle);
+        return true;
     }
 
     private void OnFinalize()

@@ -256,6 +256,35 @@ public class ObservableResource : afu
 	private EventRegistry events;
 
 	/// <summary>
+	/// Constructs the native event sink and points its handle slot (44 bytes in) at this object's
+	/// registry, so the engine's notifications (Module1.PostEvent and friends) raise these events.
+	/// </summary>
+	public unsafe ObservableResource()
+	{
+		events = new EventRegistry(this);
+		Module1.InitializeEventSink(Handle);
+		Module1.SetTargetObject((HandleSlot*)((nint)Handle + 44), events);
+	}
+
+	public event ItemEventHandler StateChanged
+	{
+		add { events.StateChanged += value; }
+		remove { events.StateChanged -= value; }
+	}
+
+	public event RegionChangedEventHandler DataReceived
+	{
+		add { events.DataReceived += value; }
+		remove { events.DataReceived -= value; }
+	}
+
+	public event MessageEventHandler ErrorRaised
+	{
+		add { events.ErrorRaised += value; }
+		remove { events.ErrorRaised -= value; }
+	}
+
+	/// <summary>
 	/// The empty try with the base call in finally makes the base release run even if the thread is
 	/// aborted at that point.
 	/// </summary>

@@ -4,6 +4,17 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 public partial class PointerHandle : UnmanagedHandleBase2
 {
+	public unsafe PointerHandle()
+		: base(CreateNative())
+	{
+	}
+
+	private protected override unsafe bool ReleaseHandle(i1* p0)
+	{
+		Module1.j(p0);
+		return true;
+	}
+
 	/// <summary>
 	/// Allocates native storage and initializes it. If initialization throws, the finally block
 	/// frees the raw allocation, so nothing is left allocated.

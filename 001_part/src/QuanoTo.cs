@@ -338,6 +338,11 @@ public abstract class NativeHandleBase3 : IDisposable
 
 public partial class PathResolver : ProfileBase
 {
+    internal unsafe PathResolver(void* configuration)
+      : base(configuration)
+    {
+    }
+
     /// <summary>
     /// Returns the configured data folder. An empty setting falls back to f() combined with the
     /// folder name from resources. Path.Combine returns the second part unchanged if that part is
@@ -355,7 +360,7 @@ public partial class PathResolver : ProfileBase
         if (path.Length == 0)
         {
           string path1 = this.f();
-          string path2 = new string(Module1.GetResourceString(CharCode.DataFolderName));
+          string path2 = new string(Module1.a(CharCode.DataFolderName));
           path = Path.Combine(path1, path2);
         }
       }
@@ -381,7 +386,7 @@ public partial class PathResolver : ProfileBase
         if (path.Length == 0)
         {
           string path1 = this.f();
-          string path2 = new string(Module1.GetResourceString(CharCode.LogFolderName));
+          string path2 = new string(Module1.a(CharCode.LogFolderName));
           path = Path.Combine(path1, path2);
         }
       }
@@ -407,7 +412,7 @@ public partial class PathResolver : ProfileBase
         if (path.Length == 0)
         {
           string path1 = this.f();
-          string path2 = new string(Module1.GetResourceString(CharCode.CacheFolderName));
+          string path2 = new string(Module1.a(CharCode.CacheFolderName));
           path = Path.Combine(path1, path2);
         }
       }
@@ -582,6 +587,15 @@ public abstract class NativeResourceBase2 : IDisposable
 
 public class GuidStore : GuardBase
 {
+    internal unsafe GuidStore(DriveHandle* handle)
+      : base(handle)
+    {
+    }
+
+    internal GuidStore()
+    {
+    }
+
     private void Destroy()
     {
     }
@@ -1089,6 +1103,14 @@ public class StringGuidStore : GuidStore
 
 public class PointerGuidStore : GuidStore
 {
+    internal unsafe PointerGuidStore(NativeCore2* core)
+      : base((DriveHandle*)core)
+    {
+    }
+
+    internal PointerGuidStore()
+    {
+    }
 }
 
 /// <summary>

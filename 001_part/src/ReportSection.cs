@@ -35,6 +35,13 @@ public class ReportSection : ComponentBase
 
     private bool isLocked;
 
+    internal unsafe ReportSection(SectionList parent, int index, HandleValue* section)
+        : base(section)
+    {
+        this.parent = parent;
+        this.index = index;
+    }
+
     /// <summary>
     /// Throws if names was never filled, since no null check is made here.
     /// </summary>

@@ -9,6 +9,35 @@ public unsafe partial class AnalyzeCallbackHandle : IDisposable
     private AnalyzeCallbackData* callback;
     private readonly object syncRoot;
 
+    public AnalyzeCallbackHandle()
+    {
+        syncRoot = new object();
+        callback = Module1.CreateAnalyzeCallback();
+        // The native block keeps its LayoutWatcher through a GCHandle stored at byte offset 44.
+        *(int*)((byte*)callback + 44) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new LayoutWatcher()));
+    }
+
+    ~AnalyzeCallbackHandle()
+    {
+        DisposeCore(false);
+    }
+
+    /// <summary>
+    /// Frees the watcher's GCHandle and the native block at most once.
+    /// </summary>
+    protected virtual void DisposeCore(bool disposing)
+    {
+        using (new MonitorLock(syncRoot))
+        {
+            if (callback != null)
+            {
+                GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)callback + 44))).Free();
+                Module1.Delete(callback);
+                callback = null;
+            }
+        }
+    }
+
     /// <summary>
     /// A null callback means the object has been disposed.
     /// </summary>
@@ -102,9 +131,6 @@ public unsafe partial class AnalyzeCallbackHandle : IDisposable
         }
     }
 
-    /// <summary>
-    /// DisposeCore comes from another part of this partial class.
-    /// </summary>
     public void Dispose()
     {
         DisposeCore(true);

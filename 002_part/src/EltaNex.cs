@@ -113,7 +113,7 @@ public class RemovableList<T> : ResettableList<T>
         }
         removeAtAction = removeAt;
     }
-    public void Add(int index)
+    public void RemoveAt(int index)
     {
         removeAtAction.Invoke(index);
     }
@@ -140,6 +140,24 @@ public partial class NativeResource2 : IDisposable
     private unsafe oq* native;
 
     public unsafe NativeResource2()
+    {
+        native = null;
+    }
+    /// <summary>
+    /// Wraps the pointer without owning it: the object that made the native block releases it.
+    /// </summary>
+    public unsafe NativeResource2(IntPtr pointer)
+    {
+        native = (oq*)pointer.ToPointer();
+    }
+    internal unsafe oq* Pointer
+    {
+        get
+        {
+            return native;
+        }
+    }
+    protected virtual unsafe void a([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         native = null;
     }
@@ -199,7 +217,9 @@ public class NativeOptions
         }
         set
         {
-            Module1.b((uint)(int)value);
+            // The engine's other b(uint), renamed: b(uint) is also operator new (PointerHandle) and
+            // C# cannot overload on the return type alone.
+            Module1.SetDefaultAttributes((uint)(int)value);
         }
     }
     public Attributes Transform(Attributes value)
@@ -268,6 +288,9 @@ public partial class ExtendedRecord : CloneableRecord
     public Modifiers Watcher;
     public Rights Context;
 
+    public ExtendedRecord()
+    {
+    }
     public ExtendedRecord(ExtendedRecord source)
         : base(source)
     {
@@ -329,6 +352,9 @@ public partial class TrackedRecord : CloneableRecord
     /// </summary>
     public readonly CloneableRecord Baseline = new CloneableRecord();
 
+    public TrackedRecord()
+    {
+    }
     public TrackedRecord(TrackedRecord source)
         : base(source)
     {
@@ -564,6 +590,8 @@ public partial class ComInteropException : COMException
     private int nativeResult;
     private Guid interfaceId;
     private ComInteropException linked;
+    [ThreadStatic]
+    private static ComInteropException recorded;
 
     public ComInteropException(string message, int errorCode, int result)
         : base(message, errorCode)
@@ -584,6 +612,91 @@ public partial class ComInteropException : COMException
         : base(b(native), c(native))
     {
         a(native);
+    }
+    /// <summary>
+    /// The constructor RegisterComType requires: builds the exception from the engine's error object.
+    /// </summary>
+    public unsafe ComInteropException(NativeResource2 resource)
+        : this((atn*)resource.Pointer)
+    {
+    }
+    /// <summary>
+    /// 001's names for ThrowIfFailed and GetHResult (called as ExternalFault.a, CodedException.a,
+    /// ExternalFault.ToHResult); c() is the code CodedException prints.
+    /// </summary>
+    internal static void a(int status)
+    {
+        ThrowIfFailed(status);
+    }
+    internal static int ToHResult(Exception exception)
+    {
+        return GetHResult(exception);
+    }
+    internal int c()
+    {
+        return ErrorCode;
+    }
+    /// <summary>
+    /// Records a failure an engine callback reports (code, its text, the table the code belongs
+    /// to) as a CodedException and returns the failure status handed back to the engine.
+    /// </summary>
+    internal static int Record(int code, string message, string detail)
+    {
+        recorded = new CodedException(message, code, unchecked((int)0x80004005), detail);
+        return recorded.NativeResult;
+    }
+    /// <summary>
+    /// Throws the failure recorded on this thread; without one the status is checked like a().
+    /// </summary>
+    internal static void Throw(int status)
+    {
+        ComInteropException fault = recorded;
+        recorded = null;
+        if (fault != null)
+        {
+            throw fault;
+        }
+        ThrowIfFailed(status);
+    }
+    private static unsafe string b(atn* native)
+    {
+        return new string(Module1.GetErrorText(native));
+    }
+    private static unsafe int c(atn* native)
+    {
+        return Module1.GetErrorCode(native);
+    }
+    private unsafe void a(atn* native)
+    {
+        nativeResult = Module1.GetErrorResult(native);
+        interfaceId = Module1.GetErrorId(native);
+    }
+    /// <summary>
+    /// Success codes return. A failure throws the type registered for the GUID of the engine's
+    /// error object, a plain ComInteropException for an unregistered one, or, with no error
+    /// object, a ComInteropException carrying the engine's text for the code.
+    /// </summary>
+    public static unsafe void ThrowIfFailed(int hresult)
+    {
+        if (hresult >= 0)
+        {
+            return;
+        }
+        atn* error = Module1.GetErrorObject(hresult);
+        if (error == null)
+        {
+            throw new ComInteropException(new string(Module1.xa(hresult)), hresult);
+        }
+        Type type;
+        using (new MonitorLock((object)registeredTypes))
+        {
+            registeredTypes.TryGetValue(Module1.GetErrorId(error), out type);
+        }
+        if ((object)type == null)
+        {
+            throw new ComInteropException(error);
+        }
+        throw (Exception)type.GetConstructor(constructorSignature).Invoke(new object[] { new NativeResource2(new IntPtr(error)) });
     }
     static ComInteropException()
     {
@@ -995,6 +1108,14 @@ public class NativeDeviceBinding : NativeStreamBinding
 {
     private unsafe v9* device;
 
+    /// <summary>
+    /// A new binding of its own for the item; the engine ties it to the item's native object.
+    /// </summary>
+    public unsafe NativeDeviceBinding(ItemBase item)
+    {
+        ComInteropException.ThrowIfFailed(Module1.Bind(NativeObject, item.NativeObject));
+    }
+
     private protected unsafe v9* DevicePointer
     {
         get
@@ -1208,6 +1329,33 @@ public partial class NotifierHandle : IDisposable
     private unsafe dq* native;
     private readonly object syncRoot;
     private int state;
+
+    public unsafe NotifierHandle()
+    {
+        syncRoot = new object();
+        native = Module1.CreateNotifier();
+        // The native block keeps its Notifier through a GCHandle stored at byte offset 44.
+        *(int*)((byte*)native + 44) = (int)GCHandle.ToIntPtr(GCHandle.Alloc(new Notifier()));
+    }
+    ~NotifierHandle()
+    {
+        a(false);
+    }
+    /// <summary>
+    /// Frees the Notifier's GCHandle and the native block at most once.
+    /// </summary>
+    protected virtual unsafe void a([MarshalAs(UnmanagedType.U1)] bool disposing)
+    {
+        using (new MonitorLock(syncRoot))
+        {
+            if (native != null)
+            {
+                GCHandle.FromIntPtr(new IntPtr(*(int*)((byte*)native + 44))).Free();
+                Module1.Delete(native);
+                native = null;
+            }
+        }
+    }
 
     /// <summary>
     /// Unlike the lock-based bases, this check reads the pointer without taking syncRoot, so

@@ -104,6 +104,7 @@ public enum AccessFlags : int
     Write = 2,
     Read = 1,
     None = 0,
+    d = None, // the 4th member's old name, CloneableRecord's default
 }
 
 public enum Mode : int
@@ -268,6 +269,7 @@ public enum Permission : int
     /// </summary>
     ClassMask = -16777216,
     None = 0,
+    @as = None, // the 45th member's old name, CloneableRecord's default
 }
 
 public enum Steps : int
@@ -277,6 +279,7 @@ public enum Steps : int
     Second = 2,
     First = 1,
     None = 0,
+    e = None, // the 5th member's old name, FullRecord's default
 }
 
 /// <summary>
@@ -515,4 +518,9 @@ public enum Order : int
     Second = 2,
     First = 1,
     None = 0,
+    // The typed values' names: no payload, then one, two and four fields.
+    Default = None,
+    Double = First,
+    LongDouble = Second,
+    Complex = Third,
 }

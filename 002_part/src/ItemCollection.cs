@@ -9,6 +9,14 @@ using System.Runtime.InteropServices;
 /// </summary>
 public class ItemCollection : ObservableBase
 {
+    internal unsafe ItemCollection(NativeTarget* target)
+        : base(target)
+    {
+        this.syncRoot = new object();
+        this.bindings = new List<NativeDeviceBinding>();
+        this.items = new ResettableList<NativeDeviceBinding>(this.GetCount, this.GetAt, this.ClearBindings, this.AddBinding);
+    }
+
     private int GetCount()
     {
         // Reads Count without the monitor, so a count taken while another thread mutates may be
@@ -124,7 +132,7 @@ public class ItemCollection : ObservableBase
     }
 
     /// <summary>
-    /// A separate list from the bindings; its contents are managed elsewhere.
+    /// View over the bindings: Add wraps the item in a new binding, Reset disposes them all.
     /// </summary>
     public ResettableList<NativeDeviceBinding> Items
     {

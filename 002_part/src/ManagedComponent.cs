@@ -20,7 +20,7 @@ public partial class ManagedComponent : cu
 
 	private RectPredicate predicate;
 
-	private akz transformer;
+	private RecordTransform transformer;
 
 	private Mapper mapper;
 
@@ -126,7 +126,7 @@ public partial class ManagedComponent : cu
 
 	internal FullRecord Transform(FullRecord record)
 	{
-		akz handler = null;
+		RecordTransform handler = null;
 		MonitorLock scope = null;
 		try
 		{
@@ -361,7 +361,7 @@ public partial class ManagedComponent : cu
 		}
 	}
 
-	public akz Transformer
+	public RecordTransform Transformer
 	{
 		get
 		{

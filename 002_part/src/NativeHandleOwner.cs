@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 public class NativeHandleOwner : NativeContextBase
 {
-    internal unsafe NativeHandleOwner(NativeContext* ptr)
+    internal unsafe NativeHandleOwner(NativeContext3* ptr)
         : base(ptr)
     {
         // Stays false until the body completes, so any throw below releases the base state before
@@ -32,6 +32,8 @@ public class NativeHandleOwner : NativeContextBase
             }
         }
     }
+
+    private protected override unsafe bool TryReleaseHandle(NativeContext3* nativeHandle) => Module1.Delete(nativeHandle);
 
     public HandleWrapper Wrapper
     {

@@ -7,6 +7,11 @@ public class NativeHandleWrapper2 : NativeHandleBase5
 
 	private readonly object secondarySync = null;
 
+	internal unsafe NativeHandleWrapper2(at4* nativePointer)
+		: base(nativePointer)
+	{
+	}
+
 	private protected override unsafe bool ReleaseNative(at4* nativePointer)
 	{
 		Module1.d(nativePointer);

@@ -8,6 +8,11 @@ using System.Runtime.InteropServices;
 /// </summary>
 public class PropertyBroadcaster : EventPublisherBase
 {
+    internal unsafe PropertyBroadcaster(NativeHandleData* handle)
+        : base(handle)
+    {
+    }
+
     /// <summary>
     /// Copies the delegate first so an unsubscribe on another thread between the check and the call
     /// cannot produce a null invoke.

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Resources;
 using System.Threading;
@@ -32,6 +34,62 @@ public partial class StringResources
         InvalidInstance = 2,
         InvalidRange = 1,
         None = 0
+    }
+
+    /// <summary>
+    /// MediaTimelineView's messages: keys of the same table, numbered after ResourceKey.
+    /// </summary>
+    public enum Id
+    {
+        PlaybackFailed = 22,
+        StopFailed,
+        LoadFailed,
+        OpenFailed,
+        EngineFailed,
+        ApplyFailed,
+        SaveFailed
+    }
+
+    public static string Get(Id id)
+    {
+        return GetString((ResourceKey)id);
+    }
+
+    /// <summary>
+    /// Fills the table from the assembly's "StringResources" string resources for the culture
+    /// (falling back as ResourceTable does), keyed by the key names; absent keys stay out.
+    /// </summary>
+    public static void Initialize(Assembly assembly, CultureInfo culture)
+    {
+        ResourceTable table = new ResourceTable(typeof(StringResources).Name, assembly, culture);
+        Dictionary<ResourceKey, string> loaded = new Dictionary<ResourceKey, string>();
+        void Load(ResourceKey key, string name)
+        {
+            try
+            {
+                loaded[key] = table[name];
+            }
+            catch (KeyNotFoundException)
+            {
+            }
+        }
+        foreach (ResourceKey key in Enum.GetValues(typeof(ResourceKey)))
+        {
+            Load(key, key.ToString());
+        }
+        foreach (Id id in Enum.GetValues(typeof(Id)))
+        {
+            Load((ResourceKey)id, id.ToString());
+        }
+        strings = loaded;
+    }
+
+    /// <summary>
+    /// Releases the table; GetString needs Initialize again afterwards.
+    /// </summary>
+    internal static void a()
+    {
+        strings = null;
     }
 
     public static void InitializeDefault()

@@ -6,6 +6,12 @@ using System.Runtime.InteropServices;
 /// </summary>
 public class SyncedSession : ManagedDisposable
 {
+    internal unsafe SyncedSession(NativeSource* nativeSource)
+        : base(nativeSource)
+    {
+        this.syncRoot = new object();
+    }
+
     /// <summary>
     /// Only the source is disposed; the wrapper is not released here.
     /// </summary>

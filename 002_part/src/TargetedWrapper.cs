@@ -5,5 +5,10 @@ public class TargetedWrapper : NativeWrapper2
 {
 	private unsafe alr* target;
 
+	private protected unsafe TargetedWrapper(ajh* nativePointer)
+		: base(nativePointer)
+	{
+	}
+
 	private protected unsafe alr* Target => target;
 }

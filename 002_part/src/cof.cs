@@ -60,6 +60,29 @@ public partial class ResourceTree : TreeBase
         return new ResourceTree.FileItem(parent, name, itemId, fileId);
     }
 
+    /// <summary>
+    /// The file item standing for a folder, found by the folder's id; null without a folder or item.
+    /// </summary>
+    private ResourceTree.FileItem FindItem(ResourceTree.Folder folder)
+    {
+        ResourceTree.FileItem item = null;
+        if (folder != null)
+        {
+            files.TryGetValue(folder.FolderId, out item);
+        }
+        return item;
+    }
+
+    private ResourceTree.FileItem ResolveRootItem(ItemBase context)
+    {
+        return FindItem(rootFolder);
+    }
+
+    private ResourceTree.FileItem ResolveCurrentItem(ItemBase context)
+    {
+        return FindItem(currentFolder);
+    }
+
     public ResourceTree.FileItem GetRootItem()
     {
         // A null argument is passed as ItemBase so the call resolves to that overload.
@@ -261,6 +284,11 @@ public partial class ExtendedResourceTree : ResourceTree
         /// set elsewhere in this partial class.
         /// </summary>
         private AccessLevel accessLevel;
+
+        internal ExtendedFileItem(ResourceTree.Folder parent, string name, int id, Guid fileId)
+            : base(parent, name, id, fileId)
+        {
+        }
 
         public AccessLevel AccessLevel
         {

@@ -3,12 +3,12 @@
 /// </summary>
 public struct ElementOffset
 {
-    public UiElement Element;
+    public System.Windows.UIElement Element;
 
     public double X;
     public double Y;
 
-    public ElementOffset(UiElement element, double x, double y)
+    public ElementOffset(System.Windows.UIElement element, double x, double y)
     {
         Element = element;
         X = x;

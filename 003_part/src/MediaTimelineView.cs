@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Elvenor.CLR.WPF;
 
 public partial class MediaTimelineView : IDisposable
 {
@@ -119,7 +118,7 @@ public partial class MediaTimelineView : IDisposable
         }
         Initialize();
         // Host errors go through ReportResult like completed operations.
-        host.ErrorOccurred += new DeletedHandler(OnHostError);
+        host.OnError += new DeletedHandler(OnHostError);
         paneHost = host;
         engine = host;
         // The view starts in normal mode; AlternateModeEnabled switches between the two modes.
@@ -635,7 +634,7 @@ public partial class MediaTimelineView : IDisposable
         try
         {
             // ReportResult gets null on success and the exception on failure.
-            OperationRunner.ThrowIfFailed(e.GetResult());
+            ComInteropException.ThrowIfFailed(e.GetResult());
             ReportResult(null);
         }
         catch (Exception ex)
@@ -650,7 +649,7 @@ public partial class MediaTimelineView : IDisposable
         {
             try
             {
-                OperationRunner.ThrowIfFailed(e.GetResult());
+                ComInteropException.ThrowIfFailed(e.GetResult());
             }
             catch (Exception ex)
             {
@@ -666,7 +665,7 @@ public partial class MediaTimelineView : IDisposable
         {
             try
             {
-                OperationRunner.ThrowIfFailed(e.GetResult());
+                ComInteropException.ThrowIfFailed(e.GetResult());
             }
             catch (Exception ex)
             {
@@ -690,7 +689,7 @@ public partial class MediaTimelineView : IDisposable
         {
             try
             {
-                OperationRunner.ThrowIfFailed(e.GetResult());
+                ComInteropException.ThrowIfFailed(e.GetResult());
             }
             catch (Exception ex)
             {
@@ -706,7 +705,7 @@ public partial class MediaTimelineView : IDisposable
         {
             try
             {
-                OperationRunner.ThrowIfFailed(e.GetResult());
+                ComInteropException.ThrowIfFailed(e.GetResult());
             }
             catch (Exception ex)
             {
@@ -722,7 +721,7 @@ public partial class MediaTimelineView : IDisposable
         {
             try
             {
-                OperationRunner.ThrowIfFailed(e.GetResult());
+                ComInteropException.ThrowIfFailed(e.GetResult());
             }
             catch (Exception ex)
             {

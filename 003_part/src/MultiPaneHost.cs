@@ -330,11 +330,11 @@ public partial class MultiPaneHost : MultiPaneBase
             if (base.IsInitialized())
             {
                 FormsHost!.Detach();
-                FormsHost!.ParentGrid = value;
+                FormsHost!.HostGrid = value;
                 FormsHost!.Attach();
             }
             else
-                FormsHost!.ParentGrid = value;
+                FormsHost!.HostGrid = value;
         }
     }
 
@@ -345,11 +345,11 @@ public partial class MultiPaneHost : MultiPaneBase
             if (base.IsInitialized())
             {
                 VScrollBarFormsHost!.Detach();
-                VScrollBarFormsHost!.ParentGrid = value;
+                VScrollBarFormsHost!.HostGrid = value;
                 VScrollBarFormsHost!.Attach();
             }
             else
-                VScrollBarFormsHost!.ParentGrid = value;
+                VScrollBarFormsHost!.HostGrid = value;
         }
     }
 
@@ -360,11 +360,11 @@ public partial class MultiPaneHost : MultiPaneBase
             if (base.IsInitialized())
             {
                 HScrollBarFormsHost!.Detach();
-                HScrollBarFormsHost!.ParentGrid = value;
+                HScrollBarFormsHost!.HostGrid = value;
                 HScrollBarFormsHost!.Attach();
             }
             else
-                HScrollBarFormsHost!.ParentGrid = value;
+                HScrollBarFormsHost!.HostGrid = value;
         }
     }
 

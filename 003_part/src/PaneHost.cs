@@ -195,11 +195,11 @@ public partial class PaneHost : PlaybackEngine
             if (base.IsInitialized())
             {
                 FormsHost!.Detach();
-                FormsHost!.ParentGrid = value;
+                FormsHost!.HostGrid = value;
                 FormsHost!.Attach();
             }
             else
-                FormsHost!.ParentGrid = value;
+                FormsHost!.HostGrid = value;
         }
     }
 

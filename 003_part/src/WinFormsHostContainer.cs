@@ -143,6 +143,19 @@ internal class WinFormsHostContainer
 		}
 	}
 
+	public bool Visible
+	{
+		get
+		{
+			return hostedControl.Visible;
+		}
+
+		set
+		{
+			hostedControl.Visible = value;
+		}
+	}
+
 	public bool SuppressEraseBackground
 	{
 		get

@@ -1,0 +1,11 @@
+/// <summary>
+/// Keys of the engine's hidden text table that Module1.a(CharCode) reads.
+/// </summary>
+public enum CharCode
+{
+	FileFilterFormat,
+	AllFilesFilter,
+	DataFolderName,
+	LogFolderName,
+	CacheFolderName
+}

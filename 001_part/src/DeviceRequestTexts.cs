@@ -1,0 +1,6 @@
+/// <summary>
+/// Names the text table of DeviceRequest; its texts are not in the source (Module1.b reads them).
+/// </summary>
+public class DeviceRequestTexts
+{
+}

@@ -1,0 +1,50 @@
+/// <summary>
+/// One media format the engine opens: whether it carries video (f) and audio (e), and its file
+/// patterns for the video (g), audio (h) and all-media (j) lists, each "*.ext;*.ext".
+/// </summary>
+public class DiscTitleInfo
+{
+	private readonly bool video;
+
+	private readonly bool audio;
+
+	private readonly string videoPatterns;
+
+	private readonly string audioPatterns;
+
+	private readonly string patterns;
+
+	public DiscTitleInfo(bool video, bool audio, string videoPatterns, string audioPatterns, string patterns)
+	{
+		this.video = video;
+		this.audio = audio;
+		this.videoPatterns = videoPatterns;
+		this.audioPatterns = audioPatterns;
+		this.patterns = patterns;
+	}
+
+	public bool e()
+	{
+		return audio;
+	}
+
+	public bool f()
+	{
+		return video;
+	}
+
+	public string g()
+	{
+		return videoPatterns;
+	}
+
+	public string h()
+	{
+		return audioPatterns;
+	}
+
+	public string j()
+	{
+		return patterns;
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A rational scale such as a frame rate: a over b (for example 30000/1001).
+/// </summary>
+public struct ScaleRatio
+{
+	public int a;
+
+	public int b;
+}

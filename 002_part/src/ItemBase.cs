@@ -1,0 +1,12 @@
+/// <summary>
+/// Release intermediate for an item's aoq pointer: a new native item from the engine, freed there.
+/// </summary>
+public class ItemBase : NativeObjectBase
+{
+    public unsafe ItemBase()
+        : base(Module1.CreateItem())
+    {
+    }
+
+    private protected override unsafe bool ValidateObject(aoq* value) => Module1.Delete(value);
+}

@@ -1,0 +1,95 @@
+// Stand-in for the native engine entry points behind 001's ownership classes: operator new/delete
+// for the native objects they own, the drive open and GUID-store calls, the page text blocks and
+// section copies PageReader reads, the product-code names, and the native struct copies.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+internal unsafe partial class Module1
+{
+	// Memory handed out by b and not yet freed by j.
+	private static readonly HashSet<IntPtr> liveBlocks = new HashSet<IntPtr>();
+
+	private static readonly Dictionary<int, IntPtr> productNames = new Dictionary<int, IntPtr>();
+
+	// operator new: zeroed memory from Marshal.AllocHGlobal.
+	internal static void* b(uint size)
+	{
+		byte* block = (byte*)Marshal.AllocHGlobal((int)size);
+		for (uint i = 0; i < size; i++)
+			block[i] = 0;
+		lock (liveBlocks)
+			liveBlocks.Add((IntPtr)block);
+		return block;
+	}
+
+	// operator delete: freeing memory that is not live (a double release) throws, so it is visible.
+	internal static void j(void* block)
+	{
+		if (block == null)
+			return;
+		lock (liveBlocks)
+			if (!liveBlocks.Remove((IntPtr)block))
+				throw new InvalidOperationException();
+		Marshal.FreeHGlobal((IntPtr)block);
+	}
+
+	internal static bool IsLive(void* block)
+	{
+		lock (liveBlocks)
+			return liveBlocks.Contains((IntPtr)block);
+	}
+
+	// i1's constructor: the zeroed storage is its initial state.
+	internal static i1* a(i1* value) => value;
+
+	// The engine's open call: succeeds for an existing file or folder, else fails with
+	// HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND).
+	internal static int a(DriveHandle* drive, char* path, bool flag)
+	{
+		string text = new string(path);
+		return File.Exists(text) || Directory.Exists(text) ? 0 : unchecked((int)0x80070002);
+	}
+
+	internal static int a(DriveHandle* drive, OpenTarget* target, bool flag) => 0;
+
+	internal static int a(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
+
+	internal static int d(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
+
+	// A text block holds its UTF-16 characters inline, null-terminated (28 bytes: up to 13 characters).
+	internal static char* c(NativeBlock* block) => (char*)block;
+
+	internal static void d(NativeBlock* target, NativeBlock* source) => *target = *source;
+
+	internal static void a(NativeBlock* block) => *(char*)block = '\0';
+
+	// Copies the page's section data into a new native section object.
+	internal static HandleValue* a(SectionData* section)
+	{
+		int* copy = (int*)b(4u);
+		*copy = *(int*)section;
+		return (HandleValue*)copy;
+	}
+
+	// Hidden text: the product code's own name.
+	internal static char* a(ayv code)
+	{
+		lock (productNames)
+		{
+			if (!productNames.TryGetValue((int)code, out IntPtr name))
+				productNames[(int)code] = name = Marshal.StringToHGlobalUni(((ProductCode)(int)code).ToString());
+			return (char*)name;
+		}
+	}
+
+	internal static void a(NativeRef* target, NativeRef* source) => *target = *source;
+
+	internal static void a(NativeRecord* target, NativeRecord* source) => *target = *source;
+
+	// The record's in-place release (002's half of NativeRecord): clears it, frees nothing.
+	internal static void a(NativeRecord* record) => *record = default;
+
+	internal static void a(NativePair* target, NativePair* source) => *target = *source;
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Runtime.InteropServices;
+using Xunit;
+
+public unsafe class ComponentTests
+{
+    private class VetoFirstRelease : ManagedComponent
+    {
+        internal int Calls;
+
+        internal VetoFirstRelease(a69* native) : base(native) { }
+
+        private protected override bool ReleaseNative(a69* native) => ++Calls > 1 && base.ReleaseNative(native);
+    }
+
+    [Fact]
+    public void ListViewsAddResetAndRemove()
+    {
+        using (var collection = new ItemCollection((NativeTarget*)Marshal.AllocHGlobal(8)))
+        {
+            var item = new NativeDeviceBinding(new ItemBase());
+            collection.Items.Add(item);
+            collection.Items.Add(item);
+            NativeDeviceBinding first = collection.Items[0];
+            Assert.NotSame(item, first);
+            Assert.NotSame(first, collection.Items[1]);
+            collection.Items.Reset();
+            Assert.Equal(0, collection.Items.Count);
+            Assert.Throws<ObjectDisposedException>(() => { aoq* native = first.NativeObject; });
+            Assert.True(item.NativeObject != null);
+        }
+        using (var source = new LongValueSource((em*)Marshal.AllocHGlobal(8)))
+        {
+            source.PrimaryValues.Add(5);
+            source.PrimaryValues.Add(7);
+            source.PrimaryValues.RemoveAt(0);
+            Assert.Equal(1, source.PrimaryValues.Count);
+            Assert.Equal(7L, source.PrimaryValues[0]);
+        }
+    }
+
+    [Fact]
+    public void RaisedEventsAndCallbacksReachHandlers()
+    {
+        using (var component = new ManagedComponent((a69*)Marshal.AllocHGlobal(8)))
+        {
+            long seen = 0;
+            component.TimestampChanged += (s, e) => seen = e.Timestamp;
+            component.RaiseTimestampChanged(new TimestampEventArgs(42));
+            Assert.Equal(42, seen);
+            component.Predicate = (s, slot) => slot.Index == 3;
+            Assert.True(component.ValidateInput(new SlotInfo { Index = 3 }));
+        }
+        using (var handle = new AnalyzeCallbackHandle())
+        {
+            handle.Validator = (s, name, value, final) => value > 1;
+            handle.Tag = "tag";
+            Assert.True(handle.Validator(null, "x", 2, true));
+            Assert.Equal("tag", handle.Tag);
+        }
+    }
+
+    [Fact]
+    public void ComponentReleasesOnceAndRetriesAVetoedRelease()
+    {
+        var component = new VetoFirstRelease((a69*)Marshal.AllocHGlobal(8));
+        component.Dispose();
+        Assert.True(component.Native != null);
+        component.Dispose();
+        component.Dispose();
+        Assert.Equal(2, component.Calls);
+        Assert.Throws<ObjectDisposedException>(() => { a69* native = component.Native; });
+    }
+}
