@@ -1,3 +1,5 @@
+using System.Runtime.InteropServices;
+
 /// <summary>
 /// Release step between UnmanagedResource and ObservableResource: creates the aj6 through the
 /// engine and frees it there.
@@ -11,6 +13,8 @@ public abstract unsafe class afu : UnmanagedResource
 
     private protected override bool ReleaseHandle(aj6* nativePointer)
     {
+        // The sink's handle slot 44 bytes in keeps the event registry alive until it is freed.
+        Module1.ReleaseHandle((HandleRef*)((nint)nativePointer + 44));
         Module1.j(nativePointer);
         return true;
     }

@@ -62,6 +62,15 @@ public class CoreTests
     }
 
     [Fact]
+    public void StartAllLoadsTheStringTableAndStopAllReleasesIt()
+    {
+        Bootstrapper.StartAll();
+        Assert.Equal("<<null string>>", StringResources.GetString(StringResources.ResourceKey.Busy));
+        Bootstrapper.StopAll();
+        Assert.Throws<NullReferenceException>(() => StringResources.GetString(StringResources.ResourceKey.Busy));
+    }
+
+    [Fact]
     public void TablesFallBackToNeutralAndKeepTheFirstRegistration()
     {
         var table = new ResourceTable("StringResources", Words, German);
