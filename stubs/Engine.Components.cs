@@ -3,21 +3,20 @@
 // object, and the native analyze-callback block.
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1
 {
 	// The engine-held lists of each live native object, by the object's address.
 	private static readonly Dictionary<IntPtr, List<object>[]> engineLists = new Dictionary<IntPtr, List<object>[]>();
 
-	// Deletes a native object (memory from Marshal.AllocHGlobal) and its lists; reports that it did.
+	// Deletes a native object (memory from b) and its lists; reports that it did.
 	internal static bool Delete(void* native)
 	{
 		lock (engineLists)
 		{
 			engineLists.Remove((IntPtr)native);
 		}
-		Marshal.FreeHGlobal((IntPtr)native);
+		j(native);
 		return true;
 	}
 
@@ -57,5 +56,5 @@ internal unsafe partial class Module1
 
 	internal static void Seek(void* owner, long position, bool first, bool second) { }
 
-	internal static AnalyzeCallbackData* CreateAnalyzeCallback() => (AnalyzeCallbackData*)Marshal.AllocHGlobal(sizeof(AnalyzeCallbackData));
+	internal static AnalyzeCallbackData* CreateAnalyzeCallback() => (AnalyzeCallbackData*)b((uint)sizeof(AnalyzeCallbackData));
 }

@@ -11,8 +11,6 @@ internal unsafe partial class Module1
 	// Memory handed out by b and not yet freed by j.
 	private static readonly HashSet<IntPtr> liveBlocks = new HashSet<IntPtr>();
 
-	private static readonly Dictionary<int, IntPtr> productNames = new Dictionary<int, IntPtr>();
-
 	// operator new: zeroed memory from Marshal.AllocHGlobal.
 	internal static void* b(uint size)
 	{
@@ -74,15 +72,7 @@ internal unsafe partial class Module1
 	}
 
 	// Hidden text: the product code's own name.
-	internal static char* a(ayv code)
-	{
-		lock (productNames)
-		{
-			if (!productNames.TryGetValue((int)code, out IntPtr name))
-				productNames[(int)code] = name = Marshal.StringToHGlobalUni(((ProductCode)(int)code).ToString());
-			return (char*)name;
-		}
-	}
+	internal static char* a(ayv code) => Text(((ProductCode)(int)code).ToString());
 
 	internal static void a(NativeRef* target, NativeRef* source) => *target = *source;
 

@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 
     internal static void g() { }
 
-    private static T* NewEngineObject<T>() where T : unmanaged => (T*)Marshal.AllocHGlobal(Math.Max(sizeof(T), IntPtr.Size));
+    private static T* NewEngineObject<T>() where T : unmanaged => (T*)b((uint)Math.Max(sizeof(T), IntPtr.Size));
 
     internal static NativeRecordHandle* CreateTree() => NewEngineObject<NativeRecordHandle>();
 

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using Xunit;
 
 public unsafe class ComponentTests
@@ -16,7 +15,7 @@ public unsafe class ComponentTests
     [Fact]
     public void ListViewsAddResetAndRemove()
     {
-        using (var collection = new ItemCollection((NativeTarget*)Marshal.AllocHGlobal(8)))
+        using (var collection = new ItemCollection((NativeTarget*)Module1.b(8)))
         {
             var item = new NativeDeviceBinding(new ItemBase());
             collection.Items.Add(item);
@@ -29,7 +28,7 @@ public unsafe class ComponentTests
             Assert.Throws<ObjectDisposedException>(() => { aoq* native = first.NativeObject; });
             Assert.True(item.NativeObject != null);
         }
-        using (var source = new LongValueSource((em*)Marshal.AllocHGlobal(8)))
+        using (var source = new LongValueSource((em*)Module1.b(8)))
         {
             source.PrimaryValues.Add(5);
             source.PrimaryValues.Add(7);
@@ -42,7 +41,7 @@ public unsafe class ComponentTests
     [Fact]
     public void RaisedEventsAndCallbacksReachHandlers()
     {
-        using (var component = new ManagedComponent((a69*)Marshal.AllocHGlobal(8)))
+        using (var component = new ManagedComponent((a69*)Module1.b(8)))
         {
             long seen = 0;
             component.TimestampChanged += (s, e) => seen = e.Timestamp;
@@ -63,7 +62,7 @@ public unsafe class ComponentTests
     [Fact]
     public void ComponentReleasesOnceAndRetriesAVetoedRelease()
     {
-        var component = new VetoFirstRelease((a69*)Marshal.AllocHGlobal(8));
+        var component = new VetoFirstRelease((a69*)Module1.b(8));
         component.Dispose();
         Assert.True(component.Native != null);
         component.Dispose();
