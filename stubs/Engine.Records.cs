@@ -1,6 +1,7 @@
 // Stand-in for the native engine entry points behind 002's records, trees, configs, notifiers and
-// failure codes: creating the native objects (freed by Module1.Delete), the engine's error objects,
-// the option globals NativeOptions reads and writes, and Bootstrapper's last start step.
+// failure codes: creating the native objects (freed by Module1.Delete), the engine's error objects
+// (reported with a failure when a test names their identifier), the option globals NativeOptions
+// reads and writes, and Bootstrapper's last start step.
 using System;
 using System.Runtime.InteropServices;
 
@@ -38,15 +39,38 @@ internal unsafe partial class Module1
     // A notifier block of 48 bytes; its owner stores the GCHandle of its Notifier at +44.
     internal static dq* CreateNotifier() => NewEngineObject<dq>();
 
-    // The engine's error object for a failed call: the stand-in keeps none, so callers take their
-    // no-error-object path; the accessors answer for an object that never exists here.
-    internal static atn* GetErrorObject(int hresult) => null;
+    // The identifier of the error object the engine reports with this thread's next failure: a
+    // test sets it; without one a failure has no error object.
+    [ThreadStatic]
+    internal static Guid NextErrorId;
+
+    // The error object last reported on this thread: the engine owns it and frees it at the next.
+    [ThreadStatic]
+    private static ErrorRecord* lastError;
+
+    private struct ErrorRecord
+    {
+        public int Code;
+        public Guid Id;
+    }
+
+    internal static atn* GetErrorObject(int hresult)
+    {
+        if (NextErrorId == Guid.Empty)
+            return null;
+        j(lastError);
+        lastError = NewEngineObject<ErrorRecord>();
+        lastError->Code = hresult;
+        lastError->Id = NextErrorId;
+        NextErrorId = Guid.Empty;
+        return (atn*)lastError;
+    }
 
     internal static char* GetErrorText(atn* error) => xa(GetErrorCode(error));
 
-    internal static int GetErrorCode(atn* error) => unchecked((int)0x80004005);
+    internal static int GetErrorCode(atn* error) => ((ErrorRecord*)error)->Code;
 
     internal static int GetErrorResult(atn* error) => GetErrorCode(error);
 
-    internal static Guid GetErrorId(atn* error) => Guid.Empty;
+    internal static Guid GetErrorId(atn* error) => ((ErrorRecord*)error)->Id;
 }

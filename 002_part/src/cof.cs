@@ -18,6 +18,57 @@ public partial class ResourceTree : TreeBase
     private ResourceTree.Folder currentFolder;
     private Guid id;
 
+    public ResourceTree()
+    {
+        folders = new Dictionary<string, ResourceTree.Folder>();
+        files = new Dictionary<Guid, ResourceTree.FileItem>();
+    }
+
+    /// <summary>
+    /// ルートからの ID パスにフォルダを追加する。ID が一つのパスはルートフォルダになる
+    /// </summary>
+    internal void AddFolder(Guid[] path, string name, int itemId)
+    {
+        ResourceTree.Folder parent = null;
+
+        if (path.Length > 1)
+        {
+            parent = folders[JoinIds(path, path.Length - 1)];
+        }
+
+        ResourceTree.Folder folder = new ResourceTree.Folder(this, parent, name, itemId, path[path.Length - 1]);
+        folders.Add(JoinIds(path), folder);
+
+        if (parent == null)
+        {
+            rootFolder = folder;
+        }
+        else
+        {
+            parent.Children.Add(folder);
+        }
+    }
+
+    /// <summary>
+    /// ID パスのフォルダにファイルを追加する
+    /// </summary>
+    internal void AddFile(Guid[] path, string name, int itemId, Guid fileId)
+    {
+        ResourceTree.Folder folder = folders[JoinIds(path)];
+        ResourceTree.FileItem item = CreateItem(folder, name, itemId, fileId);
+        folder.Children.Add(item);
+        files.Add(fileId, item);
+    }
+
+    /// <summary>
+    /// ID パスのフォルダを開き、カレントフォルダにする
+    /// </summary>
+    internal void OpenFolder(Guid[] path)
+    {
+        currentFolder = folders[JoinIds(path)];
+        currentFolder.openCount++;
+    }
+
     /// <summary>
     /// Joins every ID in the array; a null array throws before JoinIds(ids, count) runs.
     /// </summary>

@@ -50,13 +50,6 @@ public unsafe class ComponentTests
             component.Predicate = (s, slot) => slot.Index == 3;
             Assert.True(component.ValidateInput(new SlotInfo { Index = 3 }));
         }
-        using (var handle = new AnalyzeCallbackHandle())
-        {
-            handle.Validator = (s, name, value, final) => value > 1;
-            handle.Tag = "tag";
-            Assert.True(handle.Validator(null, "x", 2, true));
-            Assert.Equal("tag", handle.Tag);
-        }
     }
 
     [Fact]

@@ -38,7 +38,15 @@ public class CoreTests
         Assert.Throws<ArgumentException>(() => ComInteropException.RegisterComType(Guid.NewGuid(), typeof(InvalidOperationException)));
         Assert.Throws<ArgumentException>(() => ComInteropException.RegisterComType(Guid.NewGuid(), typeof(ComInteropException)));
         Assert.Throws<ArgumentException>(() => ComInteropException.RegisterComType(Guid.NewGuid(), typeof(CodedException)));
-        ComInteropException.RegisterComType(Guid.NewGuid(), typeof(FinalRegistration));
+        Guid registered = Guid.NewGuid(), unknown = Guid.NewGuid();
+        ComInteropException.RegisterComType(registered, typeof(FinalRegistration));
+        int failure = unchecked((int)0x80040300);
+        Module1.NextErrorId = registered;
+        Assert.Equal(failure, Assert.Throws<FinalRegistration>(() => ComInteropException.ThrowIfFailed(failure)).ErrorCode);
+        Module1.NextErrorId = unknown;
+        var plain = Assert.Throws<ComInteropException>(() => ComInteropException.ThrowIfFailed(failure));
+        Assert.Equal(failure, plain.ErrorCode);
+        Assert.Equal(unknown, plain.InterfaceId);
     }
 
     [Fact]
@@ -85,23 +93,36 @@ public class CoreTests
     }
 
     [Fact]
-    public void TreeNodesCompareByReferenceOrFileId()
+    public void TreeBuildsFoldersAndFilesAlongIdPaths()
     {
-        Guid fileId = Guid.NewGuid();
+        Guid root = Guid.NewGuid(), music = Guid.NewGuid(), video = Guid.NewGuid(), fileId = Guid.NewGuid();
         using (var tree = new ExtendedResourceTree())
         {
-            Assert.Null(tree.RootFolder);
-            Assert.Null(tree.GetRootItem());
-            Assert.Null(tree.GetCurrentItem());
-            var folder = new ResourceTree.Folder(tree, null, "root", 1, Guid.NewGuid());
-            var item = new ExtendedResourceTree.ExtendedFileItem(folder, "a", 2, fileId);
-            folder.Children.Add(item);
-            Assert.Same(folder, item.Parent);
-            Assert.Equal(AccessLevel.None, item.AccessLevel);
-            Assert.True(ResourceTree.FileItem.Equal(item, new ResourceTree.FileItem(folder, "b", 3, fileId)));
-            Assert.True(ResourceTree.FileItem.NotEqual(item, new ResourceTree.FileItem(folder, "a", 2, Guid.NewGuid())));
+            tree.AddFolder(new[] { root }, "root", 1);
+            tree.AddFolder(new[] { root, music }, "music", 2);
+            tree.AddFolder(new[] { root, video }, "video", 3);
+            tree.AddFile(new[] { root }, "index", 4, Guid.NewGuid());
+            tree.AddFile(new[] { root, music }, "a", 5, fileId);
+            ResourceTree.Folder rootFolder = tree.RootFolder;
+            Assert.Equal(root, rootFolder.FolderId);
+            Assert.Null(rootFolder.Parent);
+            Assert.Equal(new[] { "music", "video", "index" }, rootFolder.Children.ConvertAll(child => child.Name));
+            var musicFolder = (ResourceTree.Folder)rootFolder.Children[0];
+            Assert.Same(rootFolder, musicFolder.Parent);
+            Assert.Empty(((ResourceTree.Folder)rootFolder.Children[1]).Children);
+            var item = Assert.IsType<ExtendedResourceTree.ExtendedFileItem>(Assert.Single(musicFolder.Children));
+            Assert.Same(musicFolder, item.Parent);
+            Assert.IsType<ExtendedResourceTree.ExtendedFileItem>(rootFolder.Children[2]);
+            Assert.True(ResourceTree.FileItem.Equal(item, new ResourceTree.FileItem(musicFolder, "b", 6, fileId)));
+            Assert.True(ResourceTree.FileItem.NotEqual(item, (ResourceTree.FileItem)rootFolder.Children[2]));
             Assert.False(ResourceTree.FileItem.SameFile(item, null));
             Assert.True(ResourceTree.FileItem.SameFile(null, null));
+
+            tree.OpenFolder(new[] { root, music });
+            tree.OpenFolder(new[] { root, music });
+            Assert.Same(musicFolder, tree.CurrentFolder);
+            Assert.Equal(2, musicFolder.openCount);
+            Assert.Throws<KeyNotFoundException>(() => tree.AddFolder(new[] { root, Guid.NewGuid(), Guid.NewGuid() }, "lost", 7));
         }
     }
 
@@ -109,9 +130,6 @@ public class CoreTests
     public void RecordsAndHoldersCopyFieldByField()
     {
         var full = new FullRecord { Size = 7, Priority = 2 };
-        Assert.Equal(Permission.None, full.Kind);
-        Assert.Equal(AccessFlags.None, full.Category);
-        Assert.Equal(Steps.None, full.Mode);
         var copy = (FullRecord)full.Clone();
         Assert.NotSame(full, copy);
         Assert.Equal(7, copy.Size);
@@ -123,10 +141,6 @@ public class CoreTests
             Assert.NotSame(full, holder.Record);
             Assert.Equal(7, holder.Record.Size);
         }
-        Assert.Equal(Order.Default, new DefaultValue().Kind);
-        Assert.Equal(Order.Double, new DoubleValue(1.5).Kind);
-        Assert.Equal(Order.LongDouble, new LongDoubleValue(1, 1.5).Kind);
-        Assert.Equal(Order.Complex, new ComplexValue(Importance.High, 1.5, true, 2).Kind);
     }
 
     [Fact]

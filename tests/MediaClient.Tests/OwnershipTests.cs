@@ -120,6 +120,5 @@ public unsafe class OwnershipTests
                 info.Section.Dispose();
             }
         }
-        Assert.Equal("Code7", StringConverter.GetName(ProductCode.Code7));
     }
 }

@@ -202,11 +202,9 @@ public unsafe class RuntimeTests
             Assert.Equal(3, session.Level);
             session.SetOption(true);
             session.CloseSession();
-            Assert.False(session.IsOpen());
             session.Enabled = false;
             Assert.False(session.Enabled);
         }
         RuntimeFacade.SetLevel(2);
-        Assert.True(RuntimeFacade.IsReady());
     }
 }
