@@ -152,6 +152,9 @@ internal unsafe partial class Module1
 
 	internal static void* OpenNative(char* name, uint access, uint share, NativeAttributes* attributes, uint creation, uint flags, void* template) => (void*)Marshal.AllocHGlobal(IntPtr.Size);
 
+	// Closes what OpenNative opened; the stand-in's handle is the block OpenNative allocated.
+	internal static void CloseNative(uint handle) => Marshal.FreeHGlobal((IntPtr)(long)handle);
+
 	internal static void FreeNativeMemory(uint address) => Marshal.FreeHGlobal((IntPtr)(long)address);
 
 	internal static void FreeSysString(uint address) => Marshal.FreeBSTR((IntPtr)(long)address);

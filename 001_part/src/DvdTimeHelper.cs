@@ -204,10 +204,10 @@ public class DvdTimeHelper
 	}
 
 	/// <summary>
-	/// width and height are passed by value despite [Out], and the Math.Min result is discarded.
-	/// Callers get nothing back from this method.
+	/// width and height get the target, stretched by the aspect and scaled by the Math.Min factor,
+	/// so it fits the source.
 	/// </summary>
-	public static void ComputeScaleFactor(int sourceWidth, int sourceHeight, int targetWidth, int targetHeight, double aspect, [Out] int width, [Out] int height)
+	public static void ComputeScaleFactor(int sourceWidth, int sourceHeight, int targetWidth, int targetHeight, double aspect, out int width, out int height)
 	{
 		double horizontalScale = 1.0;
 		double verticalScale = 1.0;
@@ -221,7 +221,9 @@ public class DvdTimeHelper
 		{
 			horizontalScale = aspect;
 		}
-		Math.Min((double)sourceWidth / ((double)targetWidth * horizontalScale), (double)sourceHeight / ((double)targetHeight * verticalScale));
+		double scale = Math.Min((double)sourceWidth / ((double)targetWidth * horizontalScale), (double)sourceHeight / ((double)targetHeight * verticalScale));
+		width = (int)Math.Round(targetWidth * horizontalScale * scale);
+		height = (int)Math.Round(targetHeight * verticalScale * scale);
 	}
 
 	/// <summary>

@@ -508,7 +508,7 @@ internal unsafe partial class Module1
 		int num = *(int *)(nint)h;
 		if (num != 0)
 		{
-			FreeNativeMemory((uint)num);
+			CloseNative((uint)num);
 			*(int *)(nint)h = 0;
 		}
 	}

@@ -124,11 +124,8 @@ public class ItemCollection : ObservableBase
 
     private void OnFinalize()
     {
-        bool flag = this != null;
-        if (flag)
-        {
-            ((IDisposable)this).Dispose();
-        }
+        // The finalizer thread leaves the managed members to their own finalizers; the base
+        // releases the native object in the finally block.
     }
 
     /// <summary>
@@ -217,15 +214,22 @@ public class ItemCollection : ObservableBase
     }
 
     /// <summary>
-    /// Bindings are not cleared here; disposal delegates to the base, and the finalizer path adds
-    /// OnFinalize first.
+    /// Disposing disposes and clears the bindings, then delegates to the base; the finalizer path
+    /// adds OnFinalize first.
     /// </summary>
     protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         bool flag = disposing;
         if (flag)
         {
-            base.DisposeCore(true);
+            try
+            {
+                this.ClearBindings();
+            }
+            finally
+            {
+                base.DisposeCore(true);
+            }
         }
         else
         {

@@ -27,11 +27,8 @@ public class SyncedSession : ManagedDisposable
 
     private void OnFinalize()
     {
-        bool flag = this != null;
-        if (flag)
-        {
-            ((IDisposable)this).Dispose();
-        }
+        // The finalizer thread leaves the managed members to their own finalizers; the base
+        // releases the native object in the finally block.
     }
 
     public LongValueSource Source
@@ -73,8 +70,8 @@ public class SyncedSession : ManagedDisposable
         {
             try
             {
-                // Finalizer path runs Dispose, then the base finalizer cleanup in the finally
-                // block.
+                // Finalizer path: OnFinalize leaves the source alone, then the base finalizer
+                // cleanup runs in the finally block.
                 this.OnFinalize();
             }
             finally

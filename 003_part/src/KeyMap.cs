@@ -293,7 +293,8 @@ public static class KeyMap
 
 	public static System.Windows.Forms.KeyEventArgs ToFormsEventArgs(System.Windows.Input.KeyEventArgs e)
 	{
-		System.Windows.Input.Key key = e.Key;
+		// With Alt held (or for F10) WPF reports Key.System and the real key in SystemKey.
+		System.Windows.Input.Key key = e.Key == System.Windows.Input.Key.System ? e.SystemKey : e.Key;
 		System.Windows.Forms.Keys keys;
 		if (wpfToForms.ContainsKey(key))
 		{

@@ -476,6 +476,7 @@ public partial class MediaTimelineView : IDisposable
             pane.CancelPreview();
         }
         isDragging = true;
+        dragPosition = (long)timelineSlider.GetThumbValue();
         pane = multiPane;
         if (pane != null)
         {
@@ -484,7 +485,6 @@ public partial class MediaTimelineView : IDisposable
             // back to 0.
             pane.SetRefreshDelay(500);
             multiPane.EnableUpdates(false);
-            dragPosition = (long)timelineSlider.GetThumbValue();
             multiPane.SetPosition(dragPosition);
         }
     }
@@ -502,8 +502,8 @@ public partial class MediaTimelineView : IDisposable
         Mouse.OverrideCursor = Cursors.Wait;
         try
         {
-            // This seek goes to the last position recorded by a delta or step, not to a fresh read
-            // of the thumb.
+            // This seek goes to the last position recorded at drag start or by a delta or step, not
+            // to a fresh read of the thumb.
             engine.Seek(dragPosition, exact, false);
         }
         finally
@@ -883,7 +883,8 @@ public partial class MediaTimelineView : IDisposable
 
     private void OnFinalize()
     {
-        Dispose();
+        // Nothing here is native: the modes, bindings and controls are managed and UI-thread
+        // objects that the finalizer thread leaves to their own finalizers.
     }
 
     public event StateTracker PositionChanged
@@ -1231,8 +1232,7 @@ public partial class MediaTimelineView : IDisposable
         }
         else
         {
-            // On the finalizer path, teardown goes through the public Dispose and therefore
-            // reaches ReleaseResources as well.
+            // The finalizer path does not tear down: ReleaseResources touches the UI and the engine.
             OnFinalize();
         }
     }

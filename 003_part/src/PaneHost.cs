@@ -226,15 +226,9 @@ public partial class PaneHost : PlaybackEngine
         }
         else
         {
-            try
-            {
-                if (this != null)
-                    Dispose();
-            }
-            finally
-            {
-                base.DisposeCore(false);
-            }
+            // The finalizer thread leaves the Forms host and the WPF window to the UI thread;
+            // only the base's own cleanup runs, once.
+            base.DisposeCore(false);
         }
     }
 }

@@ -15,6 +15,7 @@ public unsafe class ComponentTests
     [Fact]
     public void ListViewsAddResetAndRemove()
     {
+        NativeDeviceBinding kept;
         using (var collection = new ItemCollection((NativeTarget*)Module1.b(8)))
         {
             var item = new NativeDeviceBinding(new ItemBase());
@@ -27,7 +28,11 @@ public unsafe class ComponentTests
             Assert.Equal(0, collection.Items.Count);
             Assert.Throws<ObjectDisposedException>(() => { aoq* native = first.NativeObject; });
             Assert.True(item.NativeObject != null);
+            collection.Items.Add(item);
+            kept = collection.Items[0];
         }
+        // Disposing the collection disposes the bindings it still holds.
+        Assert.Throws<ObjectDisposedException>(() => { aoq* native = kept.NativeObject; });
         using (var source = new LongValueSource((em*)Module1.b(8)))
         {
             source.PrimaryValues.Add(5);

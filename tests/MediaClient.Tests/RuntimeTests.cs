@@ -38,6 +38,8 @@ public unsafe class RuntimeTests
             var ratio = new ScaleRatio { a = 3, b = 2 };
             Assert.Equal(15, DvdTimeHelper.RoundScaledInt(10, ratio));
             Assert.Equal(10.0, DvdTimeHelper.ScaleToDouble(15, ratio));
+            DvdTimeHelper.ComputeScaleFactor(720, 480, 360, 360, 2.0, out int width, out int height);
+            Assert.Equal((720, 360), (width, height));
         });
     }
 
