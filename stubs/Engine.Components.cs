@@ -9,7 +9,7 @@ internal unsafe partial class Module1
 	// The engine-held lists of each live native object, by the object's address.
 	private static readonly Dictionary<IntPtr, List<object>[]> engineLists = new Dictionary<IntPtr, List<object>[]>();
 
-	// Deletes a native object (memory from b) and its lists; reports that it did.
+	// Deletes a native object (memory from Allocate) and its lists; reports that it did.
 	internal static bool Delete(void* native)
 	{
 		lock (engineLists)

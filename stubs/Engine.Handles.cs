@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 internal unsafe partial class Module1
 {
-	// Memory handed out by b and not yet freed by j.
+	// Memory handed out by Allocate and not yet freed by Deallocate.
 	private static readonly HashSet<IntPtr> liveBlocks = new HashSet<IntPtr>();
 
 	// operator new: zeroed memory from Marshal.AllocHGlobal.

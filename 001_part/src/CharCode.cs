@@ -1,5 +1,5 @@
 /// <summary>
-/// Keys of the engine's hidden text table that Module1.a(CharCode) reads.
+/// Keys of the engine's hidden text table that Module1.GetText(CharCode) reads.
 /// </summary>
 public enum CharCode
 {

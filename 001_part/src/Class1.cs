@@ -578,7 +578,7 @@ public class StringConverter : q2
 {
     /// <summary>
     /// Turns a product code into a managed string by casting it to ayv and copying the character
-    /// data that Module1.a returns.
+    /// data that Module1.GetProductCodeText returns.
     /// </summary>
     public static unsafe string GetName(ProductCode code)
     {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Keys of the engine's hidden unit-suffix table that Module1.b(DeviceRequest) reads.
+/// Keys of the engine's hidden unit-suffix table that Module1.GetText(DeviceRequest) reads.
 /// </summary>
 public enum DeviceRequest
 {

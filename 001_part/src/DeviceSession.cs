@@ -186,7 +186,7 @@ public class DeviceSession : ci
 
 	private void DisposeSelf()
 	{
-		((IDisposable)this).Dispose();
+		Dispose();
 	}
 
 	/// <summary>

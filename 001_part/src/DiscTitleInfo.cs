@@ -1,6 +1,6 @@
 /// <summary>
-/// One media format the engine opens: whether it carries video (f) and audio (e), and its file
-/// patterns for the video (g), audio (h) and all-media (j) lists, each "*.ext;*.ext".
+/// One media format the engine opens: whether it carries video (HasVideo) and audio (HasAudio), and its file
+/// patterns for the video (GetVideoPatterns), audio (GetAudioPatterns) and all-media (GetAllPatterns) lists, each "*.ext;*.ext".
 /// </summary>
 public class DiscTitleInfo
 {

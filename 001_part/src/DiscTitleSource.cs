@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 /// <summary>
-/// The media formats the engine knows (a(), from the engine) and their union (a(items)).
+/// The media formats the engine knows (GetFormats(), from the engine) and their union (MergeFormats(items)).
 /// </summary>
 internal static partial class DiscTitleSource
 {

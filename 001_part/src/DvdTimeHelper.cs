@@ -20,8 +20,8 @@ public class DvdTimeHelper
 	private static string[] audioExtensions;
 
 	/// <summary>
-	/// Multiplies by ratio.a, then divides by ratio.b and rounds to the nearest int; e.g. value 10
-	/// with a=3, b=2 gives 15.
+	/// Multiplies by ratio.Numerator, then divides by ratio.Denominator and rounds to the nearest int; e.g. value 10
+	/// with Numerator=3, Denominator=2 gives 15.
 	/// </summary>
 	public static int RoundScaledInt(double value, ScaleRatio ratio)
 	{
@@ -29,7 +29,7 @@ public class DvdTimeHelper
 	}
 
 	/// <summary>
-	/// Inverse of RoundScaledInt: multiplies by ratio.b and divides by ratio.a, without rounding.
+	/// Inverse of RoundScaledInt: multiplies by ratio.Denominator and divides by ratio.Numerator, without rounding.
 	/// </summary>
 	public static double ScaleToDouble(long value, ScaleRatio ratio)
 	{
@@ -53,9 +53,9 @@ public class DvdTimeHelper
 		// decimal.ToInt32 truncates toward zero, so each field takes whole units only and the
 		// remainder carries down.
 		int hours = decimal.ToInt32(total / (decimal)centisecondsPerHour);
-		decimal remainder = total - (decimal)(hours * 360000);
+		decimal remainder = total - (decimal)(hours * centisecondsPerHour);
 		int minutes = decimal.ToInt32(remainder / (decimal)centisecondsPerMinute);
-		decimal rest = remainder - (decimal)(minutes * 6000);
+		decimal rest = remainder - (decimal)(minutes * centisecondsPerMinute);
 		int secs = decimal.ToInt32(rest / (decimal)centisecondsPerSecond);
 		int centiseconds = decimal.ToInt32(rest % (decimal)centisecondsPerSecond);
 		object[] args = new object[6]
@@ -84,9 +84,9 @@ public class DvdTimeHelper
 		// shows as 00:01:00, as FormatTimecode shows 00:01:00.00.
 		decimal total = (int)(seconds + 0.005);
 		int hours = decimal.ToInt32(total / (decimal)secondsPerHour);
-		decimal remainder = total - (decimal)(hours * 3600);
+		decimal remainder = total - (decimal)(hours * secondsPerHour);
 		int minutes = decimal.ToInt32(remainder / (decimal)secondsPerMinute);
-		decimal rest = remainder - (decimal)(minutes * 60);
+		decimal rest = remainder - (decimal)(minutes * secondsPerMinute);
 		int secs = decimal.ToInt32(rest);
 		object[] args = new object[4]
 		{
@@ -122,9 +122,9 @@ public class DvdTimeHelper
 		// Rounds to the nearest centisecond, as FormatTimecode does.
 		decimal total = (decimal)(long)(seconds * 100.0 + 0.5);
 		int hours = decimal.ToInt32(total / (decimal)centisecondsPerHour);
-		decimal remainder = total - (decimal)(hours * 360000);
+		decimal remainder = total - (decimal)(hours * centisecondsPerHour);
 		int minutes = decimal.ToInt32(remainder / (decimal)centisecondsPerMinute);
-		decimal rest = remainder - (decimal)(minutes * 6000);
+		decimal rest = remainder - (decimal)(minutes * centisecondsPerMinute);
 		int secs = decimal.ToInt32(rest / (decimal)centisecondsPerSecond);
 		int centiseconds = decimal.ToInt32(rest % (decimal)centisecondsPerSecond);
 		bool started = false;
@@ -166,9 +166,9 @@ public class DvdTimeHelper
 		// field, so the fraction is dropped at the seconds step.
 		decimal total = (decimal)(seconds + 0.005);
 		int hours = decimal.ToInt32(total / (decimal)secondsPerHour);
-		decimal remainder = total - (decimal)(hours * 3600);
+		decimal remainder = total - (decimal)(hours * secondsPerHour);
 		int minutes = decimal.ToInt32(remainder / (decimal)secondsPerMinute);
-		decimal rest = remainder - (decimal)(minutes * 60);
+		decimal rest = remainder - (decimal)(minutes * secondsPerMinute);
 		int secs = decimal.ToInt32(rest);
 		bool started = false;
 		if (hours > 0)
@@ -232,7 +232,7 @@ public class DvdTimeHelper
 	public static unsafe void LoadDiscFileLists()
 	{
 		DiscTitleInfo[] items = DiscTitleSource.a();
-		DiscTitleInfo info = DiscTitleSource.a((DiscTitleInfo[])items);
+		DiscTitleInfo info = DiscTitleSource.a(items);
 		// The disc formats .vob and .vro are always appended to the muxed and video lists.
 		string muxedList = string.Concat(info.j(), ";*.vob;*.vro");
 		// Removing '*' turns "*.vob" into ".vob" before splitting on ';'.
@@ -254,9 +254,9 @@ public class DvdTimeHelper
 		audioFilter.AppendFormat(format, info.h());
 		for (int i = 0; i < items.Length; i++)
 		{
-			DiscTitleInfo item = (DiscTitleInfo)items[i];
-			// Both flags set puts an entry in the muxed filter, only f() puts it in video, and
-			// only e() puts it in audio. Entries with neither flag are left out.
+			DiscTitleInfo item = items[i];
+			// Both flags set puts an entry in the muxed filter, only HasVideo() puts it in video, and
+			// only HasAudio() puts it in audio. Entries with neither flag are left out.
 			if (item.f() && item.e())
 			{
 				muxedFilter.AppendFormat("|{0}", item.j());

@@ -22,7 +22,7 @@ public partial class FileOpener : GuidStore
         using (ScopeGuard guard = new ScopeGuard(this))
         {
             di();
-            // A null target throws before a is called.
+            // A null target throws before Open is called.
             if (target == null)
             {
                 throw new ArgumentNullException();

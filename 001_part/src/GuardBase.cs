@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Release step between NativeResourceBase2 and GuidStore: frees the DriveHandle through the engine,
-/// joins Dispose4 to the Dispose2 the leaves override, and forwards the store and open calls to the
+/// joins DisposeCore to the Dispose(bool) the leaves override, and forwards the store and open calls to the
 /// engine, turning a failing status into the library's exception.
 /// </summary>
 public abstract unsafe class GuardBase : NativeResourceBase2

@@ -3,4 +3,4 @@ using System.Runtime.InteropServices.ComTypes;
 /// <summary>
 /// Handler for item events; the sender is the owner that raised the event.
 /// </summary>
-public delegate void ItemEventHandler(object sender, ItemEventArgs nCmd);
+public delegate void ItemEventHandler(object sender, ItemEventArgs e);

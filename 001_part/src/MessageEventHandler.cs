@@ -3,4 +3,4 @@ using System.Runtime.InteropServices.ComTypes;
 /// <summary>
 /// Handler for message events; the sender is the owner that raised the event.
 /// </summary>
-public delegate void MessageEventHandler(object sender, MessageEventArgs nCmd);
+public delegate void MessageEventHandler(object sender, MessageEventArgs e);

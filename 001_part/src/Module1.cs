@@ -162,7 +162,7 @@ internal unsafe partial class Module1
 			finally
 			{
 				// The increment sits in an empty-try finally so a thread abort cannot split it
-				// from setting flag, and the catch blocks undo exactly the references taken.
+				// from setting referenceTaken, and the catch blocks undo exactly the references taken.
 				Interlocked.Increment(ref moduleRefCount);
 				flag = true;
 			}
@@ -206,8 +206,7 @@ internal unsafe partial class Module1
 	{
 		// The handle starts with a null target; SetHandleTarget later stores the message string in
 		// it.
-		IntPtr intPtr = (IntPtr)GCHandle.Alloc((object)null);
-		*(int *)(nint)h = (int)intPtr.ToPointer();
+		*(int *)(nint)h = (int)((IntPtr)GCHandle.Alloc(null)).ToPointer();
 		return h;
 	}
 
@@ -254,14 +253,12 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int InitializeNativeBuffer()
 	{
-		bool value = true;
 		int result = 0;
-		if (EnsureLoaded() == value)
+		if (EnsureLoaded())
 		{
 			// 128 bytes hold 32 four-byte entries; the table is stored encoded and starts empty,
 			// with end equal to start.
-			delegate*<void>* value2 = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(128).ToPointer());
-			primaryTable = value2;
+			primaryTable = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(128).ToPointer());
 			primaryTableEnd = primaryTable;
 			primaryTableCapacity = 32u;
 			// Returns 1 only when the native side loaded; the other variant returns 1 either way.
@@ -273,11 +270,9 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int InitializeNativeBufferAlt()
 	{
-		bool value = true;
-		if (EnsureLoaded() == value)
+		if (EnsureLoaded())
 		{
-			delegate*<void>* value2 = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(128).ToPointer());
-			secondaryTable = value2;
+			secondaryTable = (delegate*<void>*)EncodePointer(Marshal.AllocHGlobal(128).ToPointer());
 			secondaryTableEnd = secondaryTable;
 			secondaryTableCapacity = 32u;
 		}
@@ -329,8 +324,7 @@ internal unsafe partial class Module1
 		{
 			throw new ArgumentNullException();
 		}
-		IntPtr intPtr = new IntPtr(h);
-		return new NativeRefHandle(intPtr);
+		return new NativeRefHandle(new IntPtr(h));
 	}
 
 	internal unsafe static ComPointer * ResetHandle(ComPointer *h)
@@ -415,7 +409,7 @@ internal unsafe partial class Module1
 	{
 		BufferHeader *ptr = (BufferHeader *)(*(int *)(nint)h - 16);
 		// Grows when the buffer is shared (ref count at offset 12 above 1) or the capacity at
-		// offset 8 is below i: either term going negative sets the sign bit of the OR.
+		// offset 8 is below length: either term going negative sets the sign bit of the OR.
 		if ((1 - *(int *)((nint)ptr + 12) | *(int *)((nint)ptr + 8) - i) < 0)
 		{
 			GrowBuffer(h, i);
@@ -446,7 +440,7 @@ internal unsafe partial class Module1
 			{
 				int num3 = num2;
 				// Capacity doubles up to 1024 and then grows by 1024 at a time; for example 600
-				// becomes 1200 and 2000 becomes 3024, raised to i if that is still short.
+				// becomes 1200 and 2000 becomes 3024, raised to length if that is still short.
 				if (num3 > 1024)
 				{
 					num3 = num3 + 1024;
@@ -521,8 +515,7 @@ internal unsafe partial class Module1
 	internal unsafe static void InitializeProvider()
 	{
 		IntPtr intPtr = NativeProviderLoader.Load();
-		ProviderTable* ptr = (ProviderTable*)((void *)intPtr);
-		providerTable = ptr;
+		providerTable = (ProviderTable*)((void *)intPtr);
 	}
 
 	internal static void ThrowForHResult(int i)
@@ -781,8 +774,7 @@ internal unsafe partial class Module1
 	{
 		// Reads the 16-byte layout in order: a 32-bit field, two 16-bit fields, then eight single
 		// bytes.
-		Guid result = new Guid(*(uint *)(nint)h, *(ushort *)((nint)h + 4), *(ushort *)((nint)h + 6), *(byte *)((nint)h + 8), *(byte *)((nint)h + 9), *(byte *)((nint)h + 10), *(byte *)((nint)h + 11), *(byte *)((nint)h + 12), *(byte *)((nint)h + 13), *(byte *)((nint)h + 14), *(byte *)((nint)h + 15));
-		return result;
+		return new Guid(*(uint *)(nint)h, *(ushort *)((nint)h + 4), *(ushort *)((nint)h + 6), *(byte *)((nint)h + 8), *(byte *)((nint)h + 9), *(byte *)((nint)h + 10), *(byte *)((nint)h + 11), *(byte *)((nint)h + 12), *(byte *)((nint)h + 13), *(byte *)((nint)h + 14), *(byte *)((nint)h + 15));
 	}
 
 	internal unsafe static DescriptorInfo ReadDescriptor ( NativeDescriptor *h )
@@ -793,8 +785,7 @@ internal unsafe partial class Module1
 			throw new ArgumentNullException();
 		}
 		// The GUID fills the first 16 bytes; the kind, flags and mode follow at 16, 20 and 24.
-		Guid guid = ReadGuidValue((NativeBuffer3 *)h);
-		result.Id = guid;
+		result.Id = ReadGuidValue((NativeBuffer3 *)h);
 		result.Kind = (DescriptorKind)(*(int *)((nint)h + 16));
 		result.Flags = (DescriptorFlags)(*(int *)((nint)h + 20));
 		result.Mode = (DescriptorMode)(*(int *)((nint)h + 24));
@@ -803,8 +794,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static Guid ReadGuid(NativeBuffer3 *h)
 	{
-		Guid result = new Guid(*(uint *)(nint)h, *(ushort *)((nint)h + 4), *(ushort *)((nint)h + 6), *(byte *)((nint)h + 8), *(byte *)((nint)h + 9), *(byte *)((nint)h + 10), *(byte *)((nint)h + 11), *(byte *)((nint)h + 12), *(byte *)((nint)h + 13), *(byte *)((nint)h + 14), *(byte *)((nint)h + 15));
-		return result;
+		return new Guid(*(uint *)(nint)h, *(ushort *)((nint)h + 4), *(ushort *)((nint)h + 6), *(byte *)((nint)h + 8), *(byte *)((nint)h + 9), *(byte *)((nint)h + 10), *(byte *)((nint)h + 11), *(byte *)((nint)h + 12), *(byte *)((nint)h + 13), *(byte *)((nint)h + 14), *(byte *)((nint)h + 15));
 	}
 
 	internal unsafe static int GetTypeResourceString(DeviceRequest h, char *char1)

@@ -440,8 +440,7 @@ public class ErrorLogger
                 {
                     try
                     {
-                        PathResolver item = ErrorLogger.paths;
-                        str = Path.Combine(item[AppPathKind.Log], LogFileNames.Get(LogFileNames.FileNameKeys.ErrorLog));
+                        str = Path.Combine(ErrorLogger.paths[AppPathKind.Log], LogFileNames.Get(LogFileNames.FileNameKeys.ErrorLog));
                         streamWriter = new StreamWriter(str, true);
                         streamWriter.WriteLine(DateTime.Now.ToString("F"));
                         streamWriter.WriteLine();
@@ -467,7 +466,7 @@ public class ErrorLogger
                     if (streamWriter != null)
                     {
                         streamWriter.Close();
-                        ((IDisposable)streamWriter).Dispose();
+                        streamWriter.Dispose();
                     }
                 }
                 message = exception.Message;

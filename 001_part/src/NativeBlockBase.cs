@@ -28,7 +28,7 @@ public abstract class NativeBlockBase : IDisposable
 			}
 			finally
 			{
-				((IDisposable)(object)srhLock).Dispose();
+				srhLock.Dispose();
 			}
 		}
 	}
@@ -54,7 +54,7 @@ public abstract class NativeBlockBase : IDisposable
 		}
 		finally
 		{
-			((IDisposable)(object)srhLock).Dispose();
+			srhLock.Dispose();
 		}
 	}
 
@@ -93,7 +93,7 @@ public abstract class NativeBlockBase : IDisposable
 		}
 		finally
 		{
-			((IDisposable)(object)writeLock).Dispose();
+			writeLock.Dispose();
 		}
 	}
 

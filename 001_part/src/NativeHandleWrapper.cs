@@ -20,7 +20,7 @@ public class NativeHandleWrapper : NativeFont
 			SocketAdapter socketAdapter = this.adapter;
 			if (socketAdapter != null)
 			{
-				((IDisposable)(object)socketAdapter).Dispose();
+				socketAdapter.Dispose();
 				this.adapter = null;
 			}
 		}
@@ -29,7 +29,7 @@ public class NativeHandleWrapper : NativeFont
 		{
 			if (this != null)
 			{
-				((IDisposable)(object)this).Dispose();
+				this.Dispose();
 			}
 		}
 

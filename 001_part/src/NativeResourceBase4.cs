@@ -65,7 +65,7 @@ public abstract class NativeResourceBase4 : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}
@@ -107,7 +107,7 @@ public abstract class NativeResourceBase4 : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}

@@ -30,7 +30,7 @@ public abstract class NativeResourceBase6 : IDisposable
 			}
 			finally
 			{
-				((IDisposable)(object)srhLock).Dispose();
+				srhLock.Dispose();
 			}
 		}
 	}
@@ -57,7 +57,7 @@ public abstract class NativeResourceBase6 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)(object)srhLock).Dispose();
+			srhLock.Dispose();
 		}
 	}
 
@@ -97,7 +97,7 @@ public abstract class NativeResourceBase6 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)(object)writeLock).Dispose();
+			writeLock.Dispose();
 		}
 	}
 

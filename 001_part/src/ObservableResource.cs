@@ -41,7 +41,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -61,7 +61,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -84,7 +84,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -103,7 +103,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -126,7 +126,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -145,7 +145,7 @@ public class ObservableResource : afu
 					{
 						if (guard != null)
 						{
-							((IDisposable)guard).Dispose();
+							guard.Dispose();
 						}
 					}
 				}
@@ -186,7 +186,7 @@ public class ObservableResource : afu
 				{
 					if (guard != null)
 					{
-						((IDisposable)guard).Dispose();
+						guard.Dispose();
 					}
 				}
 			}
@@ -212,7 +212,7 @@ public class ObservableResource : afu
 				{
 					if (guard != null)
 					{
-						((IDisposable)guard).Dispose();
+						guard.Dispose();
 					}
 				}
 			}
@@ -238,7 +238,7 @@ public class ObservableResource : afu
 				{
 					if (guard != null)
 					{
-						((IDisposable)guard).Dispose();
+						guard.Dispose();
 					}
 				}
 			}

@@ -43,7 +43,7 @@ public partial class PointerHandle : UnmanagedHandleBase2
 			{
 				if (!created)
 				{
-					Module1.j((void*)value);
+					Module1.j(value);
 				}
 			}
 		}

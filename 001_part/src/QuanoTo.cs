@@ -61,12 +61,12 @@ internal class WriterLockGuard : IDisposable
     {
       if (readerWriterLock.IsReaderLockHeld)
       {
-        LockCookie upgradeCookie = readerWriterLock.UpgradeToWriterLock(-1);
+        LockCookie upgradeCookie = readerWriterLock.UpgradeToWriterLock(Timeout.Infinite);
         this.cookie = upgradeCookie;
         this.upgraded = true;
       }
       else
-        readerWriterLock.AcquireWriterLock(-1);
+        readerWriterLock.AcquireWriterLock(Timeout.Infinite);
       this.heldLock = readerWriterLock;
     }
 
@@ -344,7 +344,7 @@ public partial class PathResolver : ProfileBase
     }
 
     /// <summary>
-    /// Returns the configured data folder. An empty setting falls back to f() combined with the
+    /// Returns the configured data folder. An empty setting falls back to GetBaseFolder() combined with the
     /// folder name from resources. Path.Combine returns the second part unchanged if that part is
     /// rooted. The ScopeGuard stays held until the path is built.
     /// </summary>
@@ -626,7 +626,7 @@ public class GuidStore : GuardBase
     }
 
     /// <summary>
-    /// Same checks as StoreGuid, but writes through d instead of a.
+    /// Same checks as StoreGuid, but writes through StoreGuidRawCore instead of StoreGuidCore.
     /// </summary>
     internal unsafe void StoreGuidRaw(Guid key, void* data, int size)
     {

@@ -1,5 +1,5 @@
 /// <summary>
-/// A rational scale such as a frame rate: a over b (for example 30000/1001).
+/// A rational scale such as a frame rate: Numerator over Denominator (for example 30000/1001).
 /// </summary>
 public struct ScaleRatio
 {

@@ -67,7 +67,7 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}
@@ -109,7 +109,7 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}

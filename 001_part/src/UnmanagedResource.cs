@@ -72,7 +72,7 @@ public abstract class UnmanagedResource : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}
@@ -116,7 +116,7 @@ public abstract class UnmanagedResource : IDisposable
 			{
 				if (guard != null)
 				{
-					((IDisposable)guard).Dispose();
+					guard.Dispose();
 				}
 			}
 		}

@@ -41,7 +41,7 @@ public unsafe class OwnershipTests
         var pointerHandle = new PointerHandle();
         ReleasedOnce(pointerHandle, pointerHandle.Handle, () => { var p = pointerHandle.Handle; });
 
-        // Leaves whose Dispose2 / Dispose(bool) overrides the renamer cut off from the base release.
+        // Leaves whose Dispose(bool) overrides the renamer cut off from the base release.
         var store = new StringGuidStore();
         ReleasedOnce(store, store.Handle, () => store.StoreGuid(Guid.Empty, null, 0));
         var counter = new RecordCounter();
