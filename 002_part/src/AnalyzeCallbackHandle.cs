@@ -65,7 +65,7 @@ public unsafe partial class AnalyzeCallbackHandle : IDisposable
                 throw new ArgumentNullException();
             }
 
-            IntPtr pointer = new IntPtr((void*)native);
+            IntPtr pointer = new IntPtr(native);
             return new NativeResource2(pointer);
         }
     }

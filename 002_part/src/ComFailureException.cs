@@ -25,8 +25,7 @@ public class ComFailureException : COMException
     public static unsafe void ThrowIfFailed(int hresult)
     {
         // Only negative values are failures; zero and positive success codes return silently.
-        bool flag = hresult < 0;
-        if (flag)
+        if (hresult < 0)
         {
             // Extracts the 13-bit facility, e.g. 0x88760000 >> 16 & 0x1FFF gives 0x876 = 2166.
             switch (hresult >> 16 & 8191)

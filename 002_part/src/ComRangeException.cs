@@ -24,16 +24,14 @@ public class ComRangeException : COMException
 
     public static void ThrowIfFailed(int hresult)
     {
-        bool flag = hresult < 0;
-        if (flag)
+        if (hresult < 0)
         {
             // The facility is bits 16 to 28 and the code is the low 16 bits.
             int facility = hresult >> 16 & 8191;
             int code = hresult & 65535;
             // Inclusive range 512..667 (0x200..0x29B) within facility 4; anything else goes to the
             // general mapper.
-            bool flag2 = facility == 4 && code >= 512 && code <= 667;
-            if (flag2)
+            if (facility == 4 && code >= 512 && code <= 667)
             {
                 throw new ComRangeException(string.Format(StringResources.GetString(StringResources.ResourceKey.InvalidRange), hresult), hresult);
             }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Release intermediate for a config's rs pointer: freed through the engine. a(bool) is the
+/// Release intermediate for a config's NativeConfig pointer: freed through the engine. DisposeConfig(bool) is the
 /// release ClonedHolder calls.
 /// </summary>
 public class ConfigBase : NativeHandleBase4

@@ -165,7 +165,7 @@ public partial class NativeResource2 : IDisposable
     {
         if (!object.ReferenceEquals(this, null))
         {
-            ((IDisposable)this).Dispose();
+            Dispose();
         }
     }
 
@@ -217,8 +217,6 @@ public class NativeOptions
         }
         set
         {
-            // The engine's other b(uint), renamed: b(uint) is also operator new (PointerHandle) and
-            // C# cannot overload on the return type alone.
             Module1.SetDefaultAttributes((uint)(int)value);
         }
     }
@@ -244,8 +242,7 @@ public class CloneableRecord : ICloneable
         Kind = source.Kind;
         Category = source.Category;
         Size = source.Size;
-        ref Bounds payload = ref Payload;
-        payload = source.Payload;
+        Payload = source.Payload;
     }
     public CloneableRecord()
     {
@@ -295,8 +292,7 @@ public partial class ExtendedRecord : CloneableRecord
         : base(source)
     {
         Header = source.Header;
-        ref IntPair origin = ref Origin;
-        origin = source.Origin;
+        Origin = source.Origin;
         Started = source.Started;
         Finished = source.Finished;
         Elapsed = source.Elapsed;
@@ -305,8 +301,7 @@ public partial class ExtendedRecord : CloneableRecord
         Deadline = source.Deadline;
         Priority = source.Priority;
         Retries = source.Retries;
-        ref IntPair window = ref Window;
-        window = source.Window;
+        Window = source.Window;
         Policy = source.Policy;
         Route = source.Route;
         Resolver = source.Resolver;
@@ -480,7 +475,7 @@ internal class ReadLockScope : IDisposable
     }
     public ReadLockScope(System.Threading.ReaderWriterLock lockObject)
     {
-        lockObject.AcquireReaderLock(-1);
+        lockObject.AcquireReaderLock(Timeout.Infinite);
         rwLock = lockObject;
     }
     private void ReleaseLock()
@@ -515,8 +510,7 @@ internal class WriteLockScope : IDisposable
     {
         if (lockObject.IsReaderLockHeld)
         {
-            System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(timeout);
-            cookie = upgradeCookie;
+            cookie = lockObject.UpgradeToWriterLock(timeout);
             upgraded = true;
         }
         else
@@ -529,8 +523,7 @@ internal class WriteLockScope : IDisposable
     {
         if (lockObject.IsReaderLockHeld)
         {
-            System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(timeout);
-            cookie = upgradeCookie;
+            cookie = lockObject.UpgradeToWriterLock(timeout);
             upgraded = true;
         }
         else
@@ -543,13 +536,12 @@ internal class WriteLockScope : IDisposable
     {
         if (lockObject.IsReaderLockHeld)
         {
-            System.Threading.LockCookie upgradeCookie = lockObject.UpgradeToWriterLock(-1);
-            cookie = upgradeCookie;
+            cookie = lockObject.UpgradeToWriterLock(Timeout.Infinite);
             upgraded = true;
         }
         else
         {
-            lockObject.AcquireWriterLock(-1);
+            lockObject.AcquireWriterLock(Timeout.Infinite);
         }
         rwLock = lockObject;
     }
@@ -621,8 +613,8 @@ public partial class ComInteropException : COMException
     {
     }
     /// <summary>
-    /// 001's names for ThrowIfFailed and GetHResult (called as ExternalFault.a, CodedException.a,
-    /// ExternalFault.ToHResult); c() is the code CodedException prints.
+    /// The names callers use for ThrowIfFailed and GetHResult (ExternalFault.a, CodedException.a,
+    /// ExternalFault.ToHResult); GetErrorCode() is the code CodedException prints.
     /// </summary>
     internal static void a(int status)
     {
@@ -688,7 +680,7 @@ public partial class ComInteropException : COMException
             throw new ComInteropException(new string(Module1.xa(hresult)), hresult);
         }
         Type type;
-        using (new MonitorLock((object)registeredTypes))
+        using (new MonitorLock(registeredTypes))
         {
             registeredTypes.TryGetValue(Module1.GetErrorId(error), out type);
         }
@@ -741,7 +733,7 @@ public partial class ComInteropException : COMException
         Type baseType;
         // The shared dictionary is locked because registration can come from several threads while
         // the static map is read elsewhere.
-        using (new MonitorLock((object)registeredTypes))
+        using (new MonitorLock(registeredTypes))
         {
             if (registeredTypes.ContainsKey(id))
             {
@@ -1248,18 +1240,18 @@ internal class Notifier
     {
         add
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
                 // Delegate.Combine and Remove return new delegates; the lock keeps concurrent add
                 // and remove from losing one another's update.
-                failedHandler = (ArgsHandler)Delegate.Combine((Delegate)failedHandler, (Delegate)value);
+                failedHandler = (ArgsHandler)Delegate.Combine(failedHandler, value);
             }
         }
         remove
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
-                failedHandler = (ArgsHandler)Delegate.Remove((Delegate)failedHandler, (Delegate)value);
+                failedHandler = (ArgsHandler)Delegate.Remove(failedHandler, value);
             }
         }
     }
@@ -1268,7 +1260,7 @@ internal class Notifier
     {
         // Handlers run while the notifier's monitor is held, so a handler that waits on another
         // thread which raises or subscribes here can deadlock.
-        using (new MonitorLock((object)this))
+        using (new MonitorLock(this))
         {
             ArgsHandler value = failedHandler;
             if (!(value == null))
@@ -1281,23 +1273,23 @@ internal class Notifier
     {
         add
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
-                changedHandler = (DataHandler)Delegate.Combine((Delegate)changedHandler, (Delegate)value);
+                changedHandler = (DataHandler)Delegate.Combine(changedHandler, value);
             }
         }
         remove
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
-                changedHandler = (DataHandler)Delegate.Remove((Delegate)changedHandler, (Delegate)value);
+                changedHandler = (DataHandler)Delegate.Remove(changedHandler, value);
             }
         }
     }
     [SpecialName]
     internal void RaiseChanged(object sender, ContextEventArgs args)
     {
-        using (new MonitorLock((object)this))
+        using (new MonitorLock(this))
         {
             DataHandler value = changedHandler;
             if (!(value == null))
@@ -1310,14 +1302,14 @@ internal class Notifier
     {
         get
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
                 return finder;
             }
         }
         set
         {
-            using (new MonitorLock((object)this))
+            using (new MonitorLock(this))
             {
                 finder = value;
             }
@@ -1379,7 +1371,7 @@ public partial class NotifierHandle : IDisposable
             {
                 throw new System.ArgumentNullException();
             }
-            return new NativeResource2(new IntPtr((oq*)pointer));
+            return new NativeResource2(new IntPtr(pointer));
         }
     }
     /// <summary>

@@ -1,5 +1,5 @@
 /// <summary>
-/// Release intermediate for an item's aoq pointer: a new native item from the engine, freed there.
+/// Release intermediate for an item's NativeItemData pointer: a new native item from the engine, freed there.
 /// </summary>
 public class ItemBase : NativeObjectBase
 {

@@ -28,8 +28,7 @@ public class ItemCollection : ObservableBase
     {
         using (new MonitorLock(this.syncRoot))
         {
-            bool flag = this.isLocked;
-            if (flag)
+            if (this.isLocked)
             {
                 // Clearing is refused while locked, so holders of the current bindings keep valid
                 // objects.
@@ -39,8 +38,7 @@ public class ItemCollection : ObservableBase
             foreach (NativeDeviceBinding binding in this.bindings)
             {
                 IDisposable disposable = binding;
-                bool flag2 = disposable != null;
-                if (flag2)
+                if (disposable != null)
                 {
                     disposable.Dispose();
                 }
@@ -59,19 +57,17 @@ public class ItemCollection : ObservableBase
     {
         using (new MonitorLock(this.syncRoot))
         {
-            bool flag = this.isLocked;
-            if (flag)
+            if (this.isLocked)
             {
                 throw new InvalidOperationException();
             }
-            bool flag2 = item == null;
-            if (flag2)
+            if (item == null)
             {
                 throw new ArgumentNullException();
             }
             // Wraps the item in a new binding, so the list owns the binding, not the caller's
             // item.
-            NativeDeviceBinding binding = new NativeDeviceBinding((ItemBase)item);
+            NativeDeviceBinding binding = new NativeDeviceBinding(item);
             try
             {
                 this.bindings.Add(binding);
@@ -80,10 +76,9 @@ public class ItemCollection : ObservableBase
             {
                 // If the add fails, the new binding is disposed so its native resources do not
                 // leak, and the exception still propagates.
-                bool flag3 = binding != null;
-                if (flag3)
+                if (binding != null)
                 {
-                    ((IDisposable)binding).Dispose();
+                    binding.Dispose();
                 }
                 throw;
             }
@@ -95,8 +90,7 @@ public class ItemCollection : ObservableBase
         // Local copy keeps a concurrent unsubscribe from nulling the delegate between check and
         // call.
         ArgHandler handler = this.listChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -105,8 +99,7 @@ public class ItemCollection : ObservableBase
     internal void RaiseTimestampChanged(TimestampedEventArgs e)
     {
         OpenedHandler handler = this.timestampChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -115,8 +108,7 @@ public class ItemCollection : ObservableBase
     internal void RaiseItemChanged(ItemEventArgs2 e)
     {
         MetaHandler handler = this.itemChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -158,8 +150,7 @@ public class ItemCollection : ObservableBase
     protected void OnListChanged(object sender, ListChangedEventArgs e)
     {
         ArgHandler handler = this.listChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -182,8 +173,7 @@ public class ItemCollection : ObservableBase
     protected void OnTimestampChanged(object sender, TimestampedEventArgs e)
     {
         OpenedHandler handler = this.timestampChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -206,8 +196,7 @@ public class ItemCollection : ObservableBase
     protected void OnItemChanged(object sender, ItemEventArgs2 e)
     {
         MetaHandler handler = this.itemChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -219,8 +208,7 @@ public class ItemCollection : ObservableBase
     /// </summary>
     protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             try
             {

@@ -114,9 +114,9 @@ public partial class ManagedComponent : cu
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
-		if ((MulticastDelegate)handler == (MulticastDelegate)null)
+		if (handler == null)
 		{
 			// With no predicate set, every slot is rejected.
 			return false;
@@ -135,9 +135,9 @@ public partial class ManagedComponent : cu
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
-		if ((MulticastDelegate)handler == (MulticastDelegate)null)
+		if (handler == null)
 		{
 			// With no transformer set, the result is null, not the input record.
 			return null;
@@ -156,9 +156,9 @@ public partial class ManagedComponent : cu
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
-		if ((MulticastDelegate)handler == (MulticastDelegate)null)
+		if (handler == null)
 		{
 			// With no mapper set, the result is null, not the input record.
 			return null;
@@ -203,7 +203,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -343,7 +343,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 		set
@@ -356,7 +356,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -373,7 +373,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 		set
@@ -386,7 +386,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -403,7 +403,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 		set
@@ -416,7 +416,7 @@ public partial class ManagedComponent : cu
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}

@@ -37,8 +37,7 @@ public abstract class NativeBuffer : IDisposable
     {
         using (new ReadLockScope(this.sourceLock))
         {
-            bool flag = this.source != null;
-            if (flag)
+            if (this.source != null)
             {
                 return;
             }
@@ -73,14 +72,12 @@ public abstract class NativeBuffer : IDisposable
         using (new WriteLockScope(this.sourceLock))
         {
             NativeSource* current = this.source;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // A source the derived class rejects stays set and OnReleasing is not called.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -105,8 +102,7 @@ public abstract class NativeBuffer : IDisposable
     private void OnFinalize()
     {
         // The lock may be missing if the object finalizes after a failed construction.
-        bool flag = this.sourceLock != null;
-        if (flag)
+        if (this.sourceLock != null)
         {
             this.ReleaseHandle();
         }
@@ -114,8 +110,7 @@ public abstract class NativeBuffer : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

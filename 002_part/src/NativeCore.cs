@@ -35,8 +35,7 @@ public abstract class NativeCore : IDisposable
     {
         using (new ReadLockScope(this.tokenLock))
         {
-            bool flag = this.token != null;
-            if (flag)
+            if (this.token != null)
             {
                 return;
             }
@@ -71,14 +70,12 @@ public abstract class NativeCore : IDisposable
         using (new WriteLockScope(this.tokenLock))
         {
             NativeToken* current = this.token;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // An invalid token remains set and skips OnReleasing, leaving the core open.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -103,8 +100,7 @@ public abstract class NativeCore : IDisposable
     private void OnFinalize()
     {
         // Handles finalization when field initialisers did not run.
-        bool flag = this.tokenLock != null;
-        if (flag)
+        if (this.tokenLock != null)
         {
             this.ReleaseHandle();
         }
@@ -112,8 +108,7 @@ public abstract class NativeCore : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

@@ -28,7 +28,7 @@ public abstract class NativeHandleBase5 : IDisposable
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -50,7 +50,7 @@ public abstract class NativeHandleBase5 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 
@@ -99,7 +99,7 @@ public abstract class NativeHandleBase5 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 

@@ -53,8 +53,7 @@ public abstract class NativeHandleHolder3 : IDisposable
     {
         using (new ReadLockScope(this.handleLock))
         {
-            bool flag = this.handle != null;
-            if (flag)
+            if (this.handle != null)
             {
                 return;
             }
@@ -89,15 +88,13 @@ public abstract class NativeHandleHolder3 : IDisposable
         using (new WriteLockScope(this.handleLock))
         {
             NativeRecordHandle* current = this.handle;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // An invalid handle is left in place and OnReleasing is skipped, so the holder keeps
             // reporting open.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -111,8 +108,7 @@ public abstract class NativeHandleHolder3 : IDisposable
     private void OnFinalize()
     {
         // The lock may be null if construction failed before field initialisers ran.
-        bool flag = this.handleLock != null;
-        if (flag)
+        if (this.handleLock != null)
         {
             this.ReleaseHandle();
         }
@@ -120,8 +116,7 @@ public abstract class NativeHandleHolder3 : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

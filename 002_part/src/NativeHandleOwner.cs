@@ -13,8 +13,7 @@ public class NativeHandleOwner : NativeContextBase
         {
             // A null context is rejected after the base constructor already ran, which is why
             // cleanup sits in the finally block.
-            bool flag2 = ptr == null;
-            if (flag2)
+            if (ptr == null)
             {
                 throw new ArgumentNullException();
             }
@@ -23,8 +22,7 @@ public class NativeHandleOwner : NativeContextBase
         }
         finally
         {
-            bool flag3 = !flag;
-            if (flag3)
+            if (!flag)
             {
                 // Runs only when construction failed part way, undoing what the base constructor
                 // set up.
@@ -50,10 +48,9 @@ public class NativeHandleOwner : NativeContextBase
 
     private void OnFinalize()
     {
-        bool flag = this != null;
-        if (flag)
+        if (this != null)
         {
-            ((IDisposable)this).Dispose();
+            Dispose();
         }
     }
 
@@ -63,8 +60,7 @@ public class NativeHandleOwner : NativeContextBase
     /// </summary>
     protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             base.DisposeCore(true);
         }

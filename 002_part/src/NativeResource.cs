@@ -49,8 +49,7 @@ public abstract class NativeResource : IDisposable
     {
         using (new ReadLockScope(this.handleLock))
         {
-            bool flag = this.handle != null;
-            if (flag)
+            if (this.handle != null)
             {
                 return;
             }
@@ -85,15 +84,13 @@ public abstract class NativeResource : IDisposable
         using (new WriteLockScope(this.handleLock))
         {
             NativeHandle* current = this.handle;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // A rejected pointer is kept and OnReleasing skipped; the resource still counts as
             // open.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -106,8 +103,7 @@ public abstract class NativeResource : IDisposable
     private void OnFinalize()
     {
         // Covers finalization of an object whose lock field was never initialised.
-        bool flag = this.handleLock != null;
-        if (flag)
+        if (this.handleLock != null)
         {
             this.ReleaseHandle();
         }
@@ -115,8 +111,7 @@ public abstract class NativeResource : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for an lg
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeExtension
 /// pointer.
 /// </summary>
 public abstract class NativeResourceBase5 : IDisposable
@@ -28,7 +28,7 @@ public abstract class NativeResourceBase5 : IDisposable
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -48,7 +48,7 @@ public abstract class NativeResourceBase5 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 
@@ -89,7 +89,7 @@ public abstract class NativeResourceBase5 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 

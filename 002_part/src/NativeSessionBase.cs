@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for a we pointer.
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeSessionHandle pointer.
 /// </summary>
 public abstract class NativeSessionBase2 : IDisposable
 {
@@ -25,7 +25,7 @@ public abstract class NativeSessionBase2 : IDisposable
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -45,7 +45,7 @@ public abstract class NativeSessionBase2 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 
@@ -86,7 +86,7 @@ public abstract class NativeSessionBase2 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for an em
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeValueSource
 /// pointer.
 /// </summary>
 public abstract class NativeStreamBase3 : IDisposable
@@ -26,7 +26,7 @@ public abstract class NativeStreamBase3 : IDisposable
 			}
 			finally
 			{
-				((IDisposable)scope)?.Dispose();
+				scope?.Dispose();
 			}
 		}
 	}
@@ -46,7 +46,7 @@ public abstract class NativeStreamBase3 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 
@@ -87,7 +87,7 @@ public abstract class NativeStreamBase3 : IDisposable
 		}
 		finally
 		{
-			((IDisposable)scope)?.Dispose();
+			scope?.Dispose();
 		}
 	}
 

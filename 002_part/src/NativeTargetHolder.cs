@@ -64,8 +64,7 @@ public abstract class NativeTargetHolder : IDisposable
     {
         using (new ReadLockScope(this.targetLock))
         {
-            bool flag = this.target != null;
-            if (flag)
+            if (this.target != null)
             {
                 return;
             }
@@ -82,15 +81,13 @@ public abstract class NativeTargetHolder : IDisposable
         using (new WriteLockScope(this.targetLock))
         {
             NativeTarget* current = this.target;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // A pointer the derived class rejects is kept as is; OnReleasing is never called for
             // it, and the class stays open.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -105,8 +102,7 @@ public abstract class NativeTargetHolder : IDisposable
     {
         // Guards against a finalizer running on an object whose field initialisers never
         // completed.
-        bool flag = this.targetLock != null;
-        if (flag)
+        if (this.targetLock != null)
         {
             this.ReleaseHandle();
         }
@@ -114,8 +110,7 @@ public abstract class NativeTargetHolder : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

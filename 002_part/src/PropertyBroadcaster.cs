@@ -20,8 +20,7 @@ public class PropertyBroadcaster : EventPublisherBase
     internal void RaiseValueChanged(ValueChangedEventArgs e)
     {
         ValueChangedHandler handler = this.valueChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             // The sender is always this broadcaster; the protected On* variants let a caller pass
             // another sender.
@@ -32,8 +31,7 @@ public class PropertyBroadcaster : EventPublisherBase
     internal void RaiseKindChanged(KindEventArgs e)
     {
         ItemChangedHandler handler = this.kindChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -42,8 +40,7 @@ public class PropertyBroadcaster : EventPublisherBase
     internal void RaiseUpdated(CodeEventArgs e)
     {
         RecordHandler handler = this.updated;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -52,8 +49,7 @@ public class PropertyBroadcaster : EventPublisherBase
     internal void RaiseRefreshed(CodeEventArgs e)
     {
         RecordHandler handler = this.refreshed;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -62,8 +58,7 @@ public class PropertyBroadcaster : EventPublisherBase
     internal void RaiseInvalidated(CodeEventArgs e)
     {
         RecordHandler handler = this.invalidated;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(this, e);
         }
@@ -76,20 +71,17 @@ public class PropertyBroadcaster : EventPublisherBase
     private void DisposeMembers()
     {
         IDisposable component = this.component;
-        bool flag = component != null;
-        if (flag)
+        if (component != null)
         {
             component.Dispose();
         }
         IDisposable session = this.session;
-        bool flag2 = session != null;
-        if (flag2)
+        if (session != null)
         {
             session.Dispose();
         }
         IDisposable handleOwner = this.handleOwner;
-        bool flag3 = handleOwner != null;
-        if (flag3)
+        if (handleOwner != null)
         {
             handleOwner.Dispose();
         }
@@ -97,10 +89,9 @@ public class PropertyBroadcaster : EventPublisherBase
 
     private void OnFinalize()
     {
-        bool flag = this != null;
-        if (flag)
+        if (this != null)
         {
-            ((IDisposable)this).Dispose();
+            Dispose();
         }
     }
 
@@ -123,8 +114,7 @@ public class PropertyBroadcaster : EventPublisherBase
     protected void OnValueChanged(object sender, ValueChangedEventArgs e)
     {
         ValueChangedHandler handler = this.valueChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -147,8 +137,7 @@ public class PropertyBroadcaster : EventPublisherBase
     protected void OnKindChanged(object sender, KindEventArgs e)
     {
         ItemChangedHandler handler = this.kindChanged;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -171,8 +160,7 @@ public class PropertyBroadcaster : EventPublisherBase
     protected void OnUpdated(object sender, CodeEventArgs e)
     {
         RecordHandler handler = this.updated;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -181,8 +169,7 @@ public class PropertyBroadcaster : EventPublisherBase
     protected void OnRefreshed(object sender, CodeEventArgs e)
     {
         RecordHandler handler = this.refreshed;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -191,8 +178,7 @@ public class PropertyBroadcaster : EventPublisherBase
     protected void OnInvalidated(object sender, CodeEventArgs e)
     {
         RecordHandler handler = this.invalidated;
-        bool flag = handler != null;
-        if (flag)
+        if (handler != null)
         {
             handler(sender, e);
         }
@@ -204,8 +190,7 @@ public class PropertyBroadcaster : EventPublisherBase
     /// </summary>
     protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             try
             {

@@ -18,8 +18,7 @@ public class SyncedSession : ManagedDisposable
     private void DisposeMembers()
     {
         IDisposable disposable = this.source;
-        bool flag = disposable != null;
-        if (flag)
+        if (disposable != null)
         {
             disposable.Dispose();
         }
@@ -53,8 +52,7 @@ public class SyncedSession : ManagedDisposable
 
     protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             try
             {

@@ -48,8 +48,7 @@ public abstract class UnmanagedResource2 : IDisposable
     {
         using (new ReadLockScope(this.contextLock))
         {
-            bool flag = this.context != null;
-            if (flag)
+            if (this.context != null)
             {
                 return;
             }
@@ -84,14 +83,12 @@ public abstract class UnmanagedResource2 : IDisposable
         using (new WriteLockScope(this.contextLock))
         {
             NativeContext* current = this.context;
-            bool flag = current == null;
-            if (flag)
+            if (current == null)
             {
                 return;
             }
             // An invalid context is left set without calling OnReleasing; the object stays open.
-            bool flag2 = !this.IsHandleValid(current);
-            if (flag2)
+            if (!this.IsHandleValid(current))
             {
                 return;
             }
@@ -104,8 +101,7 @@ public abstract class UnmanagedResource2 : IDisposable
     private void OnFinalize()
     {
         // The lock can be null when field initialisation never completed.
-        bool flag = this.contextLock != null;
-        if (flag)
+        if (this.contextLock != null)
         {
             this.ReleaseHandle();
         }
@@ -113,8 +109,7 @@ public abstract class UnmanagedResource2 : IDisposable
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        bool flag = disposing;
-        if (flag)
+        if (disposing)
         {
             this.ReleaseHandle();
         }

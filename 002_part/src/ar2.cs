@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Release intermediate for an lg pointer: frees it through the engine and serves as render target.
+/// Release intermediate for a NativeExtension pointer: frees it through the engine and serves as render target.
 /// </summary>
 public class ar2 : NativeResourceBase5
 {

@@ -1,6 +1,6 @@
 /// <summary>
-/// Release intermediate for an a69 pointer; its records and links are held by the engine. Joins
-/// the base's Dispose10 to the Dispose4 that leaves override.
+/// Release intermediate for a NativeComponent pointer; its records and links are held by the engine. Joins
+/// the base's DisposeCore to the Dispose(bool) that leaves override.
 /// </summary>
 public class cu : NativeBufferBase2
 {

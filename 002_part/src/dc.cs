@@ -1,5 +1,5 @@
 /// <summary>
-/// Release intermediate for an em pointer; its two lists of values are held by the engine.
+/// Release intermediate for a NativeValueSource pointer; its two lists of values are held by the engine.
 /// </summary>
 public class dc : NativeStreamBase3
 {

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Release intermediate for an ajh pointer: frees it through the engine and serves as render target.
+/// Release intermediate for a NativeWrapperData pointer: frees it through the engine and serves as render target.
 /// </summary>
 public class o9 : NativeObjectBase2
 {
