@@ -31,7 +31,7 @@ internal unsafe partial class Module1
 
 public enum aq0 { Bgr24 = 0, Bgr32 = 1, Bgra32 = 2 }
 
-/// <summary>An image or frame description: format a, rate b, c and d, size i by j, aspect k.</summary>
+/// <summary>An image or frame description: Format, FrameRate, c and d, size Width by Height, aspect k.</summary>
 public struct PageState
 {
     public aq0 a;

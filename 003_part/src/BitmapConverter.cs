@@ -7,7 +7,7 @@ using System.Windows;
 public partial class BitmapConverter
 {
   /// <summary>
-  /// Renders at the page state's own size i by j.
+  /// Renders at the page state's own size Width by Height.
   /// </summary>
   public static BitmapSource RenderBitmap(PageState pageState, [MarshalAs(UnmanagedType.U1)] bool flag, double dpiX, double dpiY, aw3 settings)
              {
@@ -31,25 +31,19 @@ public partial class BitmapConverter
   public static am4<PageState> ConvertToImage(BitmapSource source)
              {
     PageState pageState = new PageState();
-    PixelFormat format1 = source.Format;
-    PixelFormat pixelFormat1 = PixelFormats.Bgr24;
-    if (format1 == pixelFormat1)
+    if (source.Format == PixelFormats.Bgr24)
     {
       pageState.a = aq0.Bgr24;
     }
     else
     {
-      PixelFormat format2 = source.Format;
-      PixelFormat pixelFormat2 = PixelFormats.Bgr32;
-      if (format2 == pixelFormat2)
+      if (source.Format == PixelFormats.Bgr32)
       {
         pageState.a = aq0.Bgr32;
       }
       else
       {
-        PixelFormat format3 = source.Format;
-        PixelFormat pixelFormat3 = PixelFormats.Bgra32;
-        if (format3 != pixelFormat3)
+        if (source.Format != PixelFormats.Bgra32)
         {
           throw new ArgumentException();
         }
@@ -66,13 +60,9 @@ public partial class BitmapConverter
     pageState.c = 0L;
     pageState.d = 1L;
     am4<PageState> image = new am4<PageState>(pageState);
-    IntPtr data = image.e();
     // Int32Rect.Empty makes CopyPixels copy the whole bitmap into the image buffer, using the
     // buffer's own size and stride.
-    Int32Rect empty = Int32Rect.Empty;
-    int bufferSize = image.b();
-    int stride = image.g();
-    source.CopyPixels(empty, data, bufferSize, stride);
+    source.CopyPixels(Int32Rect.Empty, image.e(), image.b(), image.g());
     return image;
   }
 }

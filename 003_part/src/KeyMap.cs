@@ -281,9 +281,9 @@ public static class KeyMap
 
 	public static System.Windows.Input.Key ToWpfKey(int virtualKey)
 	{
-		// The 0xFFFF mask removes the same high modifier bits as Keys.KeyCode does in the overload
+		// The Keys.KeyCode mask removes the same high modifier bits as in the overload
 		// above. An out-of-range value that is not in the table returns Key.None.
-		System.Windows.Forms.Keys keyCode = (System.Windows.Forms.Keys)(virtualKey & 0xFFFF);
+		System.Windows.Forms.Keys keyCode = (System.Windows.Forms.Keys)virtualKey & System.Windows.Forms.Keys.KeyCode;
 		if (formsToWpf.ContainsKey(keyCode))
 		{
 			return formsToWpf[keyCode];

@@ -851,32 +851,32 @@ public partial class MediaTimelineView : IDisposable
         // nothing left to release.
         if (normalMode != null)
         {
-            ((IDisposable)normalMode).Dispose();
+            normalMode.Dispose();
             normalMode = null;
         }
         if (alternateMode != null)
         {
-            ((IDisposable)alternateMode).Dispose();
+            alternateMode.Dispose();
             alternateMode = null;
         }
         if (layoutBinding != null)
         {
-            ((IDisposable)layoutBinding).Dispose();
+            layoutBinding.Dispose();
             layoutBinding = null;
         }
         if (ownedResource != null)
         {
-            ((IDisposable)ownedResource).Dispose();
+            ownedResource.Dispose();
             ownedResource = null;
         }
         if (stateSource != null)
         {
-            ((IDisposable)stateSource).Dispose();
+            stateSource.Dispose();
             stateSource = null;
         }
         if (secondaryStateSource != null)
         {
-            ((IDisposable)secondaryStateSource).Dispose();
+            secondaryStateSource.Dispose();
             secondaryStateSource = null;
         }
     }

@@ -15,8 +15,7 @@ public class SortableCollection<T> : ObservableCollection<T>
 	/// </summary>
 	internal bool IsOutOfOrder(IComparer<T> comparer, T first, T second)
 	{
-		SortDirection direction = Direction;
-		if (direction != SortDirection.Descending)
+		if (Direction != SortDirection.Descending)
 		{
 			return comparer.Compare(first, second) > 0;
 		}

@@ -37,7 +37,7 @@ public partial class WriteableFrameSource
             frameState = source.FrameState;
             frameCount = source.FrameCount;
             names = source.Names;
-            // The rate is b.a / b.b frames per second: one tick per frame, one loop per frameCount frames.
+            // The rate is FrameRate.a / FrameRate.b frames per second: one tick per frame, one loop per frameCount frames.
             frameRate = (double)frameState.b.a / frameState.b.b;
             interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.b.b / frameState.b.a);
             loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.b.b / frameState.b.a);

@@ -56,18 +56,15 @@ public partial class WriteableFrameSource : UnmanagedResource3
     /// </summary>
     private static aq0 ToNativeFormat(PixelFormat format)
     {
-        PixelFormat pixelFormat1 = PixelFormats.Bgr32;
-        if (format == pixelFormat1)
+        if (format == PixelFormats.Bgr32)
         {
             return aq0.Bgr32;
         }
-        PixelFormat pixelFormat2 = PixelFormats.Bgra32;
-        if (format == pixelFormat2)
+        if (format == PixelFormats.Bgra32)
         {
             return aq0.Bgra32;
         }
-        PixelFormat pixelFormat3 = PixelFormats.Bgr24;
-        if (format != pixelFormat3)
+        if (format != PixelFormats.Bgr24)
         {
             throw new ArgumentException();
         }
@@ -90,10 +87,9 @@ public partial class WriteableFrameSource : UnmanagedResource3
             TimeSpan elapsed = now - startTime;
             if (isPlaying)
             {
-                long rateNumerator = frameState.b.a;
                 // elapsed ticks times the rate fraction, divided by ten million ticks per second,
                 // gives the frame number; 2.5 s at 30/1 is frame 75.
-                ShowFrame(elapsed.Ticks * rateNumerator / frameState.b.b / 10000000L);
+                ShowFrame(elapsed.Ticks * frameState.b.a / frameState.b.b / TimeSpan.TicksPerSecond);
                 // The index is worked out before the reset, so the frame at or past loopDuration
                 // is shown once before playback wraps to zero.
                 if (elapsed >= loopDuration)
@@ -119,14 +115,12 @@ public partial class WriteableFrameSource : UnmanagedResource3
     private void ResetClock()
     {
         MonitorLock scope = null;
-        DateTime now;
         MonitorLock newLock = new MonitorLock(syncRoot);
         bool completed = false;
         try
         {
             scope = newLock;
-            now = DateTime.Now;
-            startTime = now;
+            startTime = DateTime.Now;
             completed = true;
         }
         finally
@@ -148,7 +142,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
     }
 
     /// <summary>
-    /// A null source clears the output; otherwise the reader from h() is disposed even if SetSource
+    /// A null source clears the output; otherwise the reader from CreateFrameReader() is disposed even if SetSource
     /// throws.
     /// </summary>
     public void SetSource(gv source)
@@ -168,7 +162,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
             {
                 if (reader != null)
                 {
-                    ((IDisposable)reader).Dispose();
+                    reader.Dispose();
                 }
             }
         }
