@@ -16,7 +16,7 @@ internal unsafe partial class Module1
 		{
 			engineLists.Remove((IntPtr)native);
 		}
-		j(native);
+		Deallocate(native);
 		return true;
 	}
 
@@ -56,5 +56,5 @@ internal unsafe partial class Module1
 
 	internal static void Seek(void* owner, long position, bool first, bool second) { }
 
-	internal static AnalyzeCallbackData* CreateAnalyzeCallback() => (AnalyzeCallbackData*)b((uint)sizeof(AnalyzeCallbackData));
+	internal static AnalyzeCallbackData* CreateAnalyzeCallback() => (AnalyzeCallbackData*)Allocate((uint)sizeof(AnalyzeCallbackData));
 }

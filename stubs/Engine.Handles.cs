@@ -12,7 +12,7 @@ internal unsafe partial class Module1
 	private static readonly HashSet<IntPtr> liveBlocks = new HashSet<IntPtr>();
 
 	// operator new: zeroed memory from Marshal.AllocHGlobal.
-	internal static void* b(uint size)
+	internal static void* Allocate(uint size)
 	{
 		byte* block = (byte*)Marshal.AllocHGlobal((int)size);
 		for (uint i = 0; i < size; i++)
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 	}
 
 	// operator delete: freeing memory that is not live (a double release) throws, so it is visible.
-	internal static void j(void* block)
+	internal static void Deallocate(void* block)
 	{
 		if (block == null)
 			return;
@@ -39,47 +39,47 @@ internal unsafe partial class Module1
 			return liveBlocks.Contains((IntPtr)block);
 	}
 
-	// i1's constructor: the zeroed storage is its initial state.
-	internal static i1* a(i1* value) => value;
+	// PointerHandleData's constructor: the zeroed storage is its initial state.
+	internal static PointerHandleData* InitializePointerHandleData(PointerHandleData* value) => value;
 
 	// The engine's open call: succeeds for an existing file or folder, else fails with
 	// HRESULT_FROM_WIN32(ERROR_FILE_NOT_FOUND).
-	internal static int a(DriveHandle* drive, char* path, bool flag)
+	internal static int Open(DriveHandle* drive, char* path, bool flag)
 	{
 		string text = new string(path);
 		return File.Exists(text) || Directory.Exists(text) ? 0 : unchecked((int)0x80070002);
 	}
 
-	internal static int a(DriveHandle* drive, OpenTarget* target, bool flag) => 0;
+	internal static int Open(DriveHandle* drive, OpenTarget* target, bool flag) => 0;
 
-	internal static int a(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
+	internal static int StoreGuid(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
 
-	internal static int d(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
+	internal static int StoreGuidRaw(DriveHandle* drive, Guid key, void* data, int size, int flags) => 0;
 
 	// A text block holds its UTF-16 characters inline, null-terminated (28 bytes: up to 13 characters).
-	internal static char* c(NativeBlock* block) => (char*)block;
+	internal static char* GetBlockText(NativeBlock* block) => (char*)block;
 
-	internal static void d(NativeBlock* target, NativeBlock* source) => *target = *source;
+	internal static void CopyBlock(NativeBlock* target, NativeBlock* source) => *target = *source;
 
-	internal static void a(NativeBlock* block) => *(char*)block = '\0';
+	internal static void ReleaseBlock(NativeBlock* block) => *(char*)block = '\0';
 
 	// Copies the page's section data into a new native section object.
-	internal static HandleValue* a(SectionData* section)
+	internal static HandleValue* CopySection(SectionData* section)
 	{
-		int* copy = (int*)b(4u);
+		int* copy = (int*)Allocate(4u);
 		*copy = *(int*)section;
 		return (HandleValue*)copy;
 	}
 
 	// Hidden text: the product code's own name.
-	internal static char* a(ayv code) => Text(((ProductCode)(int)code).ToString());
+	internal static char* GetProductCodeText(ProductCodeKey code) => Text(((ProductCode)(int)code).ToString());
 
-	internal static void a(NativeRef* target, NativeRef* source) => *target = *source;
+	internal static void AssignRef(NativeRef* target, NativeRef* source) => *target = *source;
 
-	internal static void a(NativeRecord* target, NativeRecord* source) => *target = *source;
+	internal static void CopyRecord(NativeRecord* target, NativeRecord* source) => *target = *source;
 
 	// The record's in-place release (002's half of NativeRecord): clears it, frees nothing.
 	internal static void a(NativeRecord* record) => *record = default;
 
-	internal static void a(NativePair* target, NativePair* source) => *target = *source;
+	internal static void CopyPair(NativePair* target, NativePair* source) => *target = *source;
 }

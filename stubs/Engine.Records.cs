@@ -24,7 +24,7 @@ internal unsafe partial class Module1
 
     internal static void g() { }
 
-    private static T* NewEngineObject<T>() where T : unmanaged => (T*)b((uint)Math.Max(sizeof(T), IntPtr.Size));
+    private static T* NewEngineObject<T>() where T : unmanaged => (T*)Allocate((uint)Math.Max(sizeof(T), IntPtr.Size));
 
     internal static NativeRecordHandle* CreateTree() => NewEngineObject<NativeRecordHandle>();
 
@@ -58,7 +58,7 @@ internal unsafe partial class Module1
     {
         if (NextErrorId == Guid.Empty)
             return null;
-        j(lastError);
+        Deallocate(lastError);
         lastError = NewEngineObject<ErrorRecord>();
         lastError->Code = hresult;
         lastError->Id = NextErrorId;

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-// The engine's shared service object (Module1.c2s).
+// The engine's shared service object (Module1.sharedService).
 public struct NativeService { }
 
 internal unsafe partial class Module1
@@ -13,7 +13,7 @@ internal unsafe partial class Module1
 	// Status every status-returning call below answers: success unless a test sets a failure.
 	internal static int Status;
 
-	internal static NativeService* c2s;
+	internal static NativeService* sharedService;
 
 	private static void* configuration;
 
@@ -30,9 +30,9 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static char* a(CharCode code) => Text(code.ToString());
+	internal static char* GetText(CharCode code) => Text(code.ToString());
 
-	internal static char* b(DeviceRequest request) => Text(request.ToString());
+	internal static char* GetText(DeviceRequest request) => Text(request.ToString());
 
 	internal static char* xa(int hresult) => Text(hresult.ToString("X8"));
 
@@ -42,20 +42,20 @@ internal unsafe partial class Module1
 
 	internal static bool c() => true;
 
-	internal static void d() { }
+	internal static void InitializeService() { }
 
-	internal static void e() { }
+	internal static void UninitializeService() { }
 
 	internal static int f() => Status;
 
-	internal static int k() => Status;
+	internal static int StartupShutdown() => Status;
 
-	internal static int l() => Status;
+	internal static int StartupInitialize() => Status;
 
-	internal static void g(NativeService* service) { }
+	internal static void ShutdownService(NativeService* service) { }
 
 	// Releases the service object.
-	internal static void h(NativeService* service) => Marshal.FreeHGlobal((IntPtr)service);
+	internal static void ReleaseService(NativeService* service) => Marshal.FreeHGlobal((IntPtr)service);
 
 	internal static int GetLastHResult() => Status;
 
@@ -100,13 +100,13 @@ internal unsafe partial class Module1
 	internal static bool IsReady() => true;
 
 	// The native event sink's constructor: an empty GCHandle at +44, which the owner points at its registry.
-	internal static void InitializeEventSink(aj6* sink) => *(int*)((byte*)sink + 44) = (int)((IntPtr)GCHandle.Alloc(null)).ToPointer();
+	internal static void InitializeEventSink(EventSinkHandle* sink) => *(int*)((byte*)sink + 44) = (int)((IntPtr)GCHandle.Alloc(null)).ToPointer();
 }
 
 internal static partial class DiscTitleSource
 {
 	// The formats the engine opens: one with video and audio, one video-only, one audio-only.
-	public static DiscTitleInfo[] a()
+	public static DiscTitleInfo[] GetFormats()
 	{
 		return new DiscTitleInfo[]
 		{

@@ -17,10 +17,10 @@ internal unsafe partial class Module1
         lookup = 0;
     }
 
-    internal static jh* CreateFrameRenderer() { return (jh*)b((uint)sizeof(IntPtr)); }
+    internal static jh* CreateFrameRenderer() { return (jh*)Allocate((uint)sizeof(IntPtr)); }
 
     /// <summary>Deletes a frame renderer (flag 1: free its memory too).</summary>
-    internal static void a(jh* renderer, uint flags) { j(renderer); }
+    internal static void a(jh* renderer, uint flags) { Deallocate(renderer); }
 
     internal static int SetFrameSource(jh* renderer, aw3 source) { return 0; }
 

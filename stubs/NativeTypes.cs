@@ -3,18 +3,18 @@
 // an empty blittable struct, sized where the managed code reads fixed offsets.
 using System.Runtime.InteropServices;
 
-public struct a11 { }
-public struct a18 { }
-[StructLayout(LayoutKind.Sequential, Size = 48)] public struct aj6 { }
-public struct ano { }
-public struct atc { }
-public struct axa { }
-public struct axh { }
-public struct gb { }
+public struct NativeCellHandle { }
+public struct NativeRefData { }
+[StructLayout(LayoutKind.Sequential, Size = 48)] public struct EventSinkHandle { }
+public struct NativeSlotHandle { }
+public struct NativeBufferData { }
+public struct UnmanagedHandleData { }
+public struct NativeMemoryHandle { }
+public struct DeviceSessionHandle { }
 [StructLayout(LayoutKind.Sequential, Size = 200)]
-public struct i1 { }
-public struct mx { }
-public struct qu { }
+public struct PointerHandleData { }
+public struct NativeResourceData { }
+public struct NativeHolderHandle { }
 public struct BitmapHandle { }
 public struct BrushHandle { }
 public struct BufferHandle { }

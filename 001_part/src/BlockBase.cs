@@ -11,7 +11,7 @@ public abstract unsafe class BlockBase : NativeBlockBase
 
     private protected override bool TryFreeBlock(NativeBlockHandle2* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

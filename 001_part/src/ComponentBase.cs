@@ -11,7 +11,7 @@ public abstract unsafe class ComponentBase : NativeHandle2
 
     private protected override bool IsValid(HandleValue* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

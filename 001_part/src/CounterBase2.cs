@@ -5,17 +5,17 @@
 public abstract unsafe class CounterBase2 : NativeItemBase
 {
     private protected CounterBase2()
-        : base((NativeItem*)Module1.b((uint)sizeof(NativeItem)))
+        : base((NativeItem*)Module1.Allocate((uint)sizeof(NativeItem)))
     {
     }
 
     private protected override bool IsValidHandle(NativeItem* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose10(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         this.Dispose(disposing);
     }
@@ -25,6 +25,6 @@ public abstract unsafe class CounterBase2 : NativeItemBase
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
-        base.Dispose10(disposing);
+        base.DisposeCore(disposing);
     }
 }

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices.ComTypes;
 /// Static methods start, check and stop the native service. Nested types carry the data records and
 /// flag values the session uses.
 /// </summary>
-public class DeviceSession : ci
+public class DeviceSession : DeviceSessionBase
 {
 	public class ProfileInfo
 	{
@@ -196,7 +196,7 @@ public class DeviceSession : ci
 	public static void StartService()
 	{
 		CodedException.a(Module1.f());
-		Module1.d();
+		Module1.InitializeService();
 		CodedException.a(Module1.b());
 	}
 
@@ -208,7 +208,7 @@ public class DeviceSession : ci
 		if (Module1.c())
 		{
 			CodedException.a(Module1.a());
-			Module1.e();
+			Module1.UninitializeService();
 		}
 	}
 
@@ -229,11 +229,11 @@ public class DeviceSession : ci
 	{
 		checked
 		{
-			if (Module1.c2s != null)
+			if (Module1.sharedService != null)
 			{
-				Module1.g(Module1.c2s);
-				Module1.h(Module1.c2s);
-				Module1.c2s = null;
+				Module1.ShutdownService(Module1.sharedService);
+				Module1.ReleaseService(Module1.sharedService);
+				Module1.sharedService = null;
 			}
 			return true;
 		}
@@ -251,13 +251,13 @@ public class DeviceSession : ci
 			bool result = default(bool);
 			if (Module1.f() >= 0)
 			{
-				Module1.d();
+				Module1.InitializeService();
 				if (Module1.b() >= 0)
 				{
 					result = true;
 				}
 				Module1.a();
-				Module1.e();
+				Module1.UninitializeService();
 			}
 			return result;
 		}
@@ -267,9 +267,9 @@ public class DeviceSession : ci
 	/// On the finalization path, DisposeSelf runs the full Dispose(true) path before the base
 	/// cleanup in finally.
 	/// </summary>
-	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool y)
+	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (y)
+		if (disposing)
 		{
 			checked
 			{

@@ -17,7 +17,7 @@ public partial class DiscOpener : DiscSessionBase
 			throw new ArgumentNullException();
 		}
 		DiscOpener opener = new DiscOpener(new DriveSession());
-		opener.g(path);
+		opener.OpenDisc(path);
 		return opener;
 	}
 }

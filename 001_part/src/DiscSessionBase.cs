@@ -7,14 +7,14 @@ public abstract unsafe class DiscSessionBase : NativeSectorBase
 	private readonly DriveSession drive;
 
 	private protected DiscSessionBase(DriveSession session)
-		: base((NativeSectorHandle*)Module1.b((uint)sizeof(NativeSectorHandle)))
+		: base((NativeSectorHandle*)Module1.Allocate((uint)sizeof(NativeSectorHandle)))
 	{
 		drive = session;
 	}
 
 	private protected override bool TryReleaseSector(NativeSectorHandle* nativeHandle)
 	{
-		Module1.j(nativeHandle);
+		Module1.Deallocate(nativeHandle);
 		drive.Dispose();
 		return true;
 	}
@@ -22,8 +22,8 @@ public abstract unsafe class DiscSessionBase : NativeSectorBase
 	/// <summary>
 	/// Opens the disc at path through the drive session, the same open call FileOpener makes.
 	/// </summary>
-	internal void g(string path)
+	internal void OpenDisc(string path)
 	{
-		drive.a(path, true);
+		drive.Open(path, true);
 	}
 }

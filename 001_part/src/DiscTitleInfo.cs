@@ -23,27 +23,27 @@ public class DiscTitleInfo
 		this.patterns = patterns;
 	}
 
-	public bool e()
+	public bool HasAudio()
 	{
 		return audio;
 	}
 
-	public bool f()
+	public bool HasVideo()
 	{
 		return video;
 	}
 
-	public string g()
+	public string GetVideoPatterns()
 	{
 		return videoPatterns;
 	}
 
-	public string h()
+	public string GetAudioPatterns()
 	{
 		return audioPatterns;
 	}
 
-	public string j()
+	public string GetAllPatterns()
 	{
 		return patterns;
 	}

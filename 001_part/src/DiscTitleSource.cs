@@ -8,17 +8,17 @@ internal static partial class DiscTitleSource
 	/// One entry holding every video, audio and all-media pattern of the items, each once and in
 	/// order; it carries video or audio when any item does.
 	/// </summary>
-	public static DiscTitleInfo a(DiscTitleInfo[] items)
+	public static DiscTitleInfo MergeFormats(DiscTitleInfo[] items)
 	{
 		List<string> video = new List<string>(), audio = new List<string>(), all = new List<string>();
 		bool hasVideo = false, hasAudio = false;
 		foreach (DiscTitleInfo item in items)
 		{
-			hasVideo |= item.f();
-			hasAudio |= item.e();
-			Add(video, item.g());
-			Add(audio, item.h());
-			Add(all, item.j());
+			hasVideo |= item.HasVideo();
+			hasAudio |= item.HasAudio();
+			Add(video, item.GetVideoPatterns());
+			Add(audio, item.GetAudioPatterns());
+			Add(all, item.GetAllPatterns());
 		}
 		return new DiscTitleInfo(hasVideo, hasAudio, string.Join(";", video), string.Join(";", audio), string.Join(";", all));
 	}

@@ -25,7 +25,7 @@ public class DvdTimeHelper
 	/// </summary>
 	public static int RoundScaledInt(double value, ScaleRatio ratio)
 	{
-		return (int)Math.Round(ratio.a * value / ratio.b);
+		return (int)Math.Round(ratio.Numerator * value / ratio.Denominator);
 	}
 
 	/// <summary>
@@ -33,7 +33,7 @@ public class DvdTimeHelper
 	/// </summary>
 	public static double ScaleToDouble(long value, ScaleRatio ratio)
 	{
-		return (double)ratio.b * (double)value / ratio.a;
+		return (double)ratio.Denominator * (double)value / ratio.Numerator;
 	}
 
 	/// <summary>
@@ -100,12 +100,12 @@ public class DvdTimeHelper
 
 	public static unsafe string FormatFrameCount(long count)
 	{
-		return $"{count}{new string(Module1.b(DeviceRequest.eq))}";
+		return $"{count}{new string(Module1.GetText(DeviceRequest.eq))}";
 	}
 
 	public static unsafe string FormatSizeCount(long count)
 	{
-		return $"{count}{new string(Module1.b(DeviceRequest.er))}";
+		return $"{count}{new string(Module1.GetText(DeviceRequest.er))}";
 	}
 
 	/// <summary>
@@ -130,19 +130,19 @@ public class DvdTimeHelper
 		bool started = false;
 		if (hours > 0)
 		{
-			text = string.Concat(text, string.Concat(hours.ToString(), new string(Module1.b(DeviceRequest.es)), " "));
+			text = string.Concat(text, string.Concat(hours.ToString(), new string(Module1.GetText(DeviceRequest.es)), " "));
 			started = true;
 		}
 		if (minutes > 0 || started)
 		{
-			text = string.Concat(text, string.Concat(minutes.ToString(), new string(Module1.b(DeviceRequest.et)), " "));
+			text = string.Concat(text, string.Concat(minutes.ToString(), new string(Module1.GetText(DeviceRequest.et)), " "));
 			started = true;
 		}
 		// !started forces the seconds part when hours and minutes are both zero, so 0.25 s gives
 		// seconds and centiseconds and not centiseconds alone.
 		if (secs > 0 || !started)
 		{
-			text = string.Concat(text, string.Concat(secs.ToString(), new string(Module1.b(DeviceRequest.eu)), " "));
+			text = string.Concat(text, string.Concat(secs.ToString(), new string(Module1.GetText(DeviceRequest.eu)), " "));
 			started = true;
 		}
 		// The centisecond part has no unit suffix.
@@ -173,34 +173,34 @@ public class DvdTimeHelper
 		bool started = false;
 		if (hours > 0)
 		{
-			text = string.Concat(text, string.Concat(hours.ToString(), new string(Module1.b(DeviceRequest.es)), " "));
+			text = string.Concat(text, string.Concat(hours.ToString(), new string(Module1.GetText(DeviceRequest.es)), " "));
 			started = true;
 		}
 		if (minutes > 0 || started)
 		{
-			text = string.Concat(text, string.Concat(minutes.ToString(), new string(Module1.b(DeviceRequest.et)), " "));
+			text = string.Concat(text, string.Concat(minutes.ToString(), new string(Module1.GetText(DeviceRequest.et)), " "));
 			started = true;
 		}
 		if (secs > 0 || !started)
 		{
-			text = string.Concat(text, string.Concat(secs.ToString(), new string(Module1.b(DeviceRequest.eu))));
+			text = string.Concat(text, string.Concat(secs.ToString(), new string(Module1.GetText(DeviceRequest.eu))));
 		}
 		return text;
 	}
 
 	public static unsafe string FormatTimeAndFrames(double seconds, long frames)
 	{
-		return $"{FormatDuration(seconds)} ({frames} {new string(Module1.b(DeviceRequest.eq))})";
+		return $"{FormatDuration(seconds)} ({frames} {new string(Module1.GetText(DeviceRequest.eq))})";
 	}
 
 	public static unsafe string FormatDurationAndFrames(double seconds, long frames)
 	{
-		return $"{FormatShortDuration(seconds)} ({frames} {new string(Module1.b(DeviceRequest.eq))})";
+		return $"{FormatShortDuration(seconds)} ({frames} {new string(Module1.GetText(DeviceRequest.eq))})";
 	}
 
 	public static unsafe string FormatDurationAndBytes(double seconds, long size)
 	{
-		return $"{FormatDuration(seconds)} ({size} {new string(Module1.b(DeviceRequest.er))})";
+		return $"{FormatDuration(seconds)} ({size} {new string(Module1.GetText(DeviceRequest.er))})";
 	}
 
 	/// <summary>
@@ -231,55 +231,55 @@ public class DvdTimeHelper
 	/// </summary>
 	public static unsafe void LoadDiscFileLists()
 	{
-		DiscTitleInfo[] items = DiscTitleSource.a();
-		DiscTitleInfo info = DiscTitleSource.a(items);
+		DiscTitleInfo[] items = DiscTitleSource.GetFormats();
+		DiscTitleInfo info = DiscTitleSource.MergeFormats(items);
 		// The disc formats .vob and .vro are always appended to the muxed and video lists.
-		string muxedList = string.Concat(info.j(), ";*.vob;*.vro");
+		string muxedList = string.Concat(info.GetAllPatterns(), ";*.vob;*.vro");
 		// Removing '*' turns "*.vob" into ".vob" before splitting on ';'.
 		muxedList = muxedList.Replace("*", "");
 		DvdTimeHelper.muxedExtensions = muxedList.Split(new char[1] { ';' });
-		string videoList = string.Concat(info.g(), ";*.vob;*.vro");
+		string videoList = string.Concat(info.GetVideoPatterns(), ";*.vob;*.vro");
 		videoList = videoList.Replace("*", "");
 		DvdTimeHelper.videoExtensions = videoList.Split(new char[1] { ';' });
-		string audioList = info.h();
+		string audioList = info.GetAudioPatterns();
 		audioList = audioList.Replace("*", "");
 		DvdTimeHelper.audioExtensions = audioList.Split(new char[1] { ';' });
 		System.Text.StringBuilder muxedFilter = new System.Text.StringBuilder();
 		System.Text.StringBuilder videoFilter = new System.Text.StringBuilder();
 		System.Text.StringBuilder audioFilter = new System.Text.StringBuilder();
-		string format = new string(Module1.a(CharCode.FileFilterFormat));
+		string format = new string(Module1.GetText(CharCode.FileFilterFormat));
 		// The first filter entry lists every known pattern plus the disc index files.
-		muxedFilter.AppendFormat(format, info.j() + ";VIDEO_TS.IFO;VR_MANGR.IFO");
-		videoFilter.AppendFormat(format, info.g() + ";VIDEO_TS.IFO;VR_MANGR.IFO");
-		audioFilter.AppendFormat(format, info.h());
+		muxedFilter.AppendFormat(format, info.GetAllPatterns() + ";VIDEO_TS.IFO;VR_MANGR.IFO");
+		videoFilter.AppendFormat(format, info.GetVideoPatterns() + ";VIDEO_TS.IFO;VR_MANGR.IFO");
+		audioFilter.AppendFormat(format, info.GetAudioPatterns());
 		for (int i = 0; i < items.Length; i++)
 		{
 			DiscTitleInfo item = items[i];
 			// Both flags set puts an entry in the muxed filter, only HasVideo() puts it in video, and
 			// only HasAudio() puts it in audio. Entries with neither flag are left out.
-			if (item.f() && item.e())
+			if (item.HasVideo() && item.HasAudio())
 			{
-				muxedFilter.AppendFormat("|{0}", item.j());
+				muxedFilter.AppendFormat("|{0}", item.GetAllPatterns());
 			}
-			if (item.f() && !item.e())
+			if (item.HasVideo() && !item.HasAudio())
 			{
-				videoFilter.AppendFormat("|{0}", item.g());
+				videoFilter.AppendFormat("|{0}", item.GetVideoPatterns());
 			}
-			if (!item.f() && item.e())
+			if (!item.HasVideo() && item.HasAudio())
 			{
-				audioFilter.AppendFormat("|{0}", item.h());
+				audioFilter.AppendFormat("|{0}", item.GetAudioPatterns());
 			}
 		}
 		DvdTimeHelper.muxedFileFilter = muxedFilter.ToString();
 		// Every filter ends with an all-files entry after a '|' separator.
 		DvdTimeHelper.muxedFileFilter += "|";
-		DvdTimeHelper.muxedFileFilter += new string(Module1.a(CharCode.AllFilesFilter));
+		DvdTimeHelper.muxedFileFilter += new string(Module1.GetText(CharCode.AllFilesFilter));
 		DvdTimeHelper.videoFileFilter = videoFilter.ToString();
 		DvdTimeHelper.videoFileFilter += "|";
-		DvdTimeHelper.videoFileFilter += new string(Module1.a(CharCode.AllFilesFilter));
+		DvdTimeHelper.videoFileFilter += new string(Module1.GetText(CharCode.AllFilesFilter));
 		DvdTimeHelper.audioFileFilter = audioFilter.ToString();
 		DvdTimeHelper.audioFileFilter += "|";
-		DvdTimeHelper.audioFileFilter += new string(Module1.a(CharCode.AllFilesFilter));
+		DvdTimeHelper.audioFileFilter += new string(Module1.GetText(CharCode.AllFilesFilter));
 	}
 
 	public static string MuxedFileFilter

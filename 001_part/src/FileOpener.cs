@@ -6,14 +6,14 @@ public partial class FileOpener : GuidStore
     {
         using (ScopeGuard guard = new ScopeGuard(this))
         {
-            // di runs before argument checks, so it runs even when the argument is rejected.
-            di();
+            // ThrowIfDisposed runs before argument checks, so it runs even when the argument is rejected.
+            ThrowIfDisposed();
             // An empty path is rejected like null, with ArgumentNullException.
             if (string.IsNullOrEmpty(path))
             {
                 throw new ArgumentNullException();
             }
-            a(path, true);
+            Open(path, true);
         }
     }
 
@@ -21,13 +21,13 @@ public partial class FileOpener : GuidStore
     {
         using (ScopeGuard guard = new ScopeGuard(this))
         {
-            di();
+            ThrowIfDisposed();
             // A null target throws before Open is called.
             if (target == null)
             {
                 throw new ArgumentNullException();
             }
-            a(target, true);
+            Open(target, true);
         }
     }
 }

@@ -11,11 +11,11 @@ public abstract unsafe class FlagBase : NativeRecordBase
 
     private protected override bool IsValidHandle(NativeRecord3* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose9(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         this.Dispose(disposing);
     }
@@ -25,6 +25,6 @@ public abstract unsafe class FlagBase : NativeRecordBase
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
-        base.Dispose9(disposing);
+        base.DisposeCore(disposing);
     }
 }

@@ -8,7 +8,7 @@ using System;
 public abstract unsafe class GuardBase : NativeResourceBase2
 {
     private protected GuardBase()
-        : this((DriveHandle*)Module1.b((uint)sizeof(DriveHandle)))
+        : this((DriveHandle*)Module1.Allocate((uint)sizeof(DriveHandle)))
     {
     }
 
@@ -19,48 +19,48 @@ public abstract unsafe class GuardBase : NativeResourceBase2
 
     private protected override bool IsValidHandle(DriveHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose4(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
-        this.Dispose2(disposing);
+        this.Dispose(disposing);
     }
 
     /// <summary>
     /// The name the leaves override; it ends in the base release.
     /// </summary>
-    protected virtual void Dispose2(bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
-        base.Dispose4(disposing);
+        base.DisposeCore(disposing);
     }
 
-    internal void di()
+    internal void ThrowIfDisposed()
     {
         this.EnsureOpen();
     }
 
-    internal void a(Guid key, void* data, int size, int flags)
+    internal void StoreGuidCore(Guid key, void* data, int size, int flags)
     {
-        ExternalFault.a(Module1.a(this.Handle, key, data, size, flags));
+        ExternalFault.a(Module1.StoreGuid(this.Handle, key, data, size, flags));
     }
 
-    internal void d(Guid key, void* data, int size, int flags)
+    internal void StoreGuidRawCore(Guid key, void* data, int size, int flags)
     {
-        ExternalFault.a(Module1.d(this.Handle, key, data, size, flags));
+        ExternalFault.a(Module1.StoreGuidRaw(this.Handle, key, data, size, flags));
     }
 
-    internal void a(string path, bool flag)
+    internal void Open(string path, bool flag)
     {
         fixed (char* text = path)
         {
-            ExternalFault.a(Module1.a(this.Handle, text, flag));
+            ExternalFault.a(Module1.Open(this.Handle, text, flag));
         }
     }
 
-    internal void a(OpenTarget* target, bool flag)
+    internal void Open(OpenTarget* target, bool flag)
     {
-        ExternalFault.a(Module1.a(this.Handle, target, flag));
+        ExternalFault.a(Module1.Open(this.Handle, target, flag));
     }
 }

@@ -5,13 +5,13 @@
 public abstract unsafe class ListBase : NativeBuffer4
 {
     private protected ListBase()
-        : base((BufferHandle*)Module1.b((uint)sizeof(BufferHandle)))
+        : base((BufferHandle*)Module1.Allocate((uint)sizeof(BufferHandle)))
     {
     }
 
     private protected override bool IsValid(BufferHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

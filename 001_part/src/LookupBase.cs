@@ -5,13 +5,13 @@
 public abstract unsafe class LookupBase : NativeSurface
 {
     private protected LookupBase()
-        : base((SurfaceHandle*)Module1.b((uint)sizeof(SurfaceHandle)))
+        : base((SurfaceHandle*)Module1.Allocate((uint)sizeof(SurfaceHandle)))
     {
     }
 
     private protected override bool IsValid(SurfaceHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -5,13 +5,13 @@
 public abstract unsafe class ManagedHandleBase : NativeIoBase
 {
     private protected ManagedHandleBase()
-        : base((NativeIoHandle*)Module1.b((uint)sizeof(NativeIoHandle)))
+        : base((NativeIoHandle*)Module1.Allocate((uint)sizeof(NativeIoHandle)))
     {
     }
 
     private protected override bool TryCloseIo(NativeIoHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -5,13 +5,13 @@
 public abstract unsafe class ManagedReleaseBase : NativeResourceBase6
 {
     private protected ManagedReleaseBase()
-        : base((NativeResourceHandle*)Module1.b((uint)sizeof(NativeResourceHandle)))
+        : base((NativeResourceHandle*)Module1.Allocate((uint)sizeof(NativeResourceHandle)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeResourceHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -5,13 +5,13 @@
 public abstract unsafe class ManagedResourceBase : NativeResourceBase3
 {
     private protected ManagedResourceBase()
-        : base((NativeBufferHandle*)Module1.b((uint)sizeof(NativeBufferHandle)))
+        : base((NativeBufferHandle*)Module1.Allocate((uint)sizeof(NativeBufferHandle)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeBufferHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

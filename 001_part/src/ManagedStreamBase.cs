@@ -5,13 +5,13 @@
 public abstract unsafe class ManagedStreamBase : NativeStreamBase2
 {
     private protected ManagedStreamBase()
-        : base((NativeStreamHandle*)Module1.b((uint)sizeof(NativeStreamHandle)))
+        : base((NativeStreamHandle*)Module1.Allocate((uint)sizeof(NativeStreamHandle)))
     {
     }
 
     private protected override bool TryCloseStream(NativeStreamHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

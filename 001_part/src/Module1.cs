@@ -104,7 +104,7 @@ internal unsafe partial class Module1
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[PrePrepareMethod]
-	internal unsafe static void OnDomainUnload ( object h, EventArgs I_1 )
+	internal unsafe static void OnDomainUnload ( object sender, EventArgs e )
 	{
 		// Exchange on exitInProgress lets only the first unload event run teardown; later events
 		// see 1 and return.
@@ -127,9 +127,9 @@ internal unsafe partial class Module1
 	{
 		try
 		{
-			bool @bool = Interlocked.Decrement(ref moduleRefCount) == 0;
+			bool lastReference = Interlocked.Decrement(ref moduleRefCount) == 0;
 			ReleaseResources();
-			if (@bool)
+			if (lastReference)
 			{
 				ShutdownDefaultDomain();
 			}
@@ -150,7 +150,7 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void LoadModule ( NativeModule *h )
 	{
-		bool flag = false;
+		bool referenceTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -164,7 +164,7 @@ internal unsafe partial class Module1
 				// The increment sits in an empty-try finally so a thread abort cannot split it
 				// from setting referenceTaken, and the catch blocks undo exactly the references taken.
 				Interlocked.Increment(ref moduleRefCount);
-				flag = true;
+				referenceTaken = true;
 			}
 			InitializeModuleCore(h);
 		}
@@ -172,7 +172,7 @@ internal unsafe partial class Module1
 		{
 			// OnLoadFailed runs only if the reference was taken, so a failure in SetHandleTarget
 			// does not decrement a count that was never raised.
-			if (flag)
+			if (referenceTaken)
 			{
 				OnLoadFailed(h, ex);
 			}
@@ -182,7 +182,7 @@ internal unsafe partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (referenceTaken)
 			{
 				OnLoadFailed(h, null);
 			}
@@ -282,17 +282,17 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static ValueType GetHandleValue(HandleValue2 *h)
 	{
-		uint num = (uint)(*(int *)(nint)h);
+		uint handleValue = (uint)(*(int *)(nint)h);
 		ValueType result;
 		// A zero slot maps to null rather than going through GCHandle.FromIntPtr, which fails on
 		// zero.
-		if (num == 0)
+		if (handleValue == 0)
 		{
 			result = null;
 		}
 		else
 		{
-			result = (ValueType)GCHandle.FromIntPtr(new IntPtr(num));
+			result = (ValueType)GCHandle.FromIntPtr(new IntPtr(handleValue));
 		}
 		return result;
 	}
@@ -335,12 +335,12 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ReleaseComHandle(ComPointer *h)
 	{
-		int num = *(int *)(nint)h;
+		int comPointer = *(int *)(nint)h;
 		// Zero means nothing is held, so releasing twice is harmless; the slot is cleared after
 		// release.
-		if (num != 0)
+		if (comPointer != 0)
 		{
-			ReleaseInterface((uint)num);
+			ReleaseInterface((uint)comPointer);
 			*(int *)(nint)h = 0;
 		}
 	}
@@ -348,31 +348,31 @@ internal unsafe partial class Module1
 	internal unsafe static int ReleaseAndGetResult(ComPointer *h)
 	{
 		int result = 0;
-		int num = *(int *)(nint)h;
-		if (num != 0)
+		int comPointer = *(int *)(nint)h;
+		if (comPointer != 0)
 		{
 			// Returns what the interface release returned, or 0 when the slot was already empty.
-			result = ReleaseInterface((uint)num);
+			result = ReleaseInterface((uint)comPointer);
 			*(int *)(nint)h = 0;
 		}
 		return result;
 	}
 
-	internal unsafe static int InvokeWithArgs(ComPointer *h, char *char1, char *char2, uint uint1)
+	internal unsafe static int InvokeWithArgs(ComPointer *h, char *name, char *text, uint kind)
 	{
 		// A null second string raises the generic failure code before its length is measured.
-		if (char2 == null)
+		if (text == null)
 		{
 			RaiseHResult(-2147467259);
 		}
 		// The byte count includes the terminator: two bytes per char plus two, for example a
 		// 5-char string gives 12.
-		return InvokeNative(*(int *)(nint)h, char1, 0u, uint1, (byte *)char2, (uint)(MeasureString(char2) * 2 + 2));
+		return InvokeNative(*(int *)(nint)h, name, 0u, kind, (byte *)text, (uint)(MeasureString(text) * 2 + 2));
 	}
 
-	internal unsafe static char * CopyString(char *char1, char *char2)
+	internal unsafe static char * CopyString(char *target, char *source)
 	{
-		return CopyStringCore(char1, char2);
+		return CopyStringCore(target, source);
 	}
 
 	internal unsafe static int GetStringLength ( char *wstr )
@@ -380,18 +380,18 @@ internal unsafe partial class Module1
 		int result;
 		if (wstr != null)
 		{
-			char* ptr = wstr;
+			char* end = wstr;
 			// Steps two bytes at a time until a zero char; the byte distance shifted right by one
 			// is the char count, and null gives 0.
 			if (*(short *)wstr != 0)
 			{
 				do
 				{
-					ptr = (char*)((nint)ptr + 2);
+					end = (char*)((nint)end + 2);
 				}
-				while (*(short *)ptr != 0);
+				while (*(short *)end != 0);
 			}
-			result = (int)((nint)ptr - (nint)wstr >> 1);
+			result = (int)((nint)end - (nint)wstr >> 1);
 		}
 		else
 		{
@@ -405,55 +405,55 @@ internal unsafe partial class Module1
 		return (char*)(*(int *)(nint)h);
 	}
 
-	internal unsafe static char * EnsureCapacity(NativeBuffer5 *h, int i)
+	internal unsafe static char * EnsureCapacity(NativeBuffer5 *h, int length)
 	{
-		BufferHeader *ptr = (BufferHeader *)(*(int *)(nint)h - 16);
+		BufferHeader *header = (BufferHeader *)(*(int *)(nint)h - 16);
 		// Grows when the buffer is shared (ref count at offset 12 above 1) or the capacity at
 		// offset 8 is below length: either term going negative sets the sign bit of the OR.
-		if ((1 - *(int *)((nint)ptr + 12) | *(int *)((nint)ptr + 8) - i) < 0)
+		if ((1 - *(int *)((nint)header + 12) | *(int *)((nint)header + 8) - length) < 0)
 		{
-			GrowBuffer(h, i);
+			GrowBuffer(h, length);
 		}
 		return (char*)(*(int *)(nint)h);
 	}
 
-	internal unsafe static void GrowBuffer(NativeBuffer5 *h, int i)
+	internal unsafe static void GrowBuffer(NativeBuffer5 *h, int length)
 	{
 		// The header sits 16 bytes before the character pointer; offset 4 holds a minimum length,
 		// offset 8 the capacity and offset 12 the reference count.
-		BufferHeader *ptr = (BufferHeader *)(*(int *)(nint)h - 16);
-		int num = *(int *)((nint)ptr + 4);
+		BufferHeader *header = (BufferHeader *)(*(int *)(nint)h - 16);
+		int minimumLength = *(int *)((nint)header + 4);
 		// The requested size never drops below the minimum length stored in the header.
-		if (num > i)
+		if (minimumLength > length)
 		{
-			i = num;
+			length = minimumLength;
 		}
 		// A shared buffer is cloned rather than resized, so other holders keep their contents.
-		if (*(int *)((nint)ptr + 12) > 1)
+		if (*(int *)((nint)header + 12) > 1)
 		{
-			CloneBuffer(h, i);
+			CloneBuffer(h, length);
 		}
 		else
 		{
-			int num2 = *(int *)((nint)ptr + 8);
-			if (num2 < i)
+			int capacity = *(int *)((nint)header + 8);
+			if (capacity < length)
 			{
-				int num3 = num2;
+				int newCapacity = capacity;
 				// Capacity doubles up to 1024 and then grows by 1024 at a time; for example 600
 				// becomes 1200 and 2000 becomes 3024, raised to length if that is still short.
-				if (num3 > 1024)
+				if (newCapacity > 1024)
 				{
-					num3 = num3 + 1024;
+					newCapacity = newCapacity + 1024;
 				}
 				else
 				{
-					num3 <<= 1;
+					newCapacity <<= 1;
 				}
-				if (num3 < i)
+				if (newCapacity < length)
 				{
-					num3 = i;
+					newCapacity = length;
 				}
-				ResizeBuffer(h, num3);
+				ResizeBuffer(h, newCapacity);
 			}
 		}
 	}
@@ -470,10 +470,10 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ReleaseNativeBlock(NativeBlock2 *h)
 	{
-		int num = *(int *)(nint)h;
-		if (num != 0)
+		int address = *(int *)(nint)h;
+		if (address != 0)
 		{
-			FreeNativeMemory((uint)num);
+			FreeNativeMemory((uint)address);
 			*(int *)(nint)h = 0;
 		}
 	}
@@ -484,14 +484,14 @@ internal unsafe partial class Module1
 		return h;
 	}
 
-	internal unsafe static int CreateNativeObject(NativeObject4 *h, char *char1, uint uint1, uint uint2, uint uint3, uint uint4, NativeAttributes *h1, void *void1)
+	internal unsafe static int CreateNativeObject(NativeObject4 *h, char *name, uint access, uint share, uint creation, uint flags, NativeAttributes *attributes, void *template)
 	{
-		void* intPtr = OpenNative(char1, uint1, uint2, h1, uint3, uint4, void1);
+		void* handle = OpenNative(name, access, share, attributes, creation, flags, template);
 		// -1 is the failed-open value; only a real handle is stored, and failure returns the last
 		// error as an HRESULT.
-		if ((nint)intPtr != -1)
+		if ((nint)handle != -1)
 		{
-			*(int *)(nint)h = (int)intPtr;
+			*(int *)(nint)h = (int)handle;
 			return 0;
 		}
 		return GetLastHResult();
@@ -499,17 +499,17 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ReleaseNativeObject(NativeObject4 *h)
 	{
-		int num = *(int *)(nint)h;
-		if (num != 0)
+		int handle = *(int *)(nint)h;
+		if (handle != 0)
 		{
-			CloseNative((uint)num);
+			CloseNative((uint)handle);
 			*(int *)(nint)h = 0;
 		}
 	}
 
-	internal unsafe static int GetResourceString(CharCode h, char *char1)
+	internal unsafe static int GetResourceString(CharCode code, char *message)
 	{
-		return CodedException.Record((int)h, new string(char1), typeof(LogFileNames).Name);
+		return CodedException.Record((int)code, new string(message), typeof(LogFileNames).Name);
 	}
 
 	internal unsafe static void InitializeProvider()
@@ -518,209 +518,209 @@ internal unsafe partial class Module1
 		providerTable = (ProviderTable*)((void *)intPtr);
 	}
 
-	internal static void ThrowForHResult(int i)
+	internal static void ThrowForHResult(int hresult)
 	{
-		LogFileNames.FileNameKeys com;
-		switch (i)
+		LogFileNames.FileNameKeys key;
+		switch (hresult)
 		{
 		default:
-			Marshal.ThrowExceptionForHR(i);
+			Marshal.ThrowExceptionForHR(hresult);
 			return;
 		case unchecked((int)0x80060001):
-			com = LogFileNames.FileNameKeys.Hr80060001;
+			key = LogFileNames.FileNameKeys.Hr80060001;
 			break;
 		case unchecked((int)0x80060002):
-			com = LogFileNames.FileNameKeys.Hr80060002;
+			key = LogFileNames.FileNameKeys.Hr80060002;
 			break;
 		case unchecked((int)0x80060003):
-			com = LogFileNames.FileNameKeys.Hr80060003;
+			key = LogFileNames.FileNameKeys.Hr80060003;
 			break;
 		case unchecked((int)0x80060004):
-			com = LogFileNames.FileNameKeys.Hr80060004;
+			key = LogFileNames.FileNameKeys.Hr80060004;
 			break;
 		case unchecked((int)0x80060005):
-			com = LogFileNames.FileNameKeys.Hr80060005;
+			key = LogFileNames.FileNameKeys.Hr80060005;
 			break;
 		case unchecked((int)0x80060006):
-			com = LogFileNames.FileNameKeys.Hr80060006;
+			key = LogFileNames.FileNameKeys.Hr80060006;
 			break;
 		case unchecked((int)0x80060007):
-			com = LogFileNames.FileNameKeys.Hr80060007;
+			key = LogFileNames.FileNameKeys.Hr80060007;
 			break;
 		case unchecked((int)0x80060008):
-			com = LogFileNames.FileNameKeys.Hr80060008;
+			key = LogFileNames.FileNameKeys.Hr80060008;
 			break;
 		case unchecked((int)0x80060009):
-			com = LogFileNames.FileNameKeys.Hr80060009;
+			key = LogFileNames.FileNameKeys.Hr80060009;
 			break;
 		case unchecked((int)0x8006000A):
-			com = LogFileNames.FileNameKeys.Hr8006000A;
+			key = LogFileNames.FileNameKeys.Hr8006000A;
 			break;
 		case unchecked((int)0x8006000B):
-			com = LogFileNames.FileNameKeys.Hr8006000B;
+			key = LogFileNames.FileNameKeys.Hr8006000B;
 			break;
 		case unchecked((int)0x8006000C):
-			com = LogFileNames.FileNameKeys.Hr8006000C;
+			key = LogFileNames.FileNameKeys.Hr8006000C;
 			break;
 		case unchecked((int)0x8006000D):
-			com = LogFileNames.FileNameKeys.Hr8006000D;
+			key = LogFileNames.FileNameKeys.Hr8006000D;
 			break;
 		case unchecked((int)0x8006000E):
-			com = LogFileNames.FileNameKeys.Hr8006000E;
+			key = LogFileNames.FileNameKeys.Hr8006000E;
 			break;
 		case unchecked((int)0x8006000F):
-			com = LogFileNames.FileNameKeys.Hr8006000F;
+			key = LogFileNames.FileNameKeys.Hr8006000F;
 			break;
 		case unchecked((int)0x80060010):
-			com = LogFileNames.FileNameKeys.Hr80060010;
+			key = LogFileNames.FileNameKeys.Hr80060010;
 			break;
 		case unchecked((int)0x80060011):
-			com = LogFileNames.FileNameKeys.Hr80060011;
+			key = LogFileNames.FileNameKeys.Hr80060011;
 			break;
 		case unchecked((int)0x80060012):
-			com = LogFileNames.FileNameKeys.Hr80060012;
+			key = LogFileNames.FileNameKeys.Hr80060012;
 			break;
 		case unchecked((int)0x80060013):
-			com = LogFileNames.FileNameKeys.Hr80060013;
+			key = LogFileNames.FileNameKeys.Hr80060013;
 			break;
 		case unchecked((int)0x80060014):
-			com = LogFileNames.FileNameKeys.Hr80060014;
+			key = LogFileNames.FileNameKeys.Hr80060014;
 			break;
 		case unchecked((int)0x80060015):
-			com = LogFileNames.FileNameKeys.Hr80060015;
+			key = LogFileNames.FileNameKeys.Hr80060015;
 			break;
 		case unchecked((int)0x80060016):
-			com = LogFileNames.FileNameKeys.Hr80060016;
+			key = LogFileNames.FileNameKeys.Hr80060016;
 			break;
 		case unchecked((int)0x80060017):
-			com = LogFileNames.FileNameKeys.Hr80060017;
+			key = LogFileNames.FileNameKeys.Hr80060017;
 			break;
 		case unchecked((int)0x80040001):
-			com = LogFileNames.FileNameKeys.Hr80040001;
+			key = LogFileNames.FileNameKeys.Hr80040001;
 			break;
 		case unchecked((int)0x80040002):
-			com = LogFileNames.FileNameKeys.Hr80040002;
+			key = LogFileNames.FileNameKeys.Hr80040002;
 			break;
 		case unchecked((int)0x80040003):
-			com = LogFileNames.FileNameKeys.Hr80040003;
+			key = LogFileNames.FileNameKeys.Hr80040003;
 			break;
 		case unchecked((int)0x80040004):
-			com = LogFileNames.FileNameKeys.Hr80040004;
+			key = LogFileNames.FileNameKeys.Hr80040004;
 			break;
 		case unchecked((int)0x80040005):
-			com = LogFileNames.FileNameKeys.Hr80040005;
+			key = LogFileNames.FileNameKeys.Hr80040005;
 			break;
 		case unchecked((int)0x80040006):
-			com = LogFileNames.FileNameKeys.Hr80040006;
+			key = LogFileNames.FileNameKeys.Hr80040006;
 			break;
 		case unchecked((int)0x80040007):
-			com = LogFileNames.FileNameKeys.Hr80040007;
+			key = LogFileNames.FileNameKeys.Hr80040007;
 			break;
 		case unchecked((int)0x80040008):
-			com = LogFileNames.FileNameKeys.Hr80040008;
+			key = LogFileNames.FileNameKeys.Hr80040008;
 			break;
 		case unchecked((int)0x80040009):
-			com = LogFileNames.FileNameKeys.Hr80040009;
+			key = LogFileNames.FileNameKeys.Hr80040009;
 			break;
 		case unchecked((int)0x8004000A):
-			com = LogFileNames.FileNameKeys.Hr8004000A;
+			key = LogFileNames.FileNameKeys.Hr8004000A;
 			break;
 		case unchecked((int)0x8004000B):
-			com = LogFileNames.FileNameKeys.Hr8004000B;
+			key = LogFileNames.FileNameKeys.Hr8004000B;
 			break;
 		case unchecked((int)0x8004000C):
-			com = LogFileNames.FileNameKeys.Hr8004000C;
+			key = LogFileNames.FileNameKeys.Hr8004000C;
 			break;
 		case unchecked((int)0x8004000D):
-			com = LogFileNames.FileNameKeys.Hr8004000D;
+			key = LogFileNames.FileNameKeys.Hr8004000D;
 			break;
 		case unchecked((int)0x8004000E):
-			com = LogFileNames.FileNameKeys.Hr8004000E;
+			key = LogFileNames.FileNameKeys.Hr8004000E;
 			break;
 		case unchecked((int)0x8004000F):
-			com = LogFileNames.FileNameKeys.Hr8004000F;
+			key = LogFileNames.FileNameKeys.Hr8004000F;
 			break;
 		case unchecked((int)0x80040010):
-			com = LogFileNames.FileNameKeys.Hr80040010;
+			key = LogFileNames.FileNameKeys.Hr80040010;
 			break;
 		case unchecked((int)0x80040011):
-			com = LogFileNames.FileNameKeys.Hr80040011;
+			key = LogFileNames.FileNameKeys.Hr80040011;
 			break;
 		case unchecked((int)0x80040012):
-			com = LogFileNames.FileNameKeys.Hr80040012;
+			key = LogFileNames.FileNameKeys.Hr80040012;
 			break;
 		case unchecked((int)0x80040013):
-			com = LogFileNames.FileNameKeys.Hr80040013;
+			key = LogFileNames.FileNameKeys.Hr80040013;
 			break;
 		case unchecked((int)0x80040014):
-			com = LogFileNames.FileNameKeys.Hr80040014;
+			key = LogFileNames.FileNameKeys.Hr80040014;
 			break;
 		case unchecked((int)0x80040015):
-			com = LogFileNames.FileNameKeys.Hr80040015;
+			key = LogFileNames.FileNameKeys.Hr80040015;
 			break;
 		case unchecked((int)0x80040016):
-			com = LogFileNames.FileNameKeys.Hr80040016;
+			key = LogFileNames.FileNameKeys.Hr80040016;
 			break;
 		case unchecked((int)0x80040017):
-			com = LogFileNames.FileNameKeys.Hr80040017;
+			key = LogFileNames.FileNameKeys.Hr80040017;
 			break;
 		case unchecked((int)0x80040018):
-			com = LogFileNames.FileNameKeys.Hr80040018;
+			key = LogFileNames.FileNameKeys.Hr80040018;
 			break;
 		case unchecked((int)0x80040019):
-			com = LogFileNames.FileNameKeys.Hr80040019;
+			key = LogFileNames.FileNameKeys.Hr80040019;
 			break;
 		case unchecked((int)0x8004001A):
-			com = LogFileNames.FileNameKeys.Hr8004001A;
+			key = LogFileNames.FileNameKeys.Hr8004001A;
 			break;
 		case unchecked((int)0x8004001B):
-			com = LogFileNames.FileNameKeys.Hr8004001B;
+			key = LogFileNames.FileNameKeys.Hr8004001B;
 			break;
 		case unchecked((int)0x8004001C):
-			com = LogFileNames.FileNameKeys.Hr8004001C;
+			key = LogFileNames.FileNameKeys.Hr8004001C;
 			break;
 		case unchecked((int)0x8004001D):
-			com = LogFileNames.FileNameKeys.Hr8004001D;
+			key = LogFileNames.FileNameKeys.Hr8004001D;
 			break;
 		case unchecked((int)0x8004001E):
-			com = LogFileNames.FileNameKeys.Hr8004001E;
+			key = LogFileNames.FileNameKeys.Hr8004001E;
 			break;
 		case unchecked((int)0x8004001F):
-			com = LogFileNames.FileNameKeys.Hr8004001F;
+			key = LogFileNames.FileNameKeys.Hr8004001F;
 			break;
 		case unchecked((int)0x80040020):
-			com = LogFileNames.FileNameKeys.Hr80040020;
+			key = LogFileNames.FileNameKeys.Hr80040020;
 			break;
 		case unchecked((int)0x80040021):
-			com = LogFileNames.FileNameKeys.Hr80040021;
+			key = LogFileNames.FileNameKeys.Hr80040021;
 			break;
 		case unchecked((int)0x80040022):
-			com = LogFileNames.FileNameKeys.Hr80040022;
+			key = LogFileNames.FileNameKeys.Hr80040022;
 			break;
 		case unchecked((int)0x80040023):
-			com = LogFileNames.FileNameKeys.Hr80040023;
+			key = LogFileNames.FileNameKeys.Hr80040023;
 			break;
 		case unchecked((int)0x80040024):
-			com = LogFileNames.FileNameKeys.Hr80040024;
+			key = LogFileNames.FileNameKeys.Hr80040024;
 			break;
 		case unchecked((int)0x80040025):
-			com = LogFileNames.FileNameKeys.Hr80040025;
+			key = LogFileNames.FileNameKeys.Hr80040025;
 			break;
 		case unchecked((int)0x80040026):
-			com = LogFileNames.FileNameKeys.Hr80040026;
+			key = LogFileNames.FileNameKeys.Hr80040026;
 			break;
 		case unchecked((int)0x80040027):
-			com = LogFileNames.FileNameKeys.Hr80040027;
+			key = LogFileNames.FileNameKeys.Hr80040027;
 			break;
 		case unchecked((int)0x80040028):
-			com = LogFileNames.FileNameKeys.Hr80040028;
+			key = LogFileNames.FileNameKeys.Hr80040028;
 			break;
 		case unchecked((int)0x80040029):
-			com = LogFileNames.FileNameKeys.Hr80040029;
+			key = LogFileNames.FileNameKeys.Hr80040029;
 			break;
 		}
 		// The original code travels with the exception as an unsigned value.
-		throw new HResultException(LogFileNames.GetName(com), (uint)i);
+		throw new HResultException(LogFileNames.GetName(key), (uint)hresult);
 	}
 
 	internal unsafe static Int64Triple ReadTriple ( NativeTriple *h )
@@ -797,20 +797,20 @@ internal unsafe partial class Module1
 		return new Guid(*(uint *)(nint)h, *(ushort *)((nint)h + 4), *(ushort *)((nint)h + 6), *(byte *)((nint)h + 8), *(byte *)((nint)h + 9), *(byte *)((nint)h + 10), *(byte *)((nint)h + 11), *(byte *)((nint)h + 12), *(byte *)((nint)h + 13), *(byte *)((nint)h + 14), *(byte *)((nint)h + 15));
 	}
 
-	internal unsafe static int GetTypeResourceString(DeviceRequest h, char *char1)
+	internal unsafe static int GetTypeResourceString(DeviceRequest request, char *message)
 	{
-		return CodedException.Record((int)h, new string(char1), typeof(DeviceRequestTexts).Name);
+		return CodedException.Record((int)request, new string(message), typeof(DeviceRequestTexts).Name);
 	}
 
-	internal unsafe static int PostEvent(NativeEventSink *h, int i1, int i2, int i3, int i4, int i5)
+	internal unsafe static int PostEvent(NativeEventSink *h, int left, int top, int right, int bottom, int channel)
 	{
 		int result;
 		try
 		{
-			RectBounds bounds = new RectBounds(i1, i2, i3, i4);
+			RectBounds bounds = new RectBounds(left, top, right, bottom);
 			// The listener is found through a GCHandle stored 44 bytes into the native sink; this
 			// overload passes 0 for both times.
-			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseDataReceived(new RegionChangedEventArgs(bounds, (ChannelInfo)i5, 0L, 0L));
+			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseDataReceived(new RegionChangedEventArgs(bounds, (ChannelInfo)channel, 0L, 0L));
 		}
 		catch (Exception ex)
 		{
@@ -821,13 +821,13 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static int PostEventWithTimes(NativeEventSink *h, int i1, int i2, int i3, int i4, int i5, long l1, long l2)
+	internal unsafe static int PostEventWithTimes(NativeEventSink *h, int left, int top, int right, int bottom, int channel, long startTime, long endTime)
 	{
 		int result;
 		try
 		{
-			RectBounds bounds = new RectBounds(i1, i2, i3, i4);
-			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseDataReceived(new RegionChangedEventArgs(bounds, (ChannelInfo)i5, l1, l2));
+			RectBounds bounds = new RectBounds(left, top, right, bottom);
+			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseDataReceived(new RegionChangedEventArgs(bounds, (ChannelInfo)channel, startTime, endTime));
 		}
 		catch (Exception ex)
 		{
@@ -838,12 +838,12 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static int PostMessage(NativeEventSink *h, char *char1)
+	internal unsafe static int PostMessage(NativeEventSink *h, char *message)
 	{
 		int result;
 		try
 		{
-			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseErrorRaised(new MessageEventArgs(new string(char1)));
+			GetTargetObject((HandleSlot *)((nint)h + 44)).RaiseErrorRaised(new MessageEventArgs(new string(message)));
 		}
 		catch (Exception ex)
 		{
@@ -854,12 +854,12 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal unsafe static int PostValue(NativeValueSink* h, int i1)
+	internal unsafe static int PostValue(NativeValueSink* h, int payload)
 	{
 		int result;
 		try
 		{
-			GetTargetObject((HandleSlot*)((nint)h + 44)).RaiseStateChanged(new ItemEventArgs((EventPayload)i1));
+			GetTargetObject((HandleSlot*)((nint)h + 44)).RaiseStateChanged(new ItemEventArgs((EventPayload)payload));
 		}
 		catch (Exception ex)
 		{
@@ -915,19 +915,19 @@ internal unsafe partial class Module1
 
 	internal unsafe static sbyte * GetNameBuffer(NameBuffer *h)
 	{
-		int num = *(int *)(nint)h;
-		NameBuffer.Data* ptr;
+		int dataAddress = *(int *)(nint)h;
+		NameBuffer.Data* data;
 		sbyte* result;
-		if (num != 0)
+		if (dataAddress != 0)
 		{
-			ptr = (NameBuffer.Data*)num;
+			data = (NameBuffer.Data*)dataAddress;
 			// The narrow copy at offset 4 is made on first use and cached, so later calls return
 			// the same pointer.
-			if (*(int *)((nint)ptr + 4) == 0)
+			if (*(int *)((nint)data + 4) == 0)
 			{
-				*(int *)((nint)ptr + 4) = CreateNarrowCopy(*(int *)ptr);
+				*(int *)((nint)data + 4) = CreateNarrowCopy(*(int *)data);
 			}
-			result = (sbyte*)(*(int *)((nint)ptr + 4));
+			result = (sbyte*)(*(int *)((nint)data + 4));
 		}
 		else
 		{
@@ -940,36 +940,36 @@ internal unsafe partial class Module1
 	{
 		// The count at offset 8 is decremented first; the string, narrow copy and block are freed
 		// only when it reaches zero.
-		int num = DecrementRef((int *)((nint)h + 8));
+		int remaining = DecrementRef((int *)((nint)h + 8));
 		uint result;
-		if (num == 0 && h != null)
+		if (remaining == 0 && h != null)
 		{
-			int num2 = *(int *)(nint)h;
-			if (num2 != 0)
+			int text = *(int *)(nint)h;
+			if (text != 0)
 			{
-				FreeSysString((uint)num2);
+				FreeSysString((uint)text);
 			}
-			int num3 = *(int *)((nint)h + 4);
-			if (num3 != 0)
+			int narrowCopy = *(int *)((nint)h + 4);
+			if (narrowCopy != 0)
 			{
-				FreeArray((uint)num3);
+				FreeArray((uint)narrowCopy);
 			}
 			FreeMemory((void *)h);
 		}
 		// Returns the remaining reference count, so callers can tell whether the data was freed.
-		result = (uint)num;
+		result = (uint)remaining;
 		return result;
 	}
 
-	internal unsafe static ComBinding * InitializeWith(ComBinding *h, ComBindingCore *h1)
+	internal unsafe static ComBinding * InitializeWith(ComBinding *h, ComBindingCore *source)
 	{
 		ConstructCore((ComBindingCore *)h);
-		int num = AssignCore((ComBindingCore *)h, h1);
+		int hresult = AssignCore((ComBindingCore *)h, source);
 		// A negative result from AssignCore is a failure code and is raised; the core was already
 		// constructed.
-		if (num < 0)
+		if (hresult < 0)
 		{
-			RaiseFailure(num);
+			RaiseFailure(hresult);
 		}
 		return h;
 	}
@@ -999,14 +999,14 @@ internal unsafe partial class Module1
 		return h;
 	}
 
-	internal unsafe static RefSlotB * ReleaseRefW7(RefSlotB *h)
+	internal unsafe static RefSlotB * ReleaseRef(RefSlotB *h)
 	{
 		PrepareNativeRef((NativeRef2 *)h);
 		return h;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandleO5(GCHandleSlot* h)
+	internal unsafe static void FreeHandleSlot(GCHandleSlot* h)
 	{
 		IntPtr intPtr = (nint)(*(int *)(nint)h);
 		GCHandle gCHandle = (GCHandle)intPtr;
@@ -1015,7 +1015,7 @@ internal unsafe partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static void FreeHandleIz(GCHandleSlot2* h)
+	internal unsafe static void FreeHandleSlot(GCHandleSlot2* h)
 	{
 		IntPtr intPtr = (nint)(*(int *)(nint)h);
 		GCHandle gCHandle = (GCHandle)intPtr;

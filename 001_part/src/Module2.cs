@@ -124,7 +124,7 @@ public class ConnectionHandle2 : NativeHandleBase
 
     private protected override unsafe bool TryReleaseHandle(NativeHandle4* nativeHandle)
     {
-        Module1.j(nativeHandle);
+        Module1.Deallocate(nativeHandle);
         return true;
     }
 
@@ -400,19 +400,19 @@ public class ErrorLogger
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            int num;
-            bool item = true;
-            num = 0;
+            int index;
+            bool allPassed = true;
+            index = 0;
             if (0 < ErrorLogger.checks.Length)
             {
                 do
                 {
-                    item = (ErrorLogger.checks[num] ? true : false) & item;
-                    num = num + 1;
+                    allPassed = (ErrorLogger.checks[index] ? true : false) & allPassed;
+                    index = index + 1;
                 }
-                while (num < ErrorLogger.checks.Length);
+                while (index < ErrorLogger.checks.Length);
             }
-            return item;
+            return allPassed;
         }
     }
 
@@ -426,7 +426,7 @@ public class ErrorLogger
         COMException comException;
         string message;
         streamWriter = null;
-        string str = null;
+        string logPath = null;
         comException = null;
         if (exception == null)
         {
@@ -440,8 +440,8 @@ public class ErrorLogger
                 {
                     try
                     {
-                        str = Path.Combine(ErrorLogger.paths[AppPathKind.Log], LogFileNames.Get(LogFileNames.FileNameKeys.ErrorLog));
-                        streamWriter = new StreamWriter(str, true);
+                        logPath = Path.Combine(ErrorLogger.paths[AppPathKind.Log], LogFileNames.Get(LogFileNames.FileNameKeys.ErrorLog));
+                        streamWriter = new StreamWriter(logPath, true);
                         streamWriter.WriteLine(DateTime.Now.ToString("F"));
                         streamWriter.WriteLine();
                         comException = exception as COMException;
@@ -590,7 +590,7 @@ public class NativeMapping : NativeAdapter
     {
     }
 
-    protected override void Dispose2(bool disposing)
+    protected override void Dispose(bool disposing)
     {
         if (disposing)
         {
@@ -599,7 +599,7 @@ public class NativeMapping : NativeAdapter
             }
             finally
             {
-                base.Dispose2(true);
+                base.Dispose(true);
             }
             return;
         }
@@ -608,7 +608,7 @@ public class NativeMapping : NativeAdapter
         }
         finally
         {
-            base.Dispose2(false);
+            base.Dispose(false);
         }
     }
 }
@@ -1266,27 +1266,27 @@ public class DeviceSession2 : IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public bool IsWithinRange(ImageQuality quality)
     {
-        bool flag;
+        bool inRange;
         if ((int)quality > 0 && (int)quality <= 9)
         {
-            flag = true;
+            inRange = true;
         }
         else
         {
-            flag = false;
+            inRange = false;
         }
-        return flag;
+        return inRange;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public bool IsInRange(ImageQuality quality)
     {
-        bool flag = false;
+        bool inRange = false;
         if ((int)quality > 0 && (int)quality <= 9)
         {
-            flag = true;
+            inRange = true;
         }
-        return flag;
+        return inRange;
     }
 
     protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -1361,16 +1361,16 @@ public class DeviceSession2 : IDisposable
         [param: MarshalAs(UnmanagedType.U1)]
         set
         {
-            int flag;
+            int optionValue;
             if (!value)
             {
-                flag = 0;
+                optionValue = 0;
             }
             else
             {
-                flag = 1;
+                optionValue = 1;
             }
-            Module1.SetOption(Module1.GetConfiguration(), DeviceOption.Enabled, (long)flag);
+            Module1.SetOption(Module1.GetConfiguration(), DeviceOption.Enabled, (long)optionValue);
         }
     }
 

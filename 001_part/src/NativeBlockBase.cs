@@ -18,17 +18,17 @@ public abstract class NativeBlockBase : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// Nested reader lock acquisition is allowed by ReaderWriterLock.
 				this.RequireBlockAlive();
 				return this.handle;
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -43,10 +43,10 @@ public abstract class NativeBlockBase : IDisposable
 
 	private protected unsafe void RequireBlockAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				throw new ObjectDisposedException("");
@@ -54,7 +54,7 @@ public abstract class NativeBlockBase : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -83,9 +83,9 @@ public abstract class NativeBlockBase : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeBlockHandle2* ptr = this.handle;
+			NativeBlockHandle2* current = this.handle;
 			// On a failed free the handle is kept so a later call can retry.
-			if (ptr != null && this.TryFreeBlock(ptr))
+			if (current != null && this.TryFreeBlock(current))
 			{
 				this.OnBlockClosing();
 				this.handle = null;

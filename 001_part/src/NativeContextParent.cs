@@ -5,13 +5,13 @@
 public abstract unsafe class NativeContextParent : NativeContextBase
 {
     private protected NativeContextParent()
-        : base((NativeContext3*)Module1.b((uint)sizeof(NativeContext3)))
+        : base((NativeContext3*)Module1.Allocate((uint)sizeof(NativeContext3)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeContext3* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -5,13 +5,13 @@
 public abstract unsafe class NativeCounterBase : NativeObjectHandle
 {
     private protected NativeCounterBase()
-        : base((NativeObject3*)Module1.b((uint)sizeof(NativeObject3)))
+        : base((NativeObject3*)Module1.Allocate((uint)sizeof(NativeObject3)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeObject3* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -18,17 +18,17 @@ public abstract class NativeFileBase : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// Nested reader lock acquisition is allowed by ReaderWriterLock.
 				this.RequireFileAlive();
 				return this.handle;
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -43,10 +43,10 @@ public abstract class NativeFileBase : IDisposable
 
 	private protected unsafe void RequireFileAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				throw new ObjectDisposedException("");
@@ -54,7 +54,7 @@ public abstract class NativeFileBase : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -83,9 +83,9 @@ public abstract class NativeFileBase : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeFileHandle* ptr = this.handle;
+			NativeFileHandle* current = this.handle;
 			// On a failed close the handle is kept so a later call can retry.
-			if (ptr != null && this.TryCloseFile(ptr))
+			if (current != null && this.TryCloseFile(current))
 			{
 				this.OnFileClosing();
 				this.handle = null;

@@ -3,8 +3,8 @@ public class NativeFont : PointerGuidStore
     /// <summary>
     /// Passes the font pointer to the base as a NativeCore pointer.
     /// </summary>
-    internal unsafe NativeFont(FontHandle* e)
-        : base((NativeCore2*)e)
+    internal unsafe NativeFont(FontHandle* font)
+        : base((NativeCore2*)font)
     {
     }
 }

@@ -66,10 +66,10 @@ public abstract class NativeHandle2 : IDisposable
     {
         using (WriterLockGuard guard = new WriterLockGuard(handleLock))
         {
-            HandleValue* ptr = handle;
+            HandleValue* current = handle;
             // IsValid decides whether the pointer is released; an invalid pointer is left in place
             // and the wrapper still counts as live.
-            if (ptr != null && IsValid(ptr))
+            if (current != null && IsValid(current))
             {
                 // OnReleasing runs before the field is cleared so overrides can still reach the
                 // pointer.

@@ -5,13 +5,13 @@
 public abstract unsafe class NativeHandleParent : NativeHandleHolder
 {
     private protected NativeHandleParent()
-        : base((NativeToken*)Module1.b((uint)sizeof(NativeToken)))
+        : base((NativeToken*)Module1.Allocate((uint)sizeof(NativeToken)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeToken* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

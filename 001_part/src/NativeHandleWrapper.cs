@@ -45,7 +45,7 @@ public class NativeHandleWrapper : NativeFont
 		/// Each base call sits in finally, so the base is released even if the local release
 		/// throws.
 		/// </summary>
-		protected override void Dispose2([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			if (disposing)
 			{
@@ -55,7 +55,7 @@ public class NativeHandleWrapper : NativeFont
 				}
 				finally
 				{
-					base.Dispose2(true);
+					base.Dispose(true);
 				}
 			}
 			else
@@ -66,7 +66,7 @@ public class NativeHandleWrapper : NativeFont
 				}
 				finally
 				{
-					base.Dispose2(false);
+					base.Dispose(false);
 				}
 			}
 		}

@@ -18,17 +18,17 @@ public abstract class NativeIoBase : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// Nested reader lock acquisition is allowed by ReaderWriterLock.
 				this.RequireIoAlive();
 				return this.handle;
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -43,10 +43,10 @@ public abstract class NativeIoBase : IDisposable
 
 	private protected unsafe void RequireIoAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				throw new ObjectDisposedException("");
@@ -54,7 +54,7 @@ public abstract class NativeIoBase : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -83,9 +83,9 @@ public abstract class NativeIoBase : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeIoHandle* ptr = this.handle;
+			NativeIoHandle* current = this.handle;
 			// On a failed close the handle is kept so a later call can retry.
-			if (ptr != null && this.TryCloseIo(ptr))
+			if (current != null && this.TryCloseIo(current))
 			{
 				this.OnIoClosing();
 				this.handle = null;

@@ -11,6 +11,6 @@ internal struct NativePair
 	/// </summary>
 	public static unsafe void CopyFrom(NativePair* target, NativePair* source)
 	{
-		Module1.a(target, source);
+		Module1.CopyPair(target, source);
 	}
 }

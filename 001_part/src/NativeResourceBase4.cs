@@ -10,9 +10,9 @@ using System.Threading;
 /// </summary>
 public abstract class NativeResourceBase4 : IDisposable
 {
-	private unsafe gb* handle;
+	private unsafe DeviceSessionHandle* handle;
 
-	internal unsafe gb* Handle
+	internal unsafe DeviceSessionHandle* Handle
 	{
 		get
 		{
@@ -45,7 +45,7 @@ public abstract class NativeResourceBase4 : IDisposable
 	/// Returning false keeps the handle so that Release can be retried.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	private protected abstract unsafe bool ReleaseHandle(gb* p0);
+	private protected abstract unsafe bool ReleaseHandle(DeviceSessionHandle* nativeHandle);
 
 	private protected unsafe void EnsureNotDisposed()
 	{
@@ -74,7 +74,7 @@ public abstract class NativeResourceBase4 : IDisposable
 	/// <summary>
 	/// No lock and no disposal check; it may return null.
 	/// </summary>
-	private protected unsafe gb* RawHandle => handle;
+	private protected unsafe DeviceSessionHandle* RawHandle => handle;
 
 	private protected virtual void OnHandleAcquired()
 	{
@@ -116,12 +116,12 @@ public abstract class NativeResourceBase4 : IDisposable
 	/// <summary>
 	/// syncLock is assigned before the handle and before the hook.
 	/// </summary>
-	private protected unsafe NativeResourceBase4(gb* c)
+	private protected unsafe NativeResourceBase4(DeviceSessionHandle* nativeHandle)
 	{
 		checked
 		{
 			syncLock = new ReaderWriterLock();
-			handle = c;
+			handle = nativeHandle;
 			OnHandleAcquired();
 		}
 	}
@@ -137,9 +137,9 @@ public abstract class NativeResourceBase4 : IDisposable
 		}
 	}
 
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool c)
+	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (c)
+		if (disposing)
 		{
 			Release();
 		}
@@ -153,7 +153,7 @@ public abstract class NativeResourceBase4 : IDisposable
 	{
 		checked
 		{
-			DisposeCore(c: true);
+			DisposeCore(disposing: true);
 			GC.SuppressFinalize(this);
 		}
 	}

@@ -19,10 +19,10 @@ public abstract class NativeResourceBase6 : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// RequireAlive takes the reader lock again while it is already held;
 				// ReaderWriterLock allows this nested acquisition.
 				this.RequireAlive();
@@ -30,7 +30,7 @@ public abstract class NativeResourceBase6 : IDisposable
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -45,10 +45,10 @@ public abstract class NativeResourceBase6 : IDisposable
 
 	private protected unsafe void RequireAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				// A null handle means the object was already released.
@@ -57,7 +57,7 @@ public abstract class NativeResourceBase6 : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -86,9 +86,9 @@ public abstract class NativeResourceBase6 : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeResourceHandle* ptr = this.handle;
+			NativeResourceHandle* current = this.handle;
 			// The field stays set if TryReleaseHandle returns false, so a later Dispose can retry.
-			if (ptr != null && this.TryReleaseHandle(ptr))
+			if (current != null && this.TryReleaseHandle(current))
 			{
 				// Runs while the handle is still set and the writer lock is held.
 				this.OnReleasing();

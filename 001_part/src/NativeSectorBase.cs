@@ -18,17 +18,17 @@ public abstract class NativeSectorBase : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// Nested reader lock acquisition is allowed by ReaderWriterLock.
 				this.RequireSectorAlive();
 				return this.handle;
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -43,10 +43,10 @@ public abstract class NativeSectorBase : IDisposable
 
 	private protected unsafe void RequireSectorAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				throw new ObjectDisposedException("");
@@ -54,7 +54,7 @@ public abstract class NativeSectorBase : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -83,9 +83,9 @@ public abstract class NativeSectorBase : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeSectorHandle* ptr = this.handle;
+			NativeSectorHandle* current = this.handle;
 			// On a failed release the handle is kept so a later call can retry.
-			if (ptr != null && this.TryReleaseSector(ptr))
+			if (current != null && this.TryReleaseSector(current))
 			{
 				this.OnSectorClosing();
 				this.handle = null;

@@ -5,13 +5,13 @@
 public abstract unsafe class NativeSessionParent : NativeSessionBase
 {
     private protected NativeSessionParent()
-        : base((NativeSession2*)Module1.b((uint)sizeof(NativeSession2)))
+        : base((NativeSession2*)Module1.Allocate((uint)sizeof(NativeSession2)))
     {
     }
 
     private protected override bool TryReleaseHandle(NativeSession2* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

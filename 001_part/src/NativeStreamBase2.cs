@@ -18,17 +18,17 @@ public abstract class NativeStreamBase2 : IDisposable
 	{
 		get
 		{
-			ReaderLockGuard srhLock = default(ReaderLockGuard);
+			ReaderLockGuard readLock = default(ReaderLockGuard);
 			try
 			{
-				srhLock = new ReaderLockGuard(this.handleLock);
+				readLock = new ReaderLockGuard(this.handleLock);
 				// Nested reader lock acquisition is allowed by ReaderWriterLock.
 				this.RequireStreamAlive();
 				return this.handle;
 			}
 			finally
 			{
-				srhLock.Dispose();
+				readLock.Dispose();
 			}
 		}
 	}
@@ -43,10 +43,10 @@ public abstract class NativeStreamBase2 : IDisposable
 
 	private protected unsafe void RequireStreamAlive()
 	{
-		ReaderLockGuard srhLock = default(ReaderLockGuard);
+		ReaderLockGuard readLock = default(ReaderLockGuard);
 		try
 		{
-			srhLock = new ReaderLockGuard(this.handleLock);
+			readLock = new ReaderLockGuard(this.handleLock);
 			if (this.handle == null)
 			{
 				throw new ObjectDisposedException("");
@@ -54,7 +54,7 @@ public abstract class NativeStreamBase2 : IDisposable
 		}
 		finally
 		{
-			srhLock.Dispose();
+			readLock.Dispose();
 		}
 	}
 
@@ -83,9 +83,9 @@ public abstract class NativeStreamBase2 : IDisposable
 		try
 		{
 			writeLock = new WriterLockGuard(this.handleLock);
-			NativeStreamHandle* ptr = this.handle;
+			NativeStreamHandle* current = this.handle;
 			// On a failed close the handle is kept so a later call can retry.
-			if (ptr != null && this.TryCloseStream(ptr))
+			if (current != null && this.TryCloseStream(current))
 			{
 				this.OnStreamClosing();
 				this.handle = null;

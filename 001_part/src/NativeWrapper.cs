@@ -3,8 +3,8 @@
 /// </summary>
 public class NativeWrapper : PointerGuidStore
 {
-    private protected unsafe NativeWrapper(NativeContext2* e)
-        : base((NativeCore2*)e)
+    private protected unsafe NativeWrapper(NativeContext2* context)
+        : base((NativeCore2*)context)
     {
     }
 }

@@ -5,7 +5,7 @@ using System.Threading;
 /// <summary>
 /// Raises state-change, region-change and message events through the nested EventRegistry.
 /// </summary>
-public class ObservableResource : afu
+public class ObservableResource : ObservableResourceBase
 {
 	/// <summary>
 	/// Keeps three handler lists behind one lock. Adding and removing take the writer lock; raising
@@ -155,12 +155,12 @@ public class ObservableResource : afu
 		/// <summary>
 		/// The owner is passed as the sender to every handler this registry invokes.
 		/// </summary>
-		public EventRegistry(ObservableResource i)
+		public EventRegistry(ObservableResource resource)
 		{
 			checked
 			{
 				syncLock = new ReaderWriterLock();
-				owner = i;
+				owner = resource;
 			}
 		}
 
@@ -168,7 +168,7 @@ public class ObservableResource : afu
 		/// Handlers run while the reader lock is held, so a handler that adds or removes a handler
 		/// on this registry would wait for the writer lock it cannot get.
 		/// </summary>
-		public void RaiseStateChanged(ItemEventArgs i)
+		public void RaiseStateChanged(ItemEventArgs e)
 		{
 			checked
 			{
@@ -179,7 +179,7 @@ public class ObservableResource : afu
 					// With no handlers subscribed this does nothing.
 					if (stateChanged != null)
 					{
-						stateChanged(owner, i);
+						stateChanged(owner, e);
 					}
 				}
 				finally
@@ -195,7 +195,7 @@ public class ObservableResource : afu
 		/// <summary>
 		/// Same locking rule as RaiseStateChanged; the owner is the sender.
 		/// </summary>
-		public void RaiseDataReceived(RegionChangedEventArgs i)
+		public void RaiseDataReceived(RegionChangedEventArgs e)
 		{
 			checked
 			{
@@ -205,7 +205,7 @@ public class ObservableResource : afu
 					guard = new ReaderLockGuard(syncLock);
 					if (dataReceived != null)
 					{
-						dataReceived(owner, i);
+						dataReceived(owner, e);
 					}
 				}
 				finally
@@ -221,7 +221,7 @@ public class ObservableResource : afu
 		/// <summary>
 		/// Same locking rule as RaiseStateChanged; the owner is the sender.
 		/// </summary>
-		public void RaiseErrorRaised(MessageEventArgs i)
+		public void RaiseErrorRaised(MessageEventArgs e)
 		{
 			checked
 			{
@@ -231,7 +231,7 @@ public class ObservableResource : afu
 					guard = new ReaderLockGuard(syncLock);
 					if (errorRaised != null)
 					{
-						errorRaised(owner, i);
+						errorRaised(owner, e);
 					}
 				}
 				finally
@@ -288,9 +288,9 @@ public class ObservableResource : afu
 	/// The empty try with the base call in finally makes the base release run even if the thread is
 	/// aborted at that point.
 	/// </summary>
-	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool i)
+	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (i)
+		if (disposing)
 		{
 			checked
 			{

@@ -9,9 +9,9 @@ public partial class PointerHandle : UnmanagedHandleBase2
 	{
 	}
 
-	private protected override unsafe bool ReleaseHandle(i1* p0)
+	private protected override unsafe bool ReleaseHandle(PointerHandleData* nativeHandle)
 	{
-		Module1.j(p0);
+		Module1.Deallocate(nativeHandle);
 		return true;
 	}
 
@@ -19,20 +19,20 @@ public partial class PointerHandle : UnmanagedHandleBase2
 	/// Allocates native storage and initializes it. If initialization throws, the finally block
 	/// frees the raw allocation, so nothing is left allocated.
 	/// </summary>
-	private static unsafe i1* CreateNative()
+	private static unsafe PointerHandleData* CreateNative()
 	{
 		checked
 		{
-			i1* value = (i1*)Module1.b(200u);
+			PointerHandleData* value = (PointerHandleData*)Module1.Allocate(200u);
 			bool created = false;
 			try
 			{
-				i1* result = null;
+				PointerHandleData* result = null;
 				// When the allocation returns null, the result is null and no initialization is
 				// attempted.
 				if (value != null)
 				{
-					result = Module1.a(value);
+					result = Module1.InitializePointerHandleData(value);
 				}
 				// Set only after initialization returns, so the finally block frees the storage
 				// only on an exception.
@@ -43,7 +43,7 @@ public partial class PointerHandle : UnmanagedHandleBase2
 			{
 				if (!created)
 				{
-					Module1.j(value);
+					Module1.Deallocate(value);
 				}
 			}
 		}
@@ -53,9 +53,9 @@ public partial class PointerHandle : UnmanagedHandleBase2
 	/// The base release sits in a finally block after an empty try so that it still runs on an
 	/// abort.
 	/// </summary>
-	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool d)
+	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (d)
+		if (disposing)
 		{
 			checked
 			{
@@ -64,13 +64,13 @@ public partial class PointerHandle : UnmanagedHandleBase2
 				}
 				finally
 				{
-					base.DisposeCore(c: true);
+					base.DisposeCore(disposing: true);
 				}
 			}
 		}
 		else
 		{
-			base.DisposeCore(c: false);
+			base.DisposeCore(disposing: false);
 		}
 	}
 }

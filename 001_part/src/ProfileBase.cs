@@ -19,13 +19,13 @@ public class ProfileBase : IDisposable
 	{
 		get
 		{
-			h();
+			EnsureOpen();
 			string value;
 			return settings.TryGetValue(kind, out value) ? value : "";
 		}
 		set
 		{
-			h();
+			EnsureOpen();
 			settings[kind] = value ?? "";
 		}
 	}
@@ -33,7 +33,7 @@ public class ProfileBase : IDisposable
 	/// <summary>
 	/// Checks that the store is still open.
 	/// </summary>
-	protected unsafe void h()
+	protected unsafe void EnsureOpen()
 	{
 		if (configuration == null)
 		{
@@ -44,7 +44,7 @@ public class ProfileBase : IDisposable
 	/// <summary>
 	/// The base folder an empty folder setting falls back to: the user's local application data.
 	/// </summary>
-	protected string f()
+	protected string GetBaseFolder()
 	{
 		return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 	}

@@ -86,7 +86,7 @@ internal class WriterLockGuard : IDisposable
     /// Releases only on an explicit Dispose. On the finalizer path it does nothing, because a lock
     /// can't be released from the finalizer thread.
     /// </summary>
-    protected virtual void Dispose8([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.Release();
@@ -94,7 +94,7 @@ internal class WriterLockGuard : IDisposable
 
     public void Dispose()
     {
-      this.Dispose8(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -321,7 +321,7 @@ public abstract class NativeHandleBase3 : IDisposable
     /// <summary>
     /// Both branches end in ReleaseHandle. The finalizer path only adds the lock check in Cleanup.
     /// </summary>
-    protected virtual void Dispose7([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -331,7 +331,7 @@ public abstract class NativeHandleBase3 : IDisposable
 
     public void Dispose()
     {
-      this.Dispose7(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -355,13 +355,13 @@ public partial class PathResolver : ProfileBase
       try
       {
         guard = new ScopeGuard(this);
-        this.h();
+        this.EnsureOpen();
         path = this[AppPathKind.DataDirectory];
         if (path.Length == 0)
         {
-          string path1 = this.f();
-          string path2 = new string(Module1.a(CharCode.DataFolderName));
-          path = Path.Combine(path1, path2);
+          string baseFolder = this.GetBaseFolder();
+          string folderName = new string(Module1.GetText(CharCode.DataFolderName));
+          path = Path.Combine(baseFolder, folderName);
         }
       }
       finally
@@ -381,13 +381,13 @@ public partial class PathResolver : ProfileBase
       try
       {
         guard = new ScopeGuard(this);
-        this.h();
+        this.EnsureOpen();
         path = this[AppPathKind.LogDirectory];
         if (path.Length == 0)
         {
-          string path1 = this.f();
-          string path2 = new string(Module1.a(CharCode.LogFolderName));
-          path = Path.Combine(path1, path2);
+          string baseFolder = this.GetBaseFolder();
+          string folderName = new string(Module1.GetText(CharCode.LogFolderName));
+          path = Path.Combine(baseFolder, folderName);
         }
       }
       finally
@@ -407,13 +407,13 @@ public partial class PathResolver : ProfileBase
       try
       {
         guard = new ScopeGuard(this);
-        this.h();
+        this.EnsureOpen();
         path = this[AppPathKind.CacheDirectory];
         if (path.Length == 0)
         {
-          string path1 = this.f();
-          string path2 = new string(Module1.a(CharCode.CacheFolderName));
-          path = Path.Combine(path1, path2);
+          string baseFolder = this.GetBaseFolder();
+          string folderName = new string(Module1.GetText(CharCode.CacheFolderName));
+          path = Path.Combine(baseFolder, folderName);
         }
       }
       finally
@@ -438,13 +438,13 @@ internal struct NativeBlock
     [SpecialName]
     public static unsafe void CopyFrom(NativeBlock* target, NativeBlock* source)
     {
-      Module1.d(target, source);
+      Module1.CopyBlock(target, source);
     }
 
     [SpecialName]
     public static unsafe void Release(NativeBlock* block)
     {
-      Module1.a(block);
+      Module1.ReleaseBlock(block);
     }
 }
 
@@ -456,7 +456,7 @@ internal struct NativeRef
     [SpecialName]
     public static unsafe void Assign(NativeRef* target, NativeRef* source)
     {
-      Module1.a(target, source);
+      Module1.AssignRef(target, source);
     }
 }
 
@@ -570,7 +570,7 @@ public abstract class NativeResourceBase2 : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose4([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -580,7 +580,7 @@ public abstract class NativeResourceBase2 : IDisposable
 
     public void Dispose()
     {
-      this.Dispose4(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -617,7 +617,7 @@ public class GuidStore : GuardBase
         this.EnsureOpen();
         if (data == null)
           throw new ArgumentNullException();
-        this.a(key, data, size, 0);
+        this.StoreGuidCore(key, data, size, 0);
       }
       finally
       {
@@ -637,7 +637,7 @@ public class GuidStore : GuardBase
         this.EnsureOpen();
         if (data == null)
           throw new ArgumentNullException();
-        this.d(key, data, size, 0);
+        this.StoreGuidRawCore(key, data, size, 0);
       }
       finally
       {
@@ -649,15 +649,15 @@ public class GuidStore : GuardBase
     /// Both branches pass the flag straight to the base class. This override adds no cleanup of its
     /// own.
     /// </summary>
-    protected override void Dispose2([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
       {
-          base.Dispose2(true);
+          base.Dispose(true);
       }
       else
       {
-          base.Dispose2(false);
+          base.Dispose(false);
       }
     }
 }
@@ -769,7 +769,7 @@ public abstract class NativeObjectBase3 : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose5([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -779,7 +779,7 @@ public abstract class NativeObjectBase3 : IDisposable
 
     public void Dispose()
     {
-      this.Dispose5(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -914,7 +914,7 @@ public abstract class NativeItemBase : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose10([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -924,7 +924,7 @@ public abstract class NativeItemBase : IDisposable
 
     public void Dispose()
     {
-      this.Dispose10(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -1059,7 +1059,7 @@ public abstract class NativeNodeBase : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose3([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -1069,7 +1069,7 @@ public abstract class NativeNodeBase : IDisposable
 
     public void Dispose()
     {
-      this.Dispose3(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 }
@@ -1214,7 +1214,7 @@ public abstract class NativeRecordBase : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose9([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -1224,7 +1224,7 @@ public abstract class NativeRecordBase : IDisposable
 
     public void Dispose()
     {
-      this.Dispose9(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 
@@ -1375,7 +1375,7 @@ public abstract class NativeStreamBase : IDisposable
       this.ReleaseHandle();
     }
 
-    protected virtual void Dispose6([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
       if (disposing)
         this.ReleaseHandle();
@@ -1385,7 +1385,7 @@ public abstract class NativeStreamBase : IDisposable
 
     public void Dispose()
     {
-      this.Dispose6(true);
+      this.DisposeCore(true);
       GC.SuppressFinalize(this);
     }
 

@@ -5,17 +5,17 @@
 public abstract unsafe class RecordBase : NativeNodeBase
 {
     private protected RecordBase()
-        : base((NativeNode*)Module1.b((uint)sizeof(NativeNode)))
+        : base((NativeNode*)Module1.Allocate((uint)sizeof(NativeNode)))
     {
     }
 
     private protected override bool IsValidHandle(NativeNode* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose3(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         this.Dispose(disposing);
     }
@@ -25,6 +25,6 @@ public abstract unsafe class RecordBase : NativeNodeBase
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
-        base.Dispose3(disposing);
+        base.DisposeCore(disposing);
     }
 }

@@ -50,7 +50,7 @@ public class ReportSection : ComponentBase
     /// <summary>
     /// An index outside zero to NameCount minus one throws IndexOutOfRangeException.
     /// </summary>
-    public string GetName(int r) => names[r];
+    public string GetName(int index) => names[index];
 
     public string Title => title;
 
@@ -95,11 +95,11 @@ public class ReportSection : ComponentBase
 
     public int OptionCount => options.Length;
 
-    public ViewOptions GetOption(int r) => options[r];
+    public ViewOptions GetOption(int index) => options[index];
 
     public int RecordCount => records.Length;
 
-    public FileRecord2 GetRecord(int r) => records[r];
+    public FileRecord2 GetRecord(int index) => records[index];
 
     /// <summary>
     /// Clearing the parent inside the scope guard keeps this in step with other guarded access to

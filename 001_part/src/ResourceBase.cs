@@ -5,13 +5,13 @@
 public abstract unsafe class ResourceBase : ResourceHandle
 {
     private protected ResourceBase()
-        : base((ResourceRef*)Module1.b((uint)sizeof(ResourceRef)))
+        : base((ResourceRef*)Module1.Allocate((uint)sizeof(ResourceRef)))
     {
     }
 
     private protected override bool IsValid(ResourceRef* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

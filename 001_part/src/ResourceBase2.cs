@@ -5,17 +5,17 @@
 public abstract unsafe class ResourceBase2 : NativeStreamBase
 {
     private protected ResourceBase2()
-        : base((NativeStream2*)Module1.b((uint)sizeof(NativeStream2)))
+        : base((NativeStream2*)Module1.Allocate((uint)sizeof(NativeStream2)))
     {
     }
 
     private protected override bool IsValidHandle(NativeStream2* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose6(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         this.Dispose(disposing);
     }
@@ -25,6 +25,6 @@ public abstract unsafe class ResourceBase2 : NativeStreamBase
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
-        base.Dispose6(disposing);
+        base.DisposeCore(disposing);
     }
 }

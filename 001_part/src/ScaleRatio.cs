@@ -3,7 +3,7 @@
 /// </summary>
 public struct ScaleRatio
 {
-	public int a;
+	public int Numerator;
 
-	public int b;
+	public int Denominator;
 }

@@ -5,17 +5,17 @@
 public abstract unsafe class ScopedBase : NativeObjectBase3
 {
     private protected ScopedBase()
-        : base((NativeObject2*)Module1.b((uint)sizeof(NativeObject2)))
+        : base((NativeObject2*)Module1.Allocate((uint)sizeof(NativeObject2)))
     {
     }
 
     private protected override bool IsValidHandle(NativeObject2* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 
-    protected override void Dispose5(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         this.Dispose(disposing);
     }
@@ -25,6 +25,6 @@ public abstract unsafe class ScopedBase : NativeObjectBase3
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
-        base.Dispose5(disposing);
+        base.DisposeCore(disposing);
     }
 }

@@ -11,13 +11,13 @@ public class SectionList : ListBase
         {
             // Copying to a local means one read of the field, so a concurrent swap cannot split
             // the check and the use.
-            ReportSection[] array = sections;
+            ReportSection[] snapshot = sections;
             // A list with no sections array counts as empty instead of throwing.
-            if (array == null)
+            if (snapshot == null)
             {
                 return 0;
             }
-            return array.Length;
+            return snapshot.Length;
         }
     }
 
@@ -25,13 +25,13 @@ public class SectionList : ListBase
     {
         get
         {
-            ReportSection[] array = sections;
+            ReportSection[] snapshot = sections;
             // With no array any index is out of range, matching a Count of zero.
-            if (array == null)
+            if (snapshot == null)
             {
                 throw new ArgumentOutOfRangeException();
             }
-            return array[index];
+            return snapshot[index];
         }
     }
 

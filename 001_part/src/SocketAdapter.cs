@@ -2,8 +2,8 @@ using System.Runtime.InteropServices;
 
 public class SocketAdapter : SocketBase2
 {
-    internal unsafe SocketAdapter(SocketHandle* e)
-        : base(e)
+    internal unsafe SocketAdapter(SocketHandle* socket)
+        : base(socket)
     {
     }
 

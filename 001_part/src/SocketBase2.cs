@@ -11,7 +11,7 @@ public abstract unsafe class SocketBase2 : NativeSocket2
 
     private protected override bool IsValid(SocketHandle* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

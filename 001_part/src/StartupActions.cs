@@ -9,7 +9,7 @@ public class StartupActions
 		checked
 		{
 			// The status returned by the native call goes to ExternalFault.a for checking.
-			ExternalFault.a(Module1.l());
+			ExternalFault.a(Module1.StartupInitialize());
 		}
 	}
 
@@ -18,7 +18,7 @@ public class StartupActions
 		checked
 		{
 			// Same status check as Initialize, applied to the shutdown call.
-			ExternalFault.a(Module1.k());
+			ExternalFault.a(Module1.StartupShutdown());
 		}
 	}
 }

@@ -1,4 +1,4 @@
 /// <summary>
 /// Invoking this delegate with no subscribers throws, so check for null first.
 /// </summary>
-public delegate void StateChangedHandler(a1g state);
+public delegate void StateChangedHandler(EngineState state);

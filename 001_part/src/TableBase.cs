@@ -5,13 +5,13 @@
 public abstract unsafe class TableBase : NativeStream3
 {
     private protected TableBase()
-        : base((StreamHandle2*)Module1.b((uint)sizeof(StreamHandle2)))
+        : base((StreamHandle2*)Module1.Allocate((uint)sizeof(StreamHandle2)))
     {
     }
 
     private protected override bool IsValid(StreamHandle2* nativePointer)
     {
-        Module1.j(nativePointer);
+        Module1.Deallocate(nativePointer);
         return true;
     }
 }

@@ -10,9 +10,9 @@ using System.Threading;
 /// </summary>
 public abstract class UnmanagedHandleBase2 : IDisposable
 {
-	private unsafe i1* handle;
+	private unsafe PointerHandleData* handle;
 
-	internal unsafe i1* Handle
+	internal unsafe PointerHandleData* Handle
 	{
 		get
 		{
@@ -46,7 +46,7 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 	/// Returning false keeps the handle so a later Release call can retry.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	private protected abstract unsafe bool ReleaseHandle(i1* p0);
+	private protected abstract unsafe bool ReleaseHandle(PointerHandleData* nativeHandle);
 
 	private protected unsafe void EnsureNotDisposed()
 	{
@@ -76,7 +76,7 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 	/// <summary>
 	/// Unlocked read with no disposal check; it may be null.
 	/// </summary>
-	private protected unsafe i1* RawHandle => handle;
+	private protected unsafe PointerHandleData* RawHandle => handle;
 
 	private protected virtual void OnHandleAcquired()
 	{
@@ -130,9 +130,9 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 	/// <summary>
 	/// true comes from Dispose, false from finalization.
 	/// </summary>
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool c)
+	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (c)
+		if (disposing)
 		{
 			Release();
 		}
@@ -146,7 +146,7 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 	{
 		checked
 		{
-			DisposeCore(c: true);
+			DisposeCore(disposing: true);
 			GC.SuppressFinalize(this);
 		}
 	}
@@ -154,12 +154,12 @@ public abstract class UnmanagedHandleBase2 : IDisposable
 	/// <summary>
 	/// The lock exists before the handle is stored and before OnHandleAcquired runs.
 	/// </summary>
-	private protected unsafe UnmanagedHandleBase2(i1* c)
+	private protected unsafe UnmanagedHandleBase2(PointerHandleData* nativeHandle)
 	{
 		checked
 		{
 			syncLock = new ReaderWriterLock();
-			handle = c;
+			handle = nativeHandle;
 			OnHandleAcquired();
 		}
 	}

@@ -10,9 +10,9 @@ using System.Threading;
 /// </summary>
 public abstract class UnmanagedResource : IDisposable
 {
-	private unsafe aj6* handle;
+	private unsafe EventSinkHandle* handle;
 
-	internal unsafe aj6* Handle
+	internal unsafe EventSinkHandle* Handle
 	{
 		get
 		{
@@ -50,7 +50,7 @@ public abstract class UnmanagedResource : IDisposable
 	/// Returning false leaves the handle in place, so a later Release call will try again.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	private protected abstract unsafe bool ReleaseHandle(aj6* p0);
+	private protected abstract unsafe bool ReleaseHandle(EventSinkHandle* nativeHandle);
 
 	private protected unsafe void EnsureNotDisposed()
 	{
@@ -82,7 +82,7 @@ public abstract class UnmanagedResource : IDisposable
 	/// Reads the handle without taking the lock or checking for disposal; returns null once the
 	/// handle has been released.
 	/// </summary>
-	private protected unsafe aj6* RawHandle => handle;
+	private protected unsafe EventSinkHandle* RawHandle => handle;
 
 	private protected virtual void OnHandleAcquired()
 	{
@@ -126,12 +126,12 @@ public abstract class UnmanagedResource : IDisposable
 	/// The lock is created before the handle is stored and before the hook runs, so both can rely
 	/// on syncLock existing.
 	/// </summary>
-	private protected unsafe UnmanagedResource(aj6* c)
+	private protected unsafe UnmanagedResource(EventSinkHandle* nativeHandle)
 	{
 		checked
 		{
 			syncLock = new ReaderWriterLock();
-			handle = c;
+			handle = nativeHandle;
 			OnHandleAcquired();
 		}
 	}
@@ -150,9 +150,9 @@ public abstract class UnmanagedResource : IDisposable
 	/// <summary>
 	/// true comes from Dispose and false from the finalization path; both end up calling Release.
 	/// </summary>
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool c)
+	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
-		if (c)
+		if (disposing)
 		{
 			Release();
 		}
@@ -166,7 +166,7 @@ public abstract class UnmanagedResource : IDisposable
 	{
 		checked
 		{
-			DisposeCore(c: true);
+			DisposeCore(disposing: true);
 			// Suppressing finalization only after a successful dispose keeps the finalization path
 			// available if DisposeCore throws.
 			GC.SuppressFinalize(this);

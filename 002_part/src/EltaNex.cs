@@ -1770,7 +1770,7 @@ public class Bootstrapper
     {
         Module1.f();
         StringResources.a();
-        Module1.e();
+        Module1.UninitializeService();
     }
     /// <summary>
     /// String resources are set up before TypeRegistry registers types, and the final Module1 call
@@ -1778,7 +1778,7 @@ public class Bootstrapper
     /// </summary>
     public static void StartAll()
     {
-        Module1.d();
+        Module1.InitializeService();
         StringResources.InitializeDefault();
         TypeRegistry.RegisterTypes();
         Module1.g();

@@ -12,7 +12,7 @@ internal partial struct NativeRecord
     public static unsafe void Assign(NativeRecord* ptr, NativeRecord* ptr2)
     {
         // Copy-assigns the second record into the first through the native helper.
-        Module1.a(ptr, ptr2);
+        Module1.CopyRecord(ptr, ptr2);
     }
 
     [SpecialName]

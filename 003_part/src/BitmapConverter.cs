@@ -55,8 +55,8 @@ public partial class BitmapConverter
     pageState.i = source.PixelWidth;
     pageState.j = source.PixelHeight;
     // Fixed values for k, c and d; only the size and format come from the source.
-    pageState.k.a = 1;
-    pageState.k.b = 1;
+    pageState.k.Numerator = 1;
+    pageState.k.Denominator = 1;
     pageState.c = 0L;
     pageState.d = 1L;
     am4<PageState> image = new am4<PageState>(pageState);

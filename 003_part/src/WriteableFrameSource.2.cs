@@ -38,9 +38,9 @@ public partial class WriteableFrameSource
             frameCount = source.FrameCount;
             names = source.Names;
             // The rate is FrameRate.a / FrameRate.b frames per second: one tick per frame, one loop per frameCount frames.
-            frameRate = (double)frameState.b.a / frameState.b.b;
-            interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.b.b / frameState.b.a);
-            loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.b.b / frameState.b.a);
+            frameRate = (double)frameState.b.Numerator / frameState.b.Denominator;
+            interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.b.Denominator / frameState.b.Numerator);
+            loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.b.Denominator / frameState.b.Numerator);
             bitmap = new WriteableBitmap(frameState.i, frameState.j, 96d, 96d, PixelFormats.Bgr32, null);
             primarySource = BitmapConverter.RenderBitmap(frameState, false, 96d, 96d, source);
             secondarySource = BitmapConverter.RenderBitmap(frameState, true, 96d, 96d, source);

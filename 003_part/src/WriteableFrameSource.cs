@@ -89,7 +89,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
             {
                 // elapsed ticks times the rate fraction, divided by ten million ticks per second,
                 // gives the frame number; 2.5 s at 30/1 is frame 75.
-                ShowFrame(elapsed.Ticks * frameState.b.a / frameState.b.b / TimeSpan.TicksPerSecond);
+                ShowFrame(elapsed.Ticks * frameState.b.Numerator / frameState.b.Denominator / TimeSpan.TicksPerSecond);
                 // The index is worked out before the reset, so the frame at or past loopDuration
                 // is shown once before playback wraps to zero.
                 if (elapsed >= loopDuration)

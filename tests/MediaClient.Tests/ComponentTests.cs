@@ -16,7 +16,7 @@ public unsafe class ComponentTests
     public void ListViewsAddResetAndRemove()
     {
         NativeDeviceBinding kept;
-        using (var collection = new ItemCollection((NativeTarget*)Module1.b(8)))
+        using (var collection = new ItemCollection((NativeTarget*)Module1.Allocate(8)))
         {
             var item = new NativeDeviceBinding(new ItemBase());
             collection.Items.Add(item);
@@ -33,7 +33,7 @@ public unsafe class ComponentTests
         }
         // Disposing the collection disposes the bindings it still holds.
         Assert.Throws<ObjectDisposedException>(() => { aoq* native = kept.NativeObject; });
-        using (var source = new LongValueSource((em*)Module1.b(8)))
+        using (var source = new LongValueSource((em*)Module1.Allocate(8)))
         {
             source.PrimaryValues.Add(5);
             source.PrimaryValues.Add(7);
@@ -46,7 +46,7 @@ public unsafe class ComponentTests
     [Fact]
     public void RaisedEventsAndCallbacksReachHandlers()
     {
-        using (var component = new ManagedComponent((a69*)Module1.b(8)))
+        using (var component = new ManagedComponent((a69*)Module1.Allocate(8)))
         {
             long seen = 0;
             component.TimestampChanged += (s, e) => seen = e.Timestamp;
@@ -60,7 +60,7 @@ public unsafe class ComponentTests
     [Fact]
     public void ComponentReleasesOnceAndRetriesAVetoedRelease()
     {
-        var component = new VetoFirstRelease((a69*)Module1.b(8));
+        var component = new VetoFirstRelease((a69*)Module1.Allocate(8));
         component.Dispose();
         Assert.True(component.Native != null);
         component.Dispose();

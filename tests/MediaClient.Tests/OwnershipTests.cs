@@ -8,9 +8,9 @@ public unsafe class OwnershipTests
     {
         internal bool Veto = true;
 
-        internal VetoingReleaser(axh* native) : base(native) { }
+        internal VetoingReleaser(NativeMemoryHandle* native) : base(native) { }
 
-        private protected override bool CanReleaseMemory(axh* native) => !Veto && base.CanReleaseMemory(native);
+        private protected override bool CanReleaseMemory(NativeMemoryHandle* native) => !Veto && base.CanReleaseMemory(native);
     }
 
     // Disposes twice (the stand-in throws on a second free), then checks the memory is freed and
@@ -26,15 +26,15 @@ public unsafe class OwnershipTests
     [Fact]
     public void OwnersReleaseOnceThenThrowObjectDisposed()
     {
-        var memory = (axh*)Module1.b(16);
+        var memory = (NativeMemoryHandle*)Module1.Allocate(16);
         var releaser = new MemoryReleaser(memory);
         ReleasedOnce(releaser, memory, () => { var p = releaser.Pointer; });
 
-        var socket = (SocketHandle*)Module1.b(8);
+        var socket = (SocketHandle*)Module1.Allocate(8);
         var adapter = new SocketAdapter(socket);
         ReleasedOnce(adapter, socket, () => { var p = adapter.Handle; });
 
-        var block = (NativeBlockHandle2*)Module1.b(8);
+        var block = (NativeBlockHandle2*)Module1.Allocate(8);
         var blockHandle = new NativeBlockHandle(block);
         ReleasedOnce(blockHandle, block, () => { var p = blockHandle.Handle; });
 
@@ -51,7 +51,7 @@ public unsafe class OwnershipTests
     [Fact]
     public void VetoedReleaseKeepsThePointerForARetry()
     {
-        var memory = (axh*)Module1.b(16);
+        var memory = (NativeMemoryHandle*)Module1.Allocate(16);
         var releaser = new VetoingReleaser(memory);
         releaser.Dispose();
         Assert.True(releaser.Pointer == memory);
@@ -110,7 +110,7 @@ public unsafe class OwnershipTests
             *(int*)(page + 116) = 1;
             page[149] = 1;
 
-            using (var reader = new PageReader((ReaderContext*)Module1.b(4)))
+            using (var reader = new PageReader((ReaderContext*)Module1.Allocate(4)))
             {
                 PageInfo info = reader.ReadPageInfo((PageData*)page);
                 Assert.Equal(PageKind.Value2, info.Kind);

@@ -35,7 +35,7 @@ public unsafe class RuntimeTests
             Assert.Equal("1es 2et 5eu 50  (90 eq)", DvdTimeHelper.FormatTimeAndFrames(3725.5, 90));
             Assert.Equal("1es 2et 5eu (90 eq)", DvdTimeHelper.FormatDurationAndFrames(3725.5, 90));
             Assert.Equal("0eu 25  (10 er)", DvdTimeHelper.FormatDurationAndBytes(0.25, 10));
-            var ratio = new ScaleRatio { a = 3, b = 2 };
+            var ratio = new ScaleRatio { Numerator = 3, Denominator = 2 };
             Assert.Equal(15, DvdTimeHelper.RoundScaledInt(10, ratio));
             Assert.Equal(10.0, DvdTimeHelper.ScaleToDouble(15, ratio));
             DvdTimeHelper.ComputeScaleFactor(720, 480, 360, 360, 2.0, out int width, out int height);
@@ -145,9 +145,9 @@ public unsafe class RuntimeTests
         DeviceSession.StartService();
         DeviceSession.RunCheck();
         Assert.True(DeviceSession.TryInitialize());
-        Module1.c2s = (NativeService*)Marshal.AllocHGlobal(4);
+        Module1.sharedService = (NativeService*)Marshal.AllocHGlobal(4);
         Assert.True(DeviceSession.Shutdown());
-        Assert.True(Module1.c2s == null);
+        Assert.True(Module1.sharedService == null);
 
         var module = (NativeModule*)Marshal.AllocHGlobal(4);
         Module1.CreateHandle(module);

@@ -1,6 +1,6 @@
 /// <summary>
 /// The engine's product-code key; StringConverter casts a ProductCode to it.
 /// </summary>
-internal enum ayv
+internal enum ProductCodeKey
 {
 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// State passed to StateChangedHandler; its values come from the engine.
 /// </summary>
-public enum a1g
+public enum EngineState
 {
 }

@@ -10,7 +10,7 @@ public class ItemLookup : StringGuidStore
 public class FileRecord
 {
 
-    public al8 Owner;
+    public FileRecordOwner Owner;
 
     public string Name;
 
@@ -52,12 +52,12 @@ public class NameSet : ResourceIndex
 }
 
 /// <summary>
-/// Owns one native axa pointer and releases it at most once, on Dispose or finalization; the other
+/// Owns one native UnmanagedHandleData pointer and releases it at most once, on Dispose or finalization; the other
 /// *Base classes below follow the same pattern for their own pointer types.
 /// </summary>
 public abstract unsafe class UnmanagedHandleBase : System.IDisposable
 {
-    private axa* pointer;
+    private UnmanagedHandleData* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
@@ -65,7 +65,7 @@ public abstract unsafe class UnmanagedHandleBase : System.IDisposable
     /// The constructor stores the pointer before calling the virtual OnAttached, so an override
     /// runs before any derived constructor body and must rely only on this base state.
     /// </summary>
-    private protected UnmanagedHandleBase(axa* nativePointer)
+    private protected UnmanagedHandleBase(UnmanagedHandleData* nativePointer)
     {
         pointer = nativePointer;
         this.OnAttached();
@@ -76,13 +76,13 @@ public abstract unsafe class UnmanagedHandleBase : System.IDisposable
         this.DisposeCore(false);
     }
 
-    private protected abstract bool CanRelease(axa* nativePointer);
+    private protected abstract bool CanRelease(UnmanagedHandleData* nativePointer);
 
     /// <summary>
     /// Reads under the reader lock and throws ObjectDisposedException once the pointer has been
     /// released; the returned pointer is not protected after the lock is dropped.
     /// </summary>
-    internal axa* Pointer
+    internal UnmanagedHandleData* Pointer
     {
         get
         {
@@ -124,7 +124,7 @@ public abstract unsafe class UnmanagedHandleBase : System.IDisposable
     /// Returns the field with no lock and no disposed check, so it can be null; it is meant for
     /// code that already holds SyncLock, such as OnReleasing.
     /// </summary>
-    private protected axa* UncheckedPointer
+    private protected UnmanagedHandleData* UncheckedPointer
     {
         get
         {
@@ -149,7 +149,7 @@ public abstract unsafe class UnmanagedHandleBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            axa* current = pointer;
+            UnmanagedHandleData* current = pointer;
             if (current == null)
             {
                 return;
@@ -207,7 +207,7 @@ public abstract unsafe class UnmanagedHandleBase : System.IDisposable
     }
 }
 
-public class UnmanagedHandleReleaser : kt
+public class UnmanagedHandleReleaser : UnmanagedHandleReleaserBase
 {
 }
 
@@ -216,20 +216,20 @@ internal unsafe partial struct NativeRecord
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
     public static void CopyFrom(NativeRecord* target, NativeRecord* source)
     {
-        Module1.a(target, source);
+        Module1.CopyRecord(target, source);
     }
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an mx pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeResourceData pointer.
 /// </summary>
 public abstract unsafe class NativeResourceBase : System.IDisposable
 {
-    private mx* pointer;
+    private NativeResourceData* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeResourceBase(mx* nativePointer)
+    private protected NativeResourceBase(NativeResourceData* nativePointer)
     {
         pointer = nativePointer;
         this.OnResourceAttached();
@@ -240,9 +240,9 @@ public abstract unsafe class NativeResourceBase : System.IDisposable
         this.DisposeResources(false);
     }
 
-    private protected abstract bool CanReleaseResource(mx* nativePointer);
+    private protected abstract bool CanReleaseResource(NativeResourceData* nativePointer);
 
-    internal mx* Pointer
+    internal NativeResourceData* Pointer
     {
         get
         {
@@ -273,7 +273,7 @@ public abstract unsafe class NativeResourceBase : System.IDisposable
         }
     }
 
-    private protected mx* UncheckedPointer
+    private protected NativeResourceData* UncheckedPointer
     {
         get
         {
@@ -297,7 +297,7 @@ public abstract unsafe class NativeResourceBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            mx* current = pointer;
+            NativeResourceData* current = pointer;
             if (current == null)
             {
                 return;
@@ -338,20 +338,20 @@ public abstract unsafe class NativeResourceBase : System.IDisposable
     }
 }
 
-public class ResourceReleaser : mv
+public class ResourceReleaser : ResourceReleaserBase
 {
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an atc pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeBufferData pointer.
 /// </summary>
 public abstract unsafe class NativeBufferBase : System.IDisposable
 {
-    private atc* pointer;
+    private NativeBufferData* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeBufferBase(atc* nativePointer)
+    private protected NativeBufferBase(NativeBufferData* nativePointer)
     {
         pointer = nativePointer;
         this.OnBufferAttached();
@@ -362,9 +362,9 @@ public abstract unsafe class NativeBufferBase : System.IDisposable
         this.DisposeBuffers(false);
     }
 
-    private protected abstract bool CanReleaseBuffer(atc* nativePointer);
+    private protected abstract bool CanReleaseBuffer(NativeBufferData* nativePointer);
 
-    internal atc* Pointer
+    internal NativeBufferData* Pointer
     {
         get
         {
@@ -395,7 +395,7 @@ public abstract unsafe class NativeBufferBase : System.IDisposable
         }
     }
 
-    private protected atc* UncheckedPointer
+    private protected NativeBufferData* UncheckedPointer
     {
         get
         {
@@ -415,7 +415,7 @@ public abstract unsafe class NativeBufferBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            atc* current = pointer;
+            NativeBufferData* current = pointer;
             if (current == null)
             {
                 return;
@@ -456,20 +456,20 @@ public abstract unsafe class NativeBufferBase : System.IDisposable
     }
 }
 
-public class BufferReleaser : avd
+public class BufferReleaser : BufferReleaserBase
 {
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for a qu pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeHolderHandle pointer.
 /// </summary>
 public abstract unsafe class NativeHandleHolder2 : System.IDisposable
 {
-    private qu* pointer;
+    private NativeHolderHandle* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeHandleHolder2(qu* nativePointer)
+    private protected NativeHandleHolder2(NativeHolderHandle* nativePointer)
     {
         pointer = nativePointer;
         this.OnHolderAttached();
@@ -480,9 +480,9 @@ public abstract unsafe class NativeHandleHolder2 : System.IDisposable
         this.DisposeHolder(false);
     }
 
-    private protected abstract bool CanReleaseHolder(qu* nativePointer);
+    private protected abstract bool CanReleaseHolder(NativeHolderHandle* nativePointer);
 
-    internal qu* Pointer
+    internal NativeHolderHandle* Pointer
     {
         get
         {
@@ -513,7 +513,7 @@ public abstract unsafe class NativeHandleHolder2 : System.IDisposable
         }
     }
 
-    private protected qu* UncheckedPointer
+    private protected NativeHolderHandle* UncheckedPointer
     {
         get
         {
@@ -533,7 +533,7 @@ public abstract unsafe class NativeHandleHolder2 : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            qu* current = pointer;
+            NativeHolderHandle* current = pointer;
             if (current == null)
             {
                 return;
@@ -574,30 +574,30 @@ public abstract unsafe class NativeHandleHolder2 : System.IDisposable
     }
 }
 
-public class StringConverter : q2
+public class StringConverter : StringConverterBase
 {
     /// <summary>
-    /// Turns a product code into a managed string by casting it to ayv and copying the character
+    /// Turns a product code into a managed string by casting it to ProductCodeKey and copying the character
     /// data that Module1.GetProductCodeText returns.
     /// </summary>
     public static unsafe string GetName(ProductCode code)
     {
         // new string(char*) copies up to the first null character, so the native buffer is not
         // kept by the returned string.
-        return new string(Module1.a((ayv)code));
+        return new string(Module1.GetProductCodeText((ProductCodeKey)code));
     }
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an ano pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeSlotHandle pointer.
 /// </summary>
 public abstract unsafe class NativeSlotBase : System.IDisposable
 {
-    private ano* pointer;
+    private NativeSlotHandle* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeSlotBase(ano* nativePointer)
+    private protected NativeSlotBase(NativeSlotHandle* nativePointer)
     {
         pointer = nativePointer;
         this.OnSlotAttached();
@@ -608,9 +608,9 @@ public abstract unsafe class NativeSlotBase : System.IDisposable
         this.DisposeSlot(false);
     }
 
-    private protected abstract bool CanReleaseSlot(ano* nativePointer);
+    private protected abstract bool CanReleaseSlot(NativeSlotHandle* nativePointer);
 
-    internal ano* Pointer
+    internal NativeSlotHandle* Pointer
     {
         get
         {
@@ -641,7 +641,7 @@ public abstract unsafe class NativeSlotBase : System.IDisposable
         }
     }
 
-    private protected ano* UncheckedPointer
+    private protected NativeSlotHandle* UncheckedPointer
     {
         get
         {
@@ -661,7 +661,7 @@ public abstract unsafe class NativeSlotBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            ano* current = pointer;
+            NativeSlotHandle* current = pointer;
             if (current == null)
             {
                 return;
@@ -702,27 +702,27 @@ public abstract unsafe class NativeSlotBase : System.IDisposable
     }
 }
 
-public class OwnedHandleWrapper : ak1
+public class OwnedHandleWrapper : OwnedHandleBase
 {
     private protected OwnedHandleWrapper()
     {
     }
 
-    internal unsafe OwnedHandleWrapper(ano* nativePointer) : base(nativePointer)
+    internal unsafe OwnedHandleWrapper(NativeSlotHandle* nativePointer) : base(nativePointer)
     {
     }
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an a11 pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeCellHandle pointer.
 /// </summary>
 public abstract unsafe class NativeCellBase : System.IDisposable
 {
-    private a11* pointer;
+    private NativeCellHandle* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeCellBase(a11* nativePointer)
+    private protected NativeCellBase(NativeCellHandle* nativePointer)
     {
         pointer = nativePointer;
         this.OnCellAttached();
@@ -733,9 +733,9 @@ public abstract unsafe class NativeCellBase : System.IDisposable
         this.DisposeCell(false);
     }
 
-    private protected abstract bool CanReleaseCell(a11* nativePointer);
+    private protected abstract bool CanReleaseCell(NativeCellHandle* nativePointer);
 
-    internal a11* Pointer
+    internal NativeCellHandle* Pointer
     {
         get
         {
@@ -766,7 +766,7 @@ public abstract unsafe class NativeCellBase : System.IDisposable
         }
     }
 
-    private protected a11* UncheckedPointer
+    private protected NativeCellHandle* UncheckedPointer
     {
         get
         {
@@ -786,7 +786,7 @@ public abstract unsafe class NativeCellBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            a11* current = pointer;
+            NativeCellHandle* current = pointer;
             if (current == null)
             {
                 return;
@@ -827,23 +827,23 @@ public abstract unsafe class NativeCellBase : System.IDisposable
     }
 }
 
-public class CellReleaser : aqp
+public class CellReleaser : CellReleaserBase
 {
-    internal unsafe CellReleaser(a11* nativePointer) : base(nativePointer)
+    internal unsafe CellReleaser(NativeCellHandle* nativePointer) : base(nativePointer)
     {
     }
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an a18 pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeRefData pointer.
 /// </summary>
 public abstract unsafe class NativeRefBase : System.IDisposable
 {
-    private a18* pointer;
+    private NativeRefData* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeRefBase(a18* nativePointer)
+    private protected NativeRefBase(NativeRefData* nativePointer)
     {
         pointer = nativePointer;
         this.OnRefAttached();
@@ -854,9 +854,9 @@ public abstract unsafe class NativeRefBase : System.IDisposable
         this.DisposeRef(false);
     }
 
-    private protected abstract bool CanReleaseRef(a18* nativePointer);
+    private protected abstract bool CanReleaseRef(NativeRefData* nativePointer);
 
-    internal a18* Pointer
+    internal NativeRefData* Pointer
     {
         get
         {
@@ -887,7 +887,7 @@ public abstract unsafe class NativeRefBase : System.IDisposable
         }
     }
 
-    private protected a18* UncheckedPointer
+    private protected NativeRefData* UncheckedPointer
     {
         get
         {
@@ -907,7 +907,7 @@ public abstract unsafe class NativeRefBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            a18* current = pointer;
+            NativeRefData* current = pointer;
             if (current == null)
             {
                 return;
@@ -948,11 +948,11 @@ public abstract unsafe class NativeRefBase : System.IDisposable
     }
 }
 
-public class CachedHandleWrapper : asf
+public class CachedHandleWrapper : CachedHandleBase
 {
     private ValueContainer cachedValue;
 
-    internal unsafe CachedHandleWrapper(a18* nativePointer) : base(nativePointer)
+    internal unsafe CachedHandleWrapper(NativeRefData* nativePointer) : base(nativePointer)
     {
     }
 
@@ -972,15 +972,15 @@ public class CachedHandleWrapper : asf
 }
 
 /// <summary>
-/// Same ownership and release pattern as UnmanagedHandleBase, for an axh pointer.
+/// Same ownership and release pattern as UnmanagedHandleBase, for a NativeMemoryHandle pointer.
 /// </summary>
 public abstract unsafe class NativeMemoryBase : System.IDisposable
 {
-    private axh* pointer;
+    private NativeMemoryHandle* pointer;
 
     private readonly System.Threading.ReaderWriterLock syncLock = new System.Threading.ReaderWriterLock();
 
-    private protected NativeMemoryBase(axh* nativePointer)
+    private protected NativeMemoryBase(NativeMemoryHandle* nativePointer)
     {
         pointer = nativePointer;
         this.OnMemoryAttached();
@@ -991,9 +991,9 @@ public abstract unsafe class NativeMemoryBase : System.IDisposable
         this.DisposeMemory(false);
     }
 
-    private protected abstract bool CanReleaseMemory(axh* nativePointer);
+    private protected abstract bool CanReleaseMemory(NativeMemoryHandle* nativePointer);
 
-    internal axh* Pointer
+    internal NativeMemoryHandle* Pointer
     {
         get
         {
@@ -1024,7 +1024,7 @@ public abstract unsafe class NativeMemoryBase : System.IDisposable
         }
     }
 
-    private protected axh* UncheckedPointer
+    private protected NativeMemoryHandle* UncheckedPointer
     {
         get
         {
@@ -1044,7 +1044,7 @@ public abstract unsafe class NativeMemoryBase : System.IDisposable
     {
         using (new WriterLockGuard(syncLock))
         {
-            axh* current = pointer;
+            NativeMemoryHandle* current = pointer;
             if (current == null)
             {
                 return;
@@ -1085,9 +1085,9 @@ public abstract unsafe class NativeMemoryBase : System.IDisposable
     }
 }
 
-public class MemoryReleaser : nk
+public class MemoryReleaser : MemoryReleaserBase
 {
-    internal unsafe MemoryReleaser(axh* nativePointer) : base(nativePointer)
+    internal unsafe MemoryReleaser(NativeMemoryHandle* nativePointer) : base(nativePointer)
     {
     }
 }
