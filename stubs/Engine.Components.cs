@@ -20,7 +20,7 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	internal static void d(at4* native) => Delete(native);
+	internal static void ReleaseHandleWrapper(NativeHandleWrapperData* native) => Delete(native);
 
 	internal static void Resize(void* target, int width, int height) { }
 

@@ -79,7 +79,7 @@ internal unsafe partial class Module1
 	internal static void CopyRecord(NativeRecord* target, NativeRecord* source) => *target = *source;
 
 	// The record's in-place release (002's half of NativeRecord): clears it, frees nothing.
-	internal static void a(NativeRecord* record) => *record = default;
+	internal static void ReleaseRecord(NativeRecord* record) => *record = default;
 
 	internal static void CopyPair(NativePair* target, NativePair* source) => *target = *source;
 }

@@ -8,19 +8,19 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module1
 {
     // Engine globals: a value set is the value read back.
-    internal static uint k4;
+    internal static uint defaultAttributes;
 
-    internal static bool k5;
+    internal static bool optionsEnabled;
 
-    internal static int k6;
+    internal static int tertiarySetting;
 
-    internal static int k7;
+    internal static int secondarySetting;
 
-    internal static int k8;
+    internal static int primarySetting;
 
-    internal static void SetDefaultAttributes(uint value) => k4 = value;
+    internal static void SetDefaultAttributes(uint value) => defaultAttributes = value;
 
-    internal static uint c(uint value) => value;
+    internal static uint TransformAttributes(uint value) => value;
 
     internal static void g() { }
 
@@ -28,16 +28,16 @@ internal unsafe partial class Module1
 
     internal static NativeRecordHandle* CreateTree() => NewEngineObject<NativeRecordHandle>();
 
-    internal static aoq* CreateItem() => NewEngineObject<aoq>();
+    internal static NativeItemData* CreateItem() => NewEngineObject<NativeItemData>();
 
-    internal static int Bind(aoq* binding, aoq* item) => 0;
+    internal static int Bind(NativeItemData* binding, NativeItemData* item) => 0;
 
-    internal static rs* CreateConfig(nint handle, int first, int second, int third) => NewEngineObject<rs>();
+    internal static NativeConfig* CreateConfig(nint handle, int first, int second, int third) => NewEngineObject<NativeConfig>();
 
-    internal static rs* CreateConfig(oq* source) => NewEngineObject<rs>();
+    internal static NativeConfig* CreateConfig(NativeResource2Data* source) => NewEngineObject<NativeConfig>();
 
     // A notifier block of 48 bytes; its owner stores the GCHandle of its Notifier at +44.
-    internal static dq* CreateNotifier() => NewEngineObject<dq>();
+    internal static NotifierData* CreateNotifier() => NewEngineObject<NotifierData>();
 
     // The identifier of the error object the engine reports with this thread's next failure: a
     // test sets it; without one a failure has no error object.
@@ -54,7 +54,7 @@ internal unsafe partial class Module1
         public Guid Id;
     }
 
-    internal static atn* GetErrorObject(int hresult)
+    internal static NativeError* GetErrorObject(int hresult)
     {
         if (NextErrorId == Guid.Empty)
             return null;
@@ -63,14 +63,14 @@ internal unsafe partial class Module1
         lastError->Code = hresult;
         lastError->Id = NextErrorId;
         NextErrorId = Guid.Empty;
-        return (atn*)lastError;
+        return (NativeError*)lastError;
     }
 
-    internal static char* GetErrorText(atn* error) => xa(GetErrorCode(error));
+    internal static char* GetErrorText(NativeError* error) => xa(GetErrorCode(error));
 
-    internal static int GetErrorCode(atn* error) => ((ErrorRecord*)error)->Code;
+    internal static int GetErrorCode(NativeError* error) => ((ErrorRecord*)error)->Code;
 
-    internal static int GetErrorResult(atn* error) => GetErrorCode(error);
+    internal static int GetErrorResult(NativeError* error) => GetErrorCode(error);
 
-    internal static Guid GetErrorId(atn* error) => ((ErrorRecord*)error)->Id;
+    internal static Guid GetErrorId(NativeError* error) => ((ErrorRecord*)error)->Id;
 }

@@ -173,7 +173,7 @@ public class CodedException : ExternalFault
     /// </summary>
     public override string ToString()
     {
-      return CodedException.FormatCode(this.c(), this.Message, this.Detail);
+      return CodedException.FormatCode(this.GetErrorCode(), this.Message, this.Detail);
     }
 
     public string Detail

@@ -4,12 +4,12 @@
 /// </summary>
 public class ConfigBase : NativeHandleBase4
 {
-    private protected unsafe ConfigBase(rs* handle)
+    private protected unsafe ConfigBase(NativeConfig* handle)
         : base(handle)
     {
     }
 
-    private protected override unsafe bool ValidateHandle(rs* value) => Module1.Delete(value);
+    private protected override unsafe bool TryReleaseHandle(NativeConfig* value) => Module1.Delete(value);
 
-    private protected void a(bool disposing) => DisposeCore(disposing);
+    private protected void DisposeConfig(bool disposing) => DisposeCore(disposing);
 }

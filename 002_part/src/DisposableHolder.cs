@@ -66,7 +66,7 @@ public class DisposableHolder : IDisposable
 		}
 	}
 
-	protected virtual void Dispose5(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -76,7 +76,7 @@ public class DisposableHolder : IDisposable
 
 	public void Dispose()
 	{
-		Dispose5(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

@@ -137,7 +137,7 @@ public class ErrorEventArgs : EventArgs
 
 public partial class NativeResource2 : IDisposable
 {
-    private unsafe oq* native;
+    private unsafe NativeResource2Data* native;
 
     public unsafe NativeResource2()
     {
@@ -148,16 +148,16 @@ public partial class NativeResource2 : IDisposable
     /// </summary>
     public unsafe NativeResource2(IntPtr pointer)
     {
-        native = (oq*)pointer.ToPointer();
+        native = (NativeResource2Data*)pointer.ToPointer();
     }
-    internal unsafe oq* Pointer
+    internal unsafe NativeResource2Data* Pointer
     {
         get
         {
             return native;
         }
     }
-    protected virtual unsafe void a([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual unsafe void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         native = null;
     }
@@ -171,7 +171,7 @@ public partial class NativeResource2 : IDisposable
 
     public void Dispose()
     {
-        a(true);
+        DisposeCore(true);
         GC.SuppressFinalize(this);
     }
 }
@@ -182,21 +182,21 @@ public class NativeOptions
     {
         get
         {
-            return Module1.k8;
+            return Module1.primarySetting;
         }
     }
     public static int SecondarySetting
     {
         get
         {
-            return Module1.k7;
+            return Module1.secondarySetting;
         }
     }
     public static int TertiarySetting
     {
         get
         {
-            return Module1.k6;
+            return Module1.tertiarySetting;
         }
     }
     public static bool IsEnabled
@@ -204,7 +204,7 @@ public class NativeOptions
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            return Module1.k5;
+            return Module1.optionsEnabled;
         }
     }
     public static Attributes DefaultAttributes
@@ -213,7 +213,7 @@ public class NativeOptions
         {
             // The int round trip reinterprets the stored bits as the Attributes enum without range
             // checking.
-            return (Attributes)(int)Module1.k4;
+            return (Attributes)(int)Module1.defaultAttributes;
         }
         set
         {
@@ -222,7 +222,7 @@ public class NativeOptions
     }
     public Attributes Transform(Attributes value)
     {
-        return (Attributes)(int)Module1.c((uint)(int)value);
+        return (Attributes)(int)Module1.TransformAttributes((uint)(int)value);
     }
 }
 
@@ -414,16 +414,16 @@ internal class MonitorLock : IDisposable
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            int num;
+            int hasTarget;
             if (LockTarget == null)
             {
-                num = 0;
+                hasTarget = 0;
             }
             else
             {
-                num = 1;
+                hasTarget = 1;
             }
-            return num != 0;
+            return hasTarget != 0;
         }
     }
     public object Target
@@ -600,16 +600,16 @@ public partial class ComInteropException : COMException
         interfaceId = Guid.Empty;
         linked = null;
     }
-    private unsafe ComInteropException(atn* native)
-        : base(b(native), c(native))
+    private unsafe ComInteropException(NativeError* native)
+        : base(ReadErrorText(native), ReadErrorCode(native))
     {
-        a(native);
+        ReadErrorDetails(native);
     }
     /// <summary>
     /// The constructor RegisterComType requires: builds the exception from the engine's error object.
     /// </summary>
     public unsafe ComInteropException(NativeResource2 resource)
-        : this((atn*)resource.Pointer)
+        : this((NativeError*)resource.Pointer)
     {
     }
     /// <summary>
@@ -624,7 +624,7 @@ public partial class ComInteropException : COMException
     {
         return GetHResult(exception);
     }
-    internal int c()
+    internal int GetErrorCode()
     {
         return ErrorCode;
     }
@@ -650,15 +650,15 @@ public partial class ComInteropException : COMException
         }
         ThrowIfFailed(status);
     }
-    private static unsafe string b(atn* native)
+    private static unsafe string ReadErrorText(NativeError* native)
     {
         return new string(Module1.GetErrorText(native));
     }
-    private static unsafe int c(atn* native)
+    private static unsafe int ReadErrorCode(NativeError* native)
     {
         return Module1.GetErrorCode(native);
     }
-    private unsafe void a(atn* native)
+    private unsafe void ReadErrorDetails(NativeError* native)
     {
         nativeResult = Module1.GetErrorResult(native);
         interfaceId = Module1.GetErrorId(native);
@@ -674,7 +674,7 @@ public partial class ComInteropException : COMException
         {
             return;
         }
-        atn* error = Module1.GetErrorObject(hresult);
+        NativeError* error = Module1.GetErrorObject(hresult);
         if (error == null)
         {
             throw new ComInteropException(new string(Module1.xa(hresult)), hresult);
@@ -792,13 +792,13 @@ public class DefaultContext
 
 public abstract class NativeHandleBase4 : IDisposable
 {
-    private unsafe rs* handle;
+    private unsafe NativeConfig* handle;
     private readonly System.Threading.ReaderWriterLock handleLock = new System.Threading.ReaderWriterLock();
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool ValidateHandle(rs* value);
+    private protected abstract unsafe bool TryReleaseHandle(NativeConfig* value);
 
-    internal unsafe rs* Handle
+    internal unsafe NativeConfig* Handle
     {
         get
         {
@@ -833,7 +833,7 @@ public abstract class NativeHandleBase4 : IDisposable
     /// Reads the field with no lock and no disposal check; it is for subclasses already inside a
     /// lock or in teardown.
     /// </summary>
-    private protected unsafe rs* RawHandle
+    private protected unsafe NativeConfig* RawHandle
     {
         get
         {
@@ -848,17 +848,17 @@ public abstract class NativeHandleBase4 : IDisposable
     }
     /// <summary>
     /// The write lock keeps readers of Handle from seeing the pointer while it is being cleared.
-    /// The handle is cleared only when ValidateHandle accepts it; otherwise it stays set and later
+    /// The handle is cleared only when TryReleaseHandle accepts it; otherwise it stays set and later
     /// calls still see a live object.
     /// </summary>
     private protected unsafe void ReleaseHandle()
     {
         using (new WriteLockScope(handleLock))
         {
-            rs* value = handle;
+            NativeConfig* value = handle;
             if (value != null)
             {
-                if (ValidateHandle(value))
+                if (TryReleaseHandle(value))
                 {
                     // OnReleasing runs before the pointer is nulled so overrides can still use
                     // RawHandle.
@@ -903,7 +903,7 @@ public abstract class NativeHandleBase4 : IDisposable
     /// OnCreated is a virtual call from the base constructor, so an override runs before the
     /// derived constructor body has set its own fields.
     /// </summary>
-    private protected unsafe NativeHandleBase4(rs* value)
+    private protected unsafe NativeHandleBase4(NativeConfig* value)
     {
         handle = value;
         OnCreated();
@@ -936,7 +936,7 @@ public class ClonedHolder<T> : ConfigHolder where T : CloneableRecord
         {
             if (!cloned)
             {
-                a(true);
+                DisposeConfig(true);
             }
         }
     }
@@ -953,7 +953,7 @@ public class ClonedHolder<T> : ConfigHolder where T : CloneableRecord
         {
             if (!cloned)
             {
-                a(true);
+                DisposeConfig(true);
             }
         }
     }
@@ -961,13 +961,13 @@ public class ClonedHolder<T> : ConfigHolder where T : CloneableRecord
 
 public abstract class NativeObjectBase : IDisposable
 {
-    private unsafe aoq* native;
+    private unsafe NativeItemData* native;
     private readonly System.Threading.ReaderWriterLock objectLock = new System.Threading.ReaderWriterLock();
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool ValidateObject(aoq* value);
+    private protected abstract unsafe bool TryReleaseObject(NativeItemData* value);
 
-    internal unsafe aoq* NativeObject
+    internal unsafe NativeItemData* NativeObject
     {
         get
         {
@@ -995,7 +995,7 @@ public abstract class NativeObjectBase : IDisposable
             }
         }
     }
-    private protected unsafe aoq* RawObject
+    private protected unsafe NativeItemData* RawObject
     {
         get
         {
@@ -1010,16 +1010,16 @@ public abstract class NativeObjectBase : IDisposable
     }
     /// <summary>
     /// Same rules as ReleaseHandle: the pointer is cleared under the write lock, only when
-    /// ValidateObject accepts it, and OnReleasing sees it still set.
+    /// TryReleaseObject accepts it, and OnReleasing sees it still set.
     /// </summary>
     private protected unsafe void ReleaseObject()
     {
         using (new WriteLockScope(objectLock))
         {
-            aoq* value = native;
+            NativeItemData* value = native;
             if (value != null)
             {
-                if (ValidateObject(value))
+                if (TryReleaseObject(value))
                 {
                     OnReleasing();
                     native = null;
@@ -1054,7 +1054,7 @@ public abstract class NativeObjectBase : IDisposable
         DisposeCore(true);
         GC.SuppressFinalize(this);
     }
-    private protected unsafe NativeObjectBase(aoq* value)
+    private protected unsafe NativeObjectBase(NativeItemData* value)
     {
         native = value;
         OnCreated();
@@ -1062,9 +1062,9 @@ public abstract class NativeObjectBase : IDisposable
 }
 public class NativeBinding : ItemBase
 {
-    private unsafe a39* binding;
+    private unsafe NativeBindingData* binding;
 
-    private protected unsafe a39* BindingPointer
+    private protected unsafe NativeBindingData* BindingPointer
     {
         get
         {
@@ -1074,9 +1074,9 @@ public class NativeBinding : ItemBase
 }
 public class NativeBufferBinding : NativeBinding
 {
-    private unsafe ak7* buffer;
+    private unsafe NativeBufferBindingData* buffer;
 
-    private protected unsafe ak7* BufferPointer
+    private protected unsafe NativeBufferBindingData* BufferPointer
     {
         get
         {
@@ -1086,9 +1086,9 @@ public class NativeBufferBinding : NativeBinding
 }
 public class NativeStreamBinding : NativeBinding
 {
-    private unsafe alo* stream;
+    private unsafe NativeStreamBindingData* stream;
 
-    private protected unsafe alo* StreamPointer
+    private protected unsafe NativeStreamBindingData* StreamPointer
     {
         get
         {
@@ -1098,7 +1098,7 @@ public class NativeStreamBinding : NativeBinding
 }
 public class NativeDeviceBinding : NativeStreamBinding
 {
-    private unsafe v9* device;
+    private unsafe NativeDeviceBindingData* device;
 
     /// <summary>
     /// A new binding of its own for the item; the engine ties it to the item's native object.
@@ -1108,7 +1108,7 @@ public class NativeDeviceBinding : NativeStreamBinding
         ComInteropException.ThrowIfFailed(Module1.Bind(NativeObject, item.NativeObject));
     }
 
-    private protected unsafe v9* DevicePointer
+    private protected unsafe NativeDeviceBindingData* DevicePointer
     {
         get
         {
@@ -1262,10 +1262,10 @@ internal class Notifier
         // thread which raises or subscribes here can deadlock.
         using (new MonitorLock(this))
         {
-            ArgsHandler value = failedHandler;
-            if (!(value == null))
+            ArgsHandler handler = failedHandler;
+            if (!(handler == null))
             {
-                value.Invoke(sender, args);
+                handler.Invoke(sender, args);
             }
         }
     }
@@ -1291,10 +1291,10 @@ internal class Notifier
     {
         using (new MonitorLock(this))
         {
-            DataHandler value = changedHandler;
-            if (!(value == null))
+            DataHandler handler = changedHandler;
+            if (!(handler == null))
             {
-                value.Invoke(sender, args);
+                handler.Invoke(sender, args);
             }
         }
     }
@@ -1318,7 +1318,7 @@ internal class Notifier
 }
 public partial class NotifierHandle : IDisposable
 {
-    private unsafe dq* native;
+    private unsafe NotifierData* native;
     private readonly object syncRoot;
     private int state;
 
@@ -1331,12 +1331,12 @@ public partial class NotifierHandle : IDisposable
     }
     ~NotifierHandle()
     {
-        a(false);
+        DisposeCore(false);
     }
     /// <summary>
     /// Frees the Notifier's GCHandle and the native block at most once.
     /// </summary>
-    protected virtual unsafe void a([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual unsafe void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         using (new MonitorLock(syncRoot))
         {
@@ -1366,7 +1366,7 @@ public partial class NotifierHandle : IDisposable
         // wrapping it in a NativeResource2.
         using (new MonitorLock(syncRoot))
         {
-            dq* pointer = native;
+            NotifierData* pointer = native;
             if (pointer == null)
             {
                 throw new System.ArgumentNullException();
@@ -1384,7 +1384,7 @@ public partial class NotifierHandle : IDisposable
         {
             using (new MonitorLock(syncRoot))
             {
-                dq* pointer = native;
+                NotifierData* pointer = native;
                 // Offset 44 of the native block holds a GCHandle as a 32-bit value; converting it
                 // back through IntPtr and GCHandle recovers the managed Notifier, so the layout
                 // and pointer width must match the native side.
@@ -1397,7 +1397,7 @@ public partial class NotifierHandle : IDisposable
         {
             using (new MonitorLock(syncRoot))
             {
-                dq* pointer = native;
+                NotifierData* pointer = native;
                 IntPtr handle = new System.IntPtr(*(int*)((byte*)pointer + 44));
                 GCHandle gcHandle = (GCHandle)handle;
                 ((Notifier)gcHandle.Target).Tag = value;
@@ -1410,7 +1410,7 @@ public partial class NotifierHandle : IDisposable
         {
             using (new MonitorLock(syncRoot))
             {
-                dq* pointer = native;
+                NotifierData* pointer = native;
                 IntPtr handle = new System.IntPtr(*(int*)((byte*)pointer + 44));
                 GCHandle gcHandle = (GCHandle)handle;
                 return ((Notifier)gcHandle.Target).Finder;
@@ -1420,7 +1420,7 @@ public partial class NotifierHandle : IDisposable
         {
             using (new MonitorLock(syncRoot))
             {
-                dq* pointer = native;
+                NotifierData* pointer = native;
                 IntPtr handle = new System.IntPtr(*(int*)((byte*)pointer + 44));
                 GCHandle gcHandle = (GCHandle)handle;
                 ((Notifier)gcHandle.Target).Finder = value;
@@ -1429,7 +1429,7 @@ public partial class NotifierHandle : IDisposable
     }
     public void Dispose()
     {
-        a(true);
+        DisposeCore(true);
         GC.SuppressFinalize(this);
     }
 }
@@ -1582,19 +1582,19 @@ public class SummaryMerger
                 {
                     sources.Add(item.SourcesValue);
                 }
-                Module1.a(notes, item.NotesValue);
-                Module1.a(remarks, item.RemarksValue);
-                Module1.a(tags, item.TagsValue);
+                Module1.AddUnique(notes, item.NotesValue);
+                Module1.AddUnique(remarks, item.RemarksValue);
+                Module1.AddUnique(tags, item.TagsValue);
                 index = index + 1;
             }
             while (index < items.Length);
         }
-        merged.KeysValue = Module1.a(keys);
-        merged.CategoriesValue = Module1.a(categories);
-        merged.SourcesValue = Module1.a(sources);
-        merged.NotesValue = Module1.a(notes);
-        merged.RemarksValue = Module1.a(remarks);
-        merged.TagsValue = Module1.a(tags);
+        merged.KeysValue = Module1.JoinList(keys);
+        merged.CategoriesValue = Module1.JoinList(categories);
+        merged.SourcesValue = Module1.JoinList(sources);
+        merged.NotesValue = Module1.JoinList(notes);
+        merged.RemarksValue = Module1.JoinList(remarks);
+        merged.TagsValue = Module1.JoinList(tags);
         return merged;
     }
 }
@@ -1735,15 +1735,15 @@ public class LocalizationManager
     /// </summary>
     public string Translate(string key, string baseName)
     {
-        ResourceTable value = tables[baseName];
-        if (value == null)
+        ResourceTable table = tables[baseName];
+        if (table == null)
         {
             throw new ArgumentException();
         }
         string text;
         try
         {
-            text = value[key];
+            text = table[key];
         }
         catch (KeyNotFoundException)
         {
@@ -1769,7 +1769,7 @@ public class Bootstrapper
     public static void StopAll()
     {
         Module1.f();
-        StringResources.a();
+        StringResources.Release();
         Module1.UninitializeService();
     }
     /// <summary>

@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// Native-backed component that also serves as a render target.
 /// </summary>
-public class ExtensibleComponent : ar2, IRenderTarget
+public class ExtensibleComponent : ExtensionRenderTarget, IRenderTarget
 {
-	private protected unsafe ExtensibleComponent(lg* nativePointer)
+	private protected unsafe ExtensibleComponent(NativeExtension* nativePointer)
 		: base(nativePointer)
 	{
 	}

@@ -8,5 +8,5 @@ public class ItemBase : NativeObjectBase
     {
     }
 
-    private protected override unsafe bool ValidateObject(aoq* value) => Module1.Delete(value);
+    private protected override unsafe bool TryReleaseObject(NativeItemData* value) => Module1.Delete(value);
 }

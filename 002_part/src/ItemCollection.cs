@@ -47,10 +47,10 @@ public class ItemCollection : ObservableBase
         }
     }
 
-    private NativeDeviceBinding GetAt(int n)
+    private NativeDeviceBinding GetAt(int index)
     {
         // Unlocked, and throws ArgumentOutOfRangeException for an index outside 0..Count-1.
-        return this.bindings[n];
+        return this.bindings[index];
     }
 
     private void AddBinding(NativeDeviceBinding item)

@@ -1,12 +1,12 @@
 using System;
 
-public partial class LongValueSource : dc
+public partial class LongValueSource : LongValueSourceBase
 {
 	private RemovableList<long> primaryValues;
 
 	private RemovableList<long> secondaryValues;
 
-	internal unsafe LongValueSource(em* nativePointer)
+	internal unsafe LongValueSource(NativeValueSource* nativePointer)
 		: base(nativePointer)
 	{
 		bool constructed = false;
@@ -18,8 +18,8 @@ public partial class LongValueSource : dc
 			{
 				throw new ArgumentNullException();
 			}
-			primaryValues = new RemovableList<long>(this.d, this.d, c, b, c);
-			secondaryValues = new RemovableList<long>(b, b, a, a, a);
+			primaryValues = new RemovableList<long>(this.GetPrimaryCount, this.GetPrimaryAt, ClearPrimary, AddPrimary, RemovePrimaryAt);
+			secondaryValues = new RemovableList<long>(GetSecondaryCount, GetSecondaryAt, ClearSecondary, AddSecondary, RemoveSecondaryAt);
 			constructed = true;
 		}
 		finally
@@ -28,7 +28,7 @@ public partial class LongValueSource : dc
 			// receives this object.
 			if (!constructed)
 			{
-				base.Dispose7(true);
+				base.DisposeCore(true);
 			}
 		}
 	}

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
-public partial class ManagedComponent : cu
+public partial class ManagedComponent : ManagedComponentBase
 {
 	private readonly object componentLock = new object();
 
@@ -41,11 +41,11 @@ public partial class ManagedComponent : cu
 	private void Initialize()
 	{
 		extension = null;
-		records = new ResettableList<FullRecord>(f, xf, e, this.a);
-		links = new ResettableList<LinkedRecord>(this.d, this.a, c, this.a);
+		records = new ResettableList<FullRecord>(GetRecordCount, GetRecordAt, ClearRecords, this.AddRecord);
+		links = new ResettableList<LinkedRecord>(this.GetLinkCount, this.GetLinkAt, ClearLinks, this.AddLink);
 	}
 
-	internal unsafe ManagedComponent(a69* nativePointer)
+	internal unsafe ManagedComponent(NativeComponent* nativePointer)
 		: base(nativePointer)
 	{
 		// If Initialize throws, the native base is disposed here, because a caller never receives
@@ -60,7 +60,7 @@ public partial class ManagedComponent : cu
 		{
 			if (!constructed)
 			{
-				base.Dispose4(true);
+				base.Dispose(true);
 			}
 		}
 	}
@@ -180,14 +180,14 @@ public partial class ManagedComponent : cu
 
 	public void Assign(SlotInfo slot)
 	{
-		a(slot, false);
+		AssignSlot(slot, false);
 	}
 
 	public long Position
 	{
 		set
 		{
-			a(value, false, false);
+			Seek(value, false, false);
 		}
 	}
 
@@ -425,11 +425,11 @@ public partial class ManagedComponent : cu
 	/// The managed path releases only the base; the finalizer path first runs the public Dispose,
 	/// then base release.
 	/// </summary>
-	protected override void Dispose4(bool disposing)
+	protected override void Dispose(bool disposing)
 	{
 		if (disposing)
 		{
-			base.Dispose4(true);
+			base.Dispose(true);
 			return;
 		}
 		try
@@ -438,7 +438,7 @@ public partial class ManagedComponent : cu
 		}
 		finally
 		{
-			base.Dispose4(false);
+			base.Dispose(false);
 		}
 	}
 }

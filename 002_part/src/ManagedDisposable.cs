@@ -8,5 +8,5 @@ public class ManagedDisposable : NativeBuffer
 	{
 	}
 
-	private protected override unsafe bool IsHandleValid(NativeSource* source) => Module1.Delete(source);
+	private protected override unsafe bool TryReleaseHandle(NativeSource* source) => Module1.Delete(source);
 }

@@ -8,7 +8,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Adds the value unless the list already holds it.
     /// </summary>
-    internal static void a(List<string> list, string value)
+    internal static void AddUnique(List<string> list, string value)
     {
         if (!list.Contains(value))
         {
@@ -19,7 +19,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Joins the list with ';', the library's list separator (as in the extension lists).
     /// </summary>
-    internal static string a(List<string> list)
+    internal static string JoinList(List<string> list)
     {
         return string.Join(";", list);
     }

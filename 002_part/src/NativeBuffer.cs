@@ -10,7 +10,7 @@ public abstract class NativeBuffer : IDisposable
     private readonly ReaderWriterLock sourceLock = new ReaderWriterLock();
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeSource* source);
+    private protected abstract unsafe bool TryReleaseHandle(NativeSource* source);
 
     internal unsafe NativeSource* Source
     {
@@ -77,7 +77,7 @@ public abstract class NativeBuffer : IDisposable
                 return;
             }
             // A source the derived class rejects stays set and OnReleasing is not called.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

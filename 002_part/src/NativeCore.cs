@@ -8,7 +8,7 @@ using System.Threading;
 public abstract class NativeCore : IDisposable
 {
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeToken* token);
+    private protected abstract unsafe bool TryReleaseHandle(NativeToken* token);
 
     internal unsafe NativeToken* Token
     {
@@ -75,7 +75,7 @@ public abstract class NativeCore : IDisposable
                 return;
             }
             // An invalid token remains set and skips OnReleasing, leaving the core open.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

@@ -10,7 +10,7 @@ public class NativeHandleBase2 : NativeResource
 	{
 	}
 
-	private protected override unsafe bool IsHandleValid(NativeHandle* handle) => Module1.Delete(handle);
+	private protected override unsafe bool TryReleaseHandle(NativeHandle* handle) => Module1.Delete(handle);
 
 	public unsafe void Resize(int width, int height) => Module1.Resize(Handle, width, height);
 

@@ -3,26 +3,26 @@ using System.Runtime.InteropServices;
 
 public class NativeHandleOwner : NativeContextBase
 {
-    internal unsafe NativeHandleOwner(NativeContext3* ptr)
-        : base(ptr)
+    internal unsafe NativeHandleOwner(NativeContext3* context)
+        : base(context)
     {
         // Stays false until the body completes, so any throw below releases the base state before
         // the exception leaves the constructor.
-        bool flag = false;
+        bool constructed = false;
         try
         {
             // A null context is rejected after the base constructor already ran, which is why
             // cleanup sits in the finally block.
-            if (ptr == null)
+            if (context == null)
             {
                 throw new ArgumentNullException();
             }
             this.wrapper = null;
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 // Runs only when construction failed part way, undoing what the base constructor
                 // set up.

@@ -9,11 +9,11 @@ public abstract class NativeObjectBase2 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe ajh* native;
+	private unsafe NativeWrapperData* native;
 
-	private protected abstract unsafe bool ReleaseNative(ajh* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeWrapperData* nativePointer);
 
-	internal unsafe ajh* Native
+	internal unsafe NativeWrapperData* Native
 	{
 		get
 		{
@@ -50,9 +50,9 @@ public abstract class NativeObjectBase2 : IDisposable
 		}
 	}
 
-	private protected unsafe ajh* RawNative => native;
+	private protected unsafe NativeWrapperData* RawNative => native;
 
-	private protected unsafe NativeObjectBase2(ajh* nativePointer)
+	private protected unsafe NativeObjectBase2(NativeWrapperData* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -72,11 +72,11 @@ public abstract class NativeObjectBase2 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			ajh* ptr = native;
-			if (ptr != null)
+			NativeWrapperData* current = native;
+			if (current != null)
 			{
 				// A false result keeps the pointer so release can be retried.
-				if (!ReleaseNative(ptr))
+				if (!ReleaseNative(current))
 				{
 					return;
 				}
@@ -104,7 +104,7 @@ public abstract class NativeObjectBase2 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose3(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -116,7 +116,7 @@ public abstract class NativeObjectBase2 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose3(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

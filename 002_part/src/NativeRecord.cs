@@ -9,16 +9,16 @@ using System.Runtime.InteropServices;
 internal partial struct NativeRecord
 {
     [SpecialName]
-    public static unsafe void Assign(NativeRecord* ptr, NativeRecord* ptr2)
+    public static unsafe void Assign(NativeRecord* target, NativeRecord* source)
     {
         // Copy-assigns the second record into the first through the native helper.
-        Module1.CopyRecord(ptr, ptr2);
+        Module1.CopyRecord(target, source);
     }
 
     [SpecialName]
-    public static unsafe void Release(NativeRecord* ptr)
+    public static unsafe void Release(NativeRecord* record)
     {
         // Releases the record in place; the memory itself is not freed here.
-        Module1.a(ptr);
+        Module1.ReleaseRecord(record);
     }
 }

@@ -21,7 +21,7 @@ public abstract class NativeResource : IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeHandle* handle);
+    private protected abstract unsafe bool TryReleaseHandle(NativeHandle* handle);
 
     internal unsafe NativeHandle* Handle
     {
@@ -90,7 +90,7 @@ public abstract class NativeResource : IDisposable
             }
             // A rejected pointer is kept and OnReleasing skipped; the resource still counts as
             // open.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

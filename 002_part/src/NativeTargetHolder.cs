@@ -24,7 +24,7 @@ public abstract class NativeTargetHolder : IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeTarget* target);
+    private protected abstract unsafe bool TryReleaseHandle(NativeTarget* target);
 
     internal unsafe NativeTarget* Target
     {
@@ -87,7 +87,7 @@ public abstract class NativeTargetHolder : IDisposable
             }
             // A pointer the derived class rejects is kept as is; OnReleasing is never called for
             // it, and the class stays open.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

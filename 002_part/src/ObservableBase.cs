@@ -8,5 +8,5 @@ public class ObservableBase : NativeTargetHolder
 	{
 	}
 
-	private protected override unsafe bool IsHandleValid(NativeTarget* target) => Module1.Delete(target);
+	private protected override unsafe bool TryReleaseHandle(NativeTarget* target) => Module1.Delete(target);
 }

@@ -36,7 +36,7 @@ public class OwnedSink : IDisposable
 
 	internal ClonedHolder<ExtendedRecord> Holder => holder;
 
-	protected virtual void Dispose8(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -49,7 +49,7 @@ public class OwnedSink : IDisposable
 
 	public void Dispose()
 	{
-		Dispose8(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

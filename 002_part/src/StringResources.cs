@@ -87,7 +87,7 @@ public partial class StringResources
     /// <summary>
     /// Releases the table; GetString needs Initialize again afterwards.
     /// </summary>
-    internal static void a()
+    internal static void Release()
     {
         strings = null;
     }

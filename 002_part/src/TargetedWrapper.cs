@@ -3,12 +3,12 @@
 /// </summary>
 public class TargetedWrapper : NativeWrapper2
 {
-	private unsafe alr* target;
+	private unsafe NativeWrapperTarget* target;
 
-	private protected unsafe TargetedWrapper(ajh* nativePointer)
+	private protected unsafe TargetedWrapper(NativeWrapperData* nativePointer)
 		: base(nativePointer)
 	{
 	}
 
-	private protected unsafe alr* Target => target;
+	private protected unsafe NativeWrapperTarget* Target => target;
 }

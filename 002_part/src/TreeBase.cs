@@ -8,5 +8,5 @@ public class TreeBase : NativeHandleHolder3
     {
     }
 
-    private protected override unsafe bool IsHandleValid(NativeRecordHandle* handle) => Module1.Delete(handle);
+    private protected override unsafe bool TryReleaseHandle(NativeRecordHandle* handle) => Module1.Delete(handle);
 }

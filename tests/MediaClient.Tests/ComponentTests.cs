@@ -7,9 +7,9 @@ public unsafe class ComponentTests
     {
         internal int Calls;
 
-        internal VetoFirstRelease(a69* native) : base(native) { }
+        internal VetoFirstRelease(NativeComponent* native) : base(native) { }
 
-        private protected override bool ReleaseNative(a69* native) => ++Calls > 1 && base.ReleaseNative(native);
+        private protected override bool ReleaseNative(NativeComponent* native) => ++Calls > 1 && base.ReleaseNative(native);
     }
 
     [Fact]
@@ -26,14 +26,14 @@ public unsafe class ComponentTests
             Assert.NotSame(first, collection.Items[1]);
             collection.Items.Reset();
             Assert.Equal(0, collection.Items.Count);
-            Assert.Throws<ObjectDisposedException>(() => { aoq* native = first.NativeObject; });
+            Assert.Throws<ObjectDisposedException>(() => { NativeItemData* native = first.NativeObject; });
             Assert.True(item.NativeObject != null);
             collection.Items.Add(item);
             kept = collection.Items[0];
         }
         // Disposing the collection disposes the bindings it still holds.
-        Assert.Throws<ObjectDisposedException>(() => { aoq* native = kept.NativeObject; });
-        using (var source = new LongValueSource((em*)Module1.Allocate(8)))
+        Assert.Throws<ObjectDisposedException>(() => { NativeItemData* native = kept.NativeObject; });
+        using (var source = new LongValueSource((NativeValueSource*)Module1.Allocate(8)))
         {
             source.PrimaryValues.Add(5);
             source.PrimaryValues.Add(7);
@@ -46,7 +46,7 @@ public unsafe class ComponentTests
     [Fact]
     public void RaisedEventsAndCallbacksReachHandlers()
     {
-        using (var component = new ManagedComponent((a69*)Module1.Allocate(8)))
+        using (var component = new ManagedComponent((NativeComponent*)Module1.Allocate(8)))
         {
             long seen = 0;
             component.TimestampChanged += (s, e) => seen = e.Timestamp;
@@ -60,12 +60,12 @@ public unsafe class ComponentTests
     [Fact]
     public void ComponentReleasesOnceAndRetriesAVetoedRelease()
     {
-        var component = new VetoFirstRelease((a69*)Module1.Allocate(8));
+        var component = new VetoFirstRelease((NativeComponent*)Module1.Allocate(8));
         component.Dispose();
         Assert.True(component.Native != null);
         component.Dispose();
         component.Dispose();
         Assert.Equal(2, component.Calls);
-        Assert.Throws<ObjectDisposedException>(() => { a69* native = component.Native; });
+        Assert.Throws<ObjectDisposedException>(() => { NativeComponent* native = component.Native; });
     }
 }

@@ -7,14 +7,14 @@ public class NativeHandleWrapper2 : NativeHandleBase5
 
 	private readonly object secondarySync = null;
 
-	internal unsafe NativeHandleWrapper2(at4* nativePointer)
+	internal unsafe NativeHandleWrapper2(NativeHandleWrapperData* nativePointer)
 		: base(nativePointer)
 	{
 	}
 
-	private protected override unsafe bool ReleaseNative(at4* nativePointer)
+	private protected override unsafe bool ReleaseNative(NativeHandleWrapperData* nativePointer)
 	{
-		Module1.d(nativePointer);
+		Module1.ReleaseHandleWrapper(nativePointer);
 		return true;
 	}
 
@@ -22,7 +22,7 @@ public class NativeHandleWrapper2 : NativeHandleBase5
 	{
 	}
 
-	protected override void Dispose6(bool disposing)
+	protected override void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -34,9 +34,9 @@ public class NativeHandleWrapper2 : NativeHandleBase5
 			finally
 			{
 				// In finally so the base release still runs if the managed step throws.
-				base.Dispose6(true);
+				base.DisposeCore(true);
 			}
 		}
-		base.Dispose6(false);
+		base.DisposeCore(false);
 	}
 }

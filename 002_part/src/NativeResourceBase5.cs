@@ -2,17 +2,18 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeSessionHandle pointer.
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeExtension
+/// pointer.
 /// </summary>
-public abstract class NativeSessionBase2 : IDisposable
+public abstract class NativeResourceBase5 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe we* native;
+	private unsafe NativeExtension* native;
 
-	private protected abstract unsafe bool ReleaseNative(we* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeExtension* nativePointer);
 
-	internal unsafe we* Native
+	internal unsafe NativeExtension* Native
 	{
 		get
 		{
@@ -20,7 +21,9 @@ public abstract class NativeSessionBase2 : IDisposable
 			try
 			{
 				scope = new ReadLockScope(nativeLock);
-				EnsureNotDisposed();
+				// Checked under the read lock so the returned pointer was live at the time of
+				// reading.
+				this.EnsureNotDisposed();
 				return native;
 			}
 			finally
@@ -49,9 +52,9 @@ public abstract class NativeSessionBase2 : IDisposable
 		}
 	}
 
-	private protected unsafe we* RawNative => native;
+	private protected unsafe NativeExtension* RawNative => native;
 
-	private protected unsafe NativeSessionBase2(we* nativePointer)
+	private protected unsafe NativeResourceBase5(NativeExtension* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -71,16 +74,16 @@ public abstract class NativeSessionBase2 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			we* ptr = native;
-			if (ptr != null)
+			NativeExtension* current = native;
+			if (current != null)
 			{
-				// A false result keeps the session attached so release can be retried.
-				if (!ReleaseNative(ptr))
+				// On a false result the pointer stays set and Release may be called again.
+				if (!ReleaseNative(current))
 				{
 					return;
 				}
-				// Runs before the pointer is cleared so the hook can still reach the session.
 				OnBeforeRelease();
+				// Cleared last, after OnBeforeRelease, so a failing hook leaves the handle live.
 				native = null;
 			}
 		}
@@ -103,7 +106,7 @@ public abstract class NativeSessionBase2 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose2(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -115,7 +118,7 @@ public abstract class NativeSessionBase2 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose2(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

@@ -1,16 +1,16 @@
 using System;
 
 /// <summary>
-/// Release intermediate for a NativeExtension pointer: frees it through the engine and serves as render target.
+/// Release intermediate for a NativeWrapperData pointer: frees it through the engine and serves as render target.
 /// </summary>
-public class ar2 : NativeResourceBase5
+public class WrapperRenderTarget : NativeObjectBase2
 {
-	private protected unsafe ar2(lg* nativePointer)
+	private protected unsafe WrapperRenderTarget(NativeWrapperData* nativePointer)
 		: base(nativePointer)
 	{
 	}
 
-	private protected override unsafe bool ReleaseNative(lg* nativePointer) => Module1.Delete(nativePointer);
+	private protected override unsafe bool ReleaseNative(NativeWrapperData* nativePointer) => Module1.Delete(nativePointer);
 
 	public unsafe void Resize(int width, int height) => Module1.Resize(Native, width, height);
 

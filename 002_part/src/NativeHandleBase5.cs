@@ -9,11 +9,11 @@ public abstract class NativeHandleBase5 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe at4* native;
+	private unsafe NativeHandleWrapperData* native;
 
-	private protected abstract unsafe bool ReleaseNative(at4* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeHandleWrapperData* nativePointer);
 
-	internal unsafe at4* Native
+	internal unsafe NativeHandleWrapperData* Native
 	{
 		get
 		{
@@ -57,9 +57,9 @@ public abstract class NativeHandleBase5 : IDisposable
 	/// <summary>
 	/// Unlocked and unchecked: callers get null after release instead of an exception.
 	/// </summary>
-	private protected unsafe at4* RawNative => native;
+	private protected unsafe NativeHandleWrapperData* RawNative => native;
 
-	private protected unsafe NativeHandleBase5(at4* nativePointer)
+	private protected unsafe NativeHandleBase5(NativeHandleWrapperData* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -83,10 +83,10 @@ public abstract class NativeHandleBase5 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			at4* ptr = native;
-			if (ptr != null)
+			NativeHandleWrapperData* current = native;
+			if (current != null)
 			{
-				if (!ReleaseNative(ptr))
+				if (!ReleaseNative(current))
 				{
 					// A false result keeps the pointer, so a later Dispose retries the release.
 					return;
@@ -116,7 +116,7 @@ public abstract class NativeHandleBase5 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose6(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -128,7 +128,7 @@ public abstract class NativeHandleBase5 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose6(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

@@ -21,7 +21,7 @@ public abstract class UnmanagedResource2 : IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeContext* context);
+    private protected abstract unsafe bool TryReleaseHandle(NativeContext* context);
 
     internal unsafe NativeContext* Context
     {
@@ -88,7 +88,7 @@ public abstract class UnmanagedResource2 : IDisposable
                 return;
             }
             // An invalid context is left set without calling OnReleasing; the object stays open.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

@@ -2,18 +2,18 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeComponent
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeValueSource
 /// pointer.
 /// </summary>
-public abstract class NativeBufferBase2 : IDisposable
+public abstract class NativeStreamBase3 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe a69* native;
+	private unsafe NativeValueSource* native;
 
-	private protected abstract unsafe bool ReleaseNative(a69* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeValueSource* nativePointer);
 
-	internal unsafe a69* Native
+	internal unsafe NativeValueSource* Native
 	{
 		get
 		{
@@ -21,7 +21,7 @@ public abstract class NativeBufferBase2 : IDisposable
 			try
 			{
 				scope = new ReadLockScope(nativeLock);
-				this.EnsureNotDisposed();
+				EnsureNotDisposed();
 				return native;
 			}
 			finally
@@ -50,9 +50,9 @@ public abstract class NativeBufferBase2 : IDisposable
 		}
 	}
 
-	private protected unsafe a69* RawNative => native;
+	private protected unsafe NativeValueSource* RawNative => native;
 
-	private protected unsafe NativeBufferBase2(a69* nativePointer)
+	private protected unsafe NativeStreamBase3(NativeValueSource* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -72,15 +72,15 @@ public abstract class NativeBufferBase2 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			a69* ptr = native;
-			if (ptr != null)
+			NativeValueSource* current = native;
+			if (current != null)
 			{
-				// A false result leaves the buffer attached so a later call can retry.
-				if (!ReleaseNative(ptr))
+				// A false result leaves the stream attached so a later call can retry.
+				if (!ReleaseNative(current))
 				{
 					return;
 				}
-				// Runs before the pointer is cleared so the hook can still reach it.
+				// Runs before the pointer is cleared so the hook can still reach the stream.
 				OnBeforeRelease();
 				native = null;
 			}
@@ -104,7 +104,7 @@ public abstract class NativeBufferBase2 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose10(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -116,7 +116,7 @@ public abstract class NativeBufferBase2 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose10(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

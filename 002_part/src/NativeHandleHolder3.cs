@@ -25,7 +25,7 @@ public abstract class NativeHandleHolder3 : IDisposable
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool IsHandleValid(NativeRecordHandle* handle);
+    private protected abstract unsafe bool TryReleaseHandle(NativeRecordHandle* handle);
 
     internal unsafe NativeRecordHandle* Handle
     {
@@ -94,7 +94,7 @@ public abstract class NativeHandleHolder3 : IDisposable
             }
             // An invalid handle is left in place and OnReleasing is skipped, so the holder keeps
             // reporting open.
-            if (!this.IsHandleValid(current))
+            if (!this.TryReleaseHandle(current))
             {
                 return;
             }

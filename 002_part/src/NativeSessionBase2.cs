@@ -2,18 +2,17 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeExtension
-/// pointer.
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeSessionHandle pointer.
 /// </summary>
-public abstract class NativeResourceBase5 : IDisposable
+public abstract class NativeSessionBase2 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe lg* native;
+	private unsafe NativeSessionHandle* native;
 
-	private protected abstract unsafe bool ReleaseNative(lg* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeSessionHandle* nativePointer);
 
-	internal unsafe lg* Native
+	internal unsafe NativeSessionHandle* Native
 	{
 		get
 		{
@@ -21,9 +20,7 @@ public abstract class NativeResourceBase5 : IDisposable
 			try
 			{
 				scope = new ReadLockScope(nativeLock);
-				// Checked under the read lock so the returned pointer was live at the time of
-				// reading.
-				this.EnsureNotDisposed();
+				EnsureNotDisposed();
 				return native;
 			}
 			finally
@@ -52,9 +49,9 @@ public abstract class NativeResourceBase5 : IDisposable
 		}
 	}
 
-	private protected unsafe lg* RawNative => native;
+	private protected unsafe NativeSessionHandle* RawNative => native;
 
-	private protected unsafe NativeResourceBase5(lg* nativePointer)
+	private protected unsafe NativeSessionBase2(NativeSessionHandle* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -74,16 +71,16 @@ public abstract class NativeResourceBase5 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			lg* ptr = native;
-			if (ptr != null)
+			NativeSessionHandle* current = native;
+			if (current != null)
 			{
-				// On a false result the pointer stays set and Release may be called again.
-				if (!ReleaseNative(ptr))
+				// A false result keeps the session attached so release can be retried.
+				if (!ReleaseNative(current))
 				{
 					return;
 				}
+				// Runs before the pointer is cleared so the hook can still reach the session.
 				OnBeforeRelease();
-				// Cleared last, after OnBeforeRelease, so a failing hook leaves the handle live.
 				native = null;
 			}
 		}
@@ -106,7 +103,7 @@ public abstract class NativeResourceBase5 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose9(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -118,7 +115,7 @@ public abstract class NativeResourceBase5 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose9(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

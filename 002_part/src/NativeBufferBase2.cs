@@ -2,18 +2,18 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeValueSource
+/// Same single-release, reader/writer-locked ownership as the other native bases, for a NativeComponent
 /// pointer.
 /// </summary>
-public abstract class NativeStreamBase3 : IDisposable
+public abstract class NativeBufferBase2 : IDisposable
 {
 	private readonly ReaderWriterLock nativeLock = new ReaderWriterLock();
 
-	private unsafe em* native;
+	private unsafe NativeComponent* native;
 
-	private protected abstract unsafe bool ReleaseNative(em* nativePointer);
+	private protected abstract unsafe bool ReleaseNative(NativeComponent* nativePointer);
 
-	internal unsafe em* Native
+	internal unsafe NativeComponent* Native
 	{
 		get
 		{
@@ -21,7 +21,7 @@ public abstract class NativeStreamBase3 : IDisposable
 			try
 			{
 				scope = new ReadLockScope(nativeLock);
-				EnsureNotDisposed();
+				this.EnsureNotDisposed();
 				return native;
 			}
 			finally
@@ -50,9 +50,9 @@ public abstract class NativeStreamBase3 : IDisposable
 		}
 	}
 
-	private protected unsafe em* RawNative => native;
+	private protected unsafe NativeComponent* RawNative => native;
 
-	private protected unsafe NativeStreamBase3(em* nativePointer)
+	private protected unsafe NativeBufferBase2(NativeComponent* nativePointer)
 	{
 		native = nativePointer;
 		OnAttached();
@@ -72,15 +72,15 @@ public abstract class NativeStreamBase3 : IDisposable
 		try
 		{
 			scope = new WriteLockScope(nativeLock);
-			em* ptr = native;
-			if (ptr != null)
+			NativeComponent* current = native;
+			if (current != null)
 			{
-				// A false result leaves the stream attached so a later call can retry.
-				if (!ReleaseNative(ptr))
+				// A false result leaves the buffer attached so a later call can retry.
+				if (!ReleaseNative(current))
 				{
 					return;
 				}
-				// Runs before the pointer is cleared so the hook can still reach the stream.
+				// Runs before the pointer is cleared so the hook can still reach it.
 				OnBeforeRelease();
 				native = null;
 			}
@@ -104,7 +104,7 @@ public abstract class NativeStreamBase3 : IDisposable
 		}
 	}
 
-	protected virtual void Dispose7(bool disposing)
+	protected virtual void DisposeCore(bool disposing)
 	{
 		if (disposing)
 		{
@@ -116,7 +116,7 @@ public abstract class NativeStreamBase3 : IDisposable
 
 	public void Dispose()
 	{
-		Dispose7(true);
+		DisposeCore(true);
 		GC.SuppressFinalize(this);
 	}
 }

@@ -1,16 +1,16 @@
 using System;
 
 /// <summary>
-/// Release intermediate for a NativeWrapperData pointer: frees it through the engine and serves as render target.
+/// Release intermediate for a NativeExtension pointer: frees it through the engine and serves as render target.
 /// </summary>
-public class o9 : NativeObjectBase2
+public class ExtensionRenderTarget : NativeResourceBase5
 {
-	private protected unsafe o9(ajh* nativePointer)
+	private protected unsafe ExtensionRenderTarget(NativeExtension* nativePointer)
 		: base(nativePointer)
 	{
 	}
 
-	private protected override unsafe bool ReleaseNative(ajh* nativePointer) => Module1.Delete(nativePointer);
+	private protected override unsafe bool ReleaseNative(NativeExtension* nativePointer) => Module1.Delete(nativePointer);
 
 	public unsafe void Resize(int width, int height) => Module1.Resize(Native, width, height);
 
