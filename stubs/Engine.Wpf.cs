@@ -1,6 +1,6 @@
 // Stand-in for the native engine's entry points and frame types used by the WPF front end
 // (PaneHost, MultiPaneHost, MediaTimelineView, WriteableFrameSource, BitmapConverter) and by the
-// scope delegates of 001 (aw3). Status calls return S_OK, allocations use AllocHGlobal and the
+// scope delegates of 001 (FrameReader). Status calls return S_OK, allocations use AllocHGlobal and the
 // release frees them; the edition flags answer none.
 using System;
 using System.Runtime.InteropServices;
@@ -17,60 +17,60 @@ internal unsafe partial class Module1
         lookup = 0;
     }
 
-    internal static jh* CreateFrameRenderer() { return (jh*)Allocate((uint)sizeof(IntPtr)); }
+    internal static FrameRendererHandle* CreateFrameRenderer() { return (FrameRendererHandle*)Allocate((uint)sizeof(IntPtr)); }
 
     /// <summary>Deletes a frame renderer (flag 1: free its memory too).</summary>
-    internal static void a(jh* renderer, uint flags) { Deallocate(renderer); }
+    internal static void DeleteFrameRenderer(FrameRendererHandle* renderer, uint flags) { Deallocate(renderer); }
 
-    internal static int SetFrameSource(jh* renderer, aw3 source) { return 0; }
+    internal static int SetFrameSource(FrameRendererHandle* renderer, FrameReader source) { return 0; }
 
-    internal static int RenderFrame(jh* renderer, long index, IntPtr buffer, int stride, aq0 format) { return 0; }
+    internal static int RenderFrame(FrameRendererHandle* renderer, long index, IntPtr buffer, int stride, NativePixelFormat format) { return 0; }
 
-    internal static int RenderImage(aw3 settings, PageState page, am4<PageState> target, bool flag) { return 0; }
+    internal static int RenderImage(FrameReader settings, PageState page, NativeImage<PageState> target, bool flag) { return 0; }
 }
 
-public enum aq0 { Bgr24 = 0, Bgr32 = 1, Bgra32 = 2 }
+public enum NativePixelFormat { Bgr24 = 0, Bgr32 = 1, Bgra32 = 2 }
 
 /// <summary>An image or frame description: Format, FrameRate, c and d, size Width by Height, aspect k.</summary>
 public struct PageState
 {
-    public aq0 a;
-    public ScaleRatio b;
+    public NativePixelFormat Format;
+    public ScaleRatio FrameRate;
     public long c;
     public long d;
-    public int i;
-    public int j;
+    public int Width;
+    public int Height;
     public ScaleRatio k;
 }
 
 /// <summary>A native image: state T and a pixel buffer.</summary>
-public class am4<T> : IDisposable
+public class NativeImage<T> : IDisposable
 {
     private readonly T state;
     private readonly IntPtr data;
     private readonly int stride;
     private readonly int size;
 
-    public am4(T state)
+    public NativeImage(T state)
     {
         this.state = state;
         PageState page = (PageState)(object)state;
-        stride = (page.i * (page.a == aq0.Bgr24 ? 3 : 4) + 3) & ~3;
-        size = stride * page.j;
+        stride = (page.Width * (page.Format == NativePixelFormat.Bgr24 ? 3 : 4) + 3) & ~3;
+        size = stride * page.Height;
         data = Marshal.AllocHGlobal(size);
     }
 
-    public IntPtr e() { return data; }
+    public IntPtr GetBuffer() { return data; }
 
-    public int b() { return size; }
+    public int GetBufferSize() { return size; }
 
-    public int g() { return stride; }
+    public int GetStride() { return stride; }
 
     public void Dispose() { Marshal.FreeHGlobal(data); }
 }
 
 /// <summary>An engine object: a frame reader, a scope or render settings.</summary>
-public class aw3 : IDisposable
+public class FrameReader : IDisposable
 {
     public PageState FrameState;
     public long FrameCount;
@@ -79,9 +79,9 @@ public class aw3 : IDisposable
     public void Dispose() { }
 }
 
-public class gv { }
+public class MediaSource { }
 
-public class asg : gv
+public class FrameMediaSource : MediaSource
 {
-    public aw3 h() { return new aw3(); }
+    public FrameReader CreateFrameReader() { return new FrameReader(); }
 }

@@ -112,7 +112,7 @@ public struct NativeHandleData { }
 [StructLayout(LayoutKind.Sequential, Size = 48)]
 public struct AnalyzeCallbackData { }
 public struct AnalyzeCallbackNative { }
-public struct jh { }
+public struct FrameRendererHandle { }
 public struct NativeCore2 { }
 public struct NativeBuffer5 { }
 public struct NativeObject4 { }

@@ -5,4 +5,4 @@ using System.Runtime.InteropServices.ComTypes;
 /// <summary>
 /// Creates a scope object for an integer value and a type Guid.
 /// </summary>
-public delegate aw3 ScopeFactory(int p0, Guid guidType);
+public delegate FrameReader ScopeFactory(int p0, Guid guidType);

@@ -6,4 +6,4 @@ using System.Runtime.InteropServices.ComTypes;
 /// Returning true accepts the given scope for the integer value and type Guid.
 /// </summary>
 [return: MarshalAs(UnmanagedType.U1)]
-public delegate bool ScopeFilter(int p0, Guid guidType, aw3 objScope);
+public delegate bool ScopeFilter(int p0, Guid guidType, FrameReader objScope);

@@ -72,14 +72,14 @@ public partial class MediaTimelineView : IDisposable
     private MultiSelectSlider.ThumbDragEvent thumbDragDeltaHandler;
     private MultiSelectSlider.ThumbDragEvent stepForwardHandler;
     private MultiSelectSlider.ThumbDragEvent stepBackHandler;
-    private StateTracker positionTracker;
-    private LayoutTracker layoutTracker;
-    private MediaTracker mediaTracker;
+    private StateTracker positionChangedHandler;
+    private LayoutTracker durationChangedHandler;
+    private MediaTracker statusChangedHandler;
     private InputHandler operationCompletedHandler;
     private InputHandler loadCompletedHandler;
     private InputHandler openCompletedHandler;
     private EventHandler engineFailedHandler;
-    private FocusTracker focusTracker;
+    private FocusTracker previewFailedHandler;
     private InputHandler stopCompletedHandler;
     private InputHandler applyCompletedHandler;
     private InputHandler saveCompletedHandler;
@@ -173,14 +173,14 @@ public partial class MediaTimelineView : IDisposable
         thumbDragDeltaHandler = new MultiSelectSlider.ThumbDragEvent(OnThumbDragDelta);
         stepForwardHandler = new MultiSelectSlider.ThumbDragEvent(OnStepForwardRequested);
         stepBackHandler = new MultiSelectSlider.ThumbDragEvent(OnStepBackRequested);
-        positionTracker = new StateTracker(OnPositionChanged);
-        layoutTracker = new LayoutTracker(OnEngineNotification);
-        mediaTracker = new MediaTracker(OnEngineNotification);
+        positionChangedHandler = new StateTracker(OnPositionChanged);
+        durationChangedHandler = new LayoutTracker(OnDurationChanged);
+        statusChangedHandler = new MediaTracker(OnStatusChanged);
         operationCompletedHandler = new InputHandler(OnOperationCompleted);
         loadCompletedHandler = new InputHandler(OnLoadCompleted);
         openCompletedHandler = new InputHandler(OnOpenCompleted);
         engineFailedHandler = new EventHandler(OnEngineFailed);
-        focusTracker = new FocusTracker(OnPlaybackError);
+        previewFailedHandler = new FocusTracker(OnPlaybackError);
         stopCompletedHandler = new InputHandler(OnStopCompleted);
         applyCompletedHandler = new InputHandler(OnApplyCompleted);
         saveCompletedHandler = new InputHandler(OnSaveCompleted);
@@ -613,7 +613,7 @@ public partial class MediaTimelineView : IDisposable
         }
     }
 
-    private void OnEngineNotification(object sender, DurationArgs e)
+    private void OnDurationChanged(object sender, DurationArgs e)
     {
         using (new MonitorLock(positionLock))
         {
@@ -621,7 +621,7 @@ public partial class MediaTimelineView : IDisposable
         }
     }
 
-    private void OnEngineNotification(object sender, StatusArgs e)
+    private void OnStatusChanged(object sender, StatusArgs e)
     {
         if (hostElement != null)
         {

@@ -146,11 +146,11 @@ public partial class MultiPaneHost : MultiPaneBase
         {
             // Each paint handler releases its device context in finally, whether painting succeeds
             // or not.
-            IntPtr hdRoc = e.Graphics.GetHdc();
+            IntPtr hdc = e.Graphics.GetHdc();
             try
             {
                 IntPtr hRgn = base.GetDocument().GetWindowHandle();
-                base.GetDocument().GetSurface().PaintScene(hRgn, hdRoc);
+                base.GetDocument().GetSurface().PaintScene(hRgn, hdc);
             }
             catch (Exception ex)
             {
@@ -161,7 +161,7 @@ public partial class MultiPaneHost : MultiPaneBase
             }
             finally
             {
-                e.Graphics.ReleaseHdc(hdRoc);
+                e.Graphics.ReleaseHdc(hdc);
             }
         }
     }
@@ -170,11 +170,11 @@ public partial class MultiPaneHost : MultiPaneBase
     {
         if (e.Graphics != null)
         {
-            IntPtr hdRoc = e.Graphics.GetHdc();
+            IntPtr hdc = e.Graphics.GetHdc();
             try
             {
                 IntPtr hRgn = base.GetVerticalScrollBar().GetWindowHandle();
-                base.GetVerticalScrollBar().GetSurface().PaintScene(hRgn, hdRoc);
+                base.GetVerticalScrollBar().GetSurface().PaintScene(hRgn, hdc);
             }
             catch (Exception ex)
             {
@@ -185,7 +185,7 @@ public partial class MultiPaneHost : MultiPaneBase
             }
             finally
             {
-                e.Graphics.ReleaseHdc(hdRoc);
+                e.Graphics.ReleaseHdc(hdc);
             }
         }
     }
@@ -194,11 +194,11 @@ public partial class MultiPaneHost : MultiPaneBase
     {
         if (e.Graphics != null)
         {
-            IntPtr hdRoc = e.Graphics.GetHdc();
+            IntPtr hdc = e.Graphics.GetHdc();
             try
             {
                 IntPtr hRgn = base.GetHorizontalScrollBar().GetWindowHandle();
-                base.GetHorizontalScrollBar().GetSurface().PaintScene(hRgn, hdRoc);
+                base.GetHorizontalScrollBar().GetSurface().PaintScene(hRgn, hdc);
             }
             catch (Exception ex)
             {
@@ -209,7 +209,7 @@ public partial class MultiPaneHost : MultiPaneBase
             }
             finally
             {
-                e.Graphics.ReleaseHdc(hdRoc);
+                e.Graphics.ReleaseHdc(hdc);
             }
         }
     }

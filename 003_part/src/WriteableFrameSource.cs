@@ -41,11 +41,11 @@ public partial class WriteableFrameSource : UnmanagedResource3
     /// always clears it.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected override unsafe bool ReleaseHandle(jh* nativeHandle)
+    private protected override unsafe bool ReleaseHandle(FrameRendererHandle* nativeHandle)
     {
         if (nativeHandle != null)
         {
-            Module1.a(nativeHandle, 1u);
+            Module1.DeleteFrameRenderer(nativeHandle, 1u);
         }
         return true;
     }
@@ -54,21 +54,21 @@ public partial class WriteableFrameSource : UnmanagedResource3
     /// Maps a WPF pixel format to the native format; formats other than Bgr32, Bgra32 and Bgr24
     /// throw.
     /// </summary>
-    private static aq0 ToNativeFormat(PixelFormat format)
+    private static NativePixelFormat ToNativeFormat(PixelFormat format)
     {
         if (format == PixelFormats.Bgr32)
         {
-            return aq0.Bgr32;
+            return NativePixelFormat.Bgr32;
         }
         if (format == PixelFormats.Bgra32)
         {
-            return aq0.Bgra32;
+            return NativePixelFormat.Bgra32;
         }
         if (format != PixelFormats.Bgr24)
         {
             throw new ArgumentException();
         }
-        return aq0.Bgr24;
+        return NativePixelFormat.Bgr24;
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
             {
                 // elapsed ticks times the rate fraction, divided by ten million ticks per second,
                 // gives the frame number; 2.5 s at 30/1 is frame 75.
-                ShowFrame(elapsed.Ticks * frameState.b.Numerator / frameState.b.Denominator / TimeSpan.TicksPerSecond);
+                ShowFrame(elapsed.Ticks * frameState.FrameRate.Numerator / frameState.FrameRate.Denominator / TimeSpan.TicksPerSecond);
                 // The index is worked out before the reset, so the frame at or past loopDuration
                 // is shown once before playback wraps to zero.
                 if (elapsed >= loopDuration)
@@ -145,15 +145,15 @@ public partial class WriteableFrameSource : UnmanagedResource3
     /// A null source clears the output; otherwise the reader from CreateFrameReader() is disposed even if SetSource
     /// throws.
     /// </summary>
-    public void SetSource(gv source)
+    public void SetSource(MediaSource source)
     {
         if (source == null)
         {
-            SetSource((aw3)null);
+            SetSource((FrameReader)null);
         }
         else
         {
-            aw3 reader = ((asg)source).h();
+            FrameReader reader = ((FrameMediaSource)source).CreateFrameReader();
             try
             {
                 SetSource(reader);
@@ -212,7 +212,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
     /// Stops playback before the base releases the native handle, and the finally makes sure
     /// release happens even if Stop throws.
     /// </summary>
-    protected override void Dispose2([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
@@ -222,7 +222,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
             }
             finally
             {
-                base.Dispose2(true);
+                base.DisposeCore(true);
             }
         }
         else
@@ -233,7 +233,7 @@ public partial class WriteableFrameSource : UnmanagedResource3
             }
             finally
             {
-                base.Dispose2(false);
+                base.DisposeCore(false);
             }
         }
     }

@@ -92,9 +92,9 @@ public partial class MediaTimelineView
                 timelineSlider.StepForward += stepForwardHandler;
                 timelineSlider.StepBack += stepBackHandler;
             }
-            engine.PositionChanged += positionTracker;
-            engine.DurationChanged += layoutTracker;
-            engine.StatusChanged += mediaTracker;
+            engine.PositionChanged += positionChangedHandler;
+            engine.DurationChanged += durationChangedHandler;
+            engine.StatusChanged += statusChangedHandler;
             engine.OperationCompleted += operationCompletedHandler;
             engine.LoadCompleted += loadCompletedHandler;
             engine.OpenCompleted += openCompletedHandler;
@@ -115,7 +115,7 @@ public partial class MediaTimelineView
                 }
                 pane.GetLayout().SetBinding(layoutBinding);
                 pane.GetStateView().SetSource(stateSource);
-                pane.PreviewFailed += focusTracker;
+                pane.PreviewFailed += previewFailedHandler;
                 pane.Activated += paneActivatedHandler;
                 pane.Deactivated += paneDeactivatedHandler;
                 pane.Closed += paneClosedHandler;
@@ -185,9 +185,9 @@ public partial class MediaTimelineView
                 timelineSlider.StepForward -= stepForwardHandler;
                 timelineSlider.StepBack -= stepBackHandler;
             }
-            engine.PositionChanged -= positionTracker;
-            engine.DurationChanged -= layoutTracker;
-            engine.StatusChanged -= mediaTracker;
+            engine.PositionChanged -= positionChangedHandler;
+            engine.DurationChanged -= durationChangedHandler;
+            engine.StatusChanged -= statusChangedHandler;
             engine.OperationCompleted -= operationCompletedHandler;
             engine.LoadCompleted -= loadCompletedHandler;
             engine.OpenCompleted -= openCompletedHandler;
@@ -199,7 +199,7 @@ public partial class MediaTimelineView
             MultiPaneHost pane = multiPane;
             if (pane != null)
             {
-                pane.PreviewFailed -= focusTracker;
+                pane.PreviewFailed -= previewFailedHandler;
                 pane.Activated -= paneActivatedHandler;
                 pane.Deactivated -= paneDeactivatedHandler;
                 pane.Closed -= paneClosedHandler;

@@ -18,7 +18,7 @@ public partial class WriteableFrameSource
     /// Hands the reader's frames to the native renderer and sizes the bitmap to them; a null reader
     /// clears the output. The renderer keeps its own reference, so the caller may dispose the reader.
     /// </summary>
-    public unsafe void SetSource(aw3 source)
+    public unsafe void SetSource(FrameReader source)
     {
         using (new MonitorLock(syncRoot))
         {
@@ -38,10 +38,10 @@ public partial class WriteableFrameSource
             frameCount = source.FrameCount;
             names = source.Names;
             // The rate is FrameRate.a / FrameRate.b frames per second: one tick per frame, one loop per frameCount frames.
-            frameRate = (double)frameState.b.Numerator / frameState.b.Denominator;
-            interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.b.Denominator / frameState.b.Numerator);
-            loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.b.Denominator / frameState.b.Numerator);
-            bitmap = new WriteableBitmap(frameState.i, frameState.j, 96d, 96d, PixelFormats.Bgr32, null);
+            frameRate = (double)frameState.FrameRate.Numerator / frameState.FrameRate.Denominator;
+            interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.FrameRate.Denominator / frameState.FrameRate.Numerator);
+            loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.FrameRate.Denominator / frameState.FrameRate.Numerator);
+            bitmap = new WriteableBitmap(frameState.Width, frameState.Height, 96d, 96d, PixelFormats.Bgr32, null);
             primarySource = BitmapConverter.RenderBitmap(frameState, false, 96d, 96d, source);
             secondarySource = BitmapConverter.RenderBitmap(frameState, true, 96d, 96d, source);
             ShowFrame(0L);

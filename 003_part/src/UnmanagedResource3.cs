@@ -7,23 +7,23 @@ using System.Threading;
 /// </summary>
 public abstract class UnmanagedResource3 : IDisposable
 {
-    private unsafe jh* handle;
+    private unsafe FrameRendererHandle* handle;
 
     [return: MarshalAs(UnmanagedType.U1)]
-    private protected abstract unsafe bool ReleaseHandle(jh* nativeHandle);
+    private protected abstract unsafe bool ReleaseHandle(FrameRendererHandle* nativeHandle);
 
     /// <summary>
     /// Reads the handle under a reader lock and throws ObjectDisposedException once it has been
     /// released.
     /// </summary>
-    internal unsafe jh* Handle
+    internal unsafe FrameRendererHandle* Handle
     {
         get
         {
             ReadLockScope scope = null;
             ReadLockScope newScope = new ReadLockScope(syncLock);
             bool completed = false;
-            jh* result;
+            FrameRendererHandle* result;
             try
             {
                 scope = newScope;
@@ -82,7 +82,7 @@ public abstract class UnmanagedResource3 : IDisposable
     /// <summary>
     /// No lock and no disposed check, so this may return null.
     /// </summary>
-    private protected unsafe jh* RawHandle
+    private protected unsafe FrameRendererHandle* RawHandle
     {
         get
         {
@@ -90,7 +90,7 @@ public abstract class UnmanagedResource3 : IDisposable
         }
     }
 
-    private protected unsafe UnmanagedResource3(jh* nativeHandle)
+    private protected unsafe UnmanagedResource3(FrameRendererHandle* nativeHandle)
     {
         handle = nativeHandle;
         OnInitialized();
@@ -115,7 +115,7 @@ public abstract class UnmanagedResource3 : IDisposable
         try
         {
             scope = newScope;
-            jh* current = handle;
+            FrameRendererHandle* current = handle;
             if (current == null)
             {
                 completed = true;
@@ -150,7 +150,7 @@ public abstract class UnmanagedResource3 : IDisposable
         }
     }
 
-    protected virtual void Dispose2([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
@@ -164,7 +164,7 @@ public abstract class UnmanagedResource3 : IDisposable
 
     public void Dispose()
     {
-        Dispose2(true);
+        DisposeCore(true);
         GC.SuppressFinalize(this);
     }
 }
