@@ -66,7 +66,7 @@ internal unsafe partial class Module1
         return (NativeError*)lastError;
     }
 
-    internal static char* GetErrorText(NativeError* error) => xa(GetErrorCode(error));
+    internal static char* GetErrorText(NativeError* error) => GetHResultText(GetErrorCode(error));
 
     internal static int GetErrorCode(NativeError* error) => ((ErrorRecord*)error)->Code;
 

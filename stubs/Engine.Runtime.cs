@@ -34,7 +34,7 @@ internal unsafe partial class Module1
 
 	internal static char* GetText(DeviceRequest request) => Text(request.ToString());
 
-	internal static char* xa(int hresult) => Text(hresult.ToString("X8"));
+	internal static char* GetHResultText(int hresult) => Text(hresult.ToString("X8"));
 
 	internal static int a() => Status;
 

@@ -34,7 +34,7 @@ public class ComFailureException : COMException
             case 2168:
                 // The message formats the code and the native text for it into the InvalidInstance
                 // string.
-                throw new ComFailureException(string.Format(StringResources.GetString(StringResources.ResourceKey.InvalidInstance), hresult, new string(Module1.xa(hresult))), hresult);
+                throw new ComFailureException(string.Format(StringResources.GetString(StringResources.ResourceKey.InvalidInstance), hresult, new string(Module1.GetHResultText(hresult))), hresult);
             default:
                 // All other failures fall through to the general COM exception mapping.
                 ComInteropException.ThrowIfFailed(hresult);

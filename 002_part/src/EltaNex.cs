@@ -677,7 +677,7 @@ public partial class ComInteropException : COMException
         NativeError* error = Module1.GetErrorObject(hresult);
         if (error == null)
         {
-            throw new ComInteropException(new string(Module1.xa(hresult)), hresult);
+            throw new ComInteropException(new string(Module1.GetHResultText(hresult)), hresult);
         }
         Type type;
         using (new MonitorLock(registeredTypes))
