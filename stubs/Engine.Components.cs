@@ -1,4 +1,4 @@
-// Stand-in for the native engine entry points behind 002's components: deleting the native objects
+// Stand-in for the native engine entry points behind the components: deleting the native objects
 // the ownership wrappers hold, the render-target calls, the lists the engine keeps for a native
 // object, and the native analyze-callback block.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the native engine entry points behind 001's ownership classes: operator new/delete
+// Stand-in for the native engine entry points behind the ownership classes: operator new/delete
 // for the native objects they own, the drive open and GUID-store calls, the page text blocks and
 // section copies PageReader reads, the product-code names, and the native struct copies.
 using System;
@@ -78,7 +78,7 @@ internal unsafe partial class Module1
 
 	internal static void CopyRecord(NativeRecord* target, NativeRecord* source) => *target = *source;
 
-	// The record's in-place release (002's half of NativeRecord): clears it, frees nothing.
+	// The record's in-place release (behind NativeRecord.Release): clears it, frees nothing.
 	internal static void ReleaseRecord(NativeRecord* record) => *record = default;
 
 	internal static void CopyPair(NativePair* target, NativePair* source) => *target = *source;

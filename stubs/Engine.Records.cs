@@ -1,4 +1,4 @@
-// Stand-in for the native engine entry points behind 002's records, trees, configs, notifiers and
+// Stand-in for the native engine entry points behind the records, trees, configs, notifiers and
 // failure codes: creating the native objects (freed by Module1.Delete), the engine's error objects
 // (reported with a failure when a test names their identifier), the option globals NativeOptions
 // reads and writes, and Bootstrapper's last start step.

@@ -1,4 +1,4 @@
-// Stand-in for the native engine entry points behind 001's runtime services: start/stop steps and
+// Stand-in for the native engine entry points behind the runtime services: start/stop steps and
 // their status codes, the hidden text tables (keys come back as their own names), the formats the
 // engine opens, the engine configuration and its options, device and runtime calls, event sinks.
 using System;

@@ -1,7 +1,7 @@
 // Stand-in for the native engine's entry points and frame types used by the WPF front end
 // (PaneHost, MultiPaneHost, MediaTimelineView, WriteableFrameSource, BitmapConverter) and by the
-// scope delegates of 001 (FrameReader). Status calls return S_OK, allocations use AllocHGlobal and the
-// release frees them; the edition flags answer none.
+// scope delegates (ScopeFactory, ScopeFilter). Status calls return S_OK, allocations use
+// AllocHGlobal and the release frees them; the edition flags answer none.
 using System;
 using System.Runtime.InteropServices;
 

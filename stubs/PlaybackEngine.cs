@@ -1,6 +1,6 @@
-// Stand-in for the native engine's playback classes that 003_part builds on (PaneHost, MultiPaneHost,
-// MediaTimelineView): panes, surfaces, modes, bindings and the engine's events. The real engine is
-// not here; values set are values read back and status calls succeed.
+// Stand-in for the native engine's playback classes that the WPF front end builds on (PaneHost,
+// MultiPaneHost, MediaTimelineView): panes, surfaces, modes, bindings and the engine's events. The
+// real engine is not here; values set are values read back and status calls succeed.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,4 @@
-// The library's name for ComInteropException in 001 is an alias there; the tests use it too.
+// The library names ComInteropException ExternalFault through a global alias; the tests use it too.
 global using ExternalFault = ComInteropException;
 using System;
 using System.Collections.Generic;
