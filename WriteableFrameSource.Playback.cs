@@ -37,7 +37,8 @@ public partial class WriteableFrameSource
             frameState = source.FrameState;
             frameCount = source.FrameCount;
             names = source.Names;
-            // The rate is FrameRate.a / FrameRate.b frames per second: one tick per frame, one loop per frameCount frames.
+            // The rate is Numerator / Denominator frames per second: one tick per frame, one loop per
+            // frameCount frames.
             frameRate = (double)frameState.FrameRate.Numerator / frameState.FrameRate.Denominator;
             interval = TimeSpan.FromTicks(TimeSpan.TicksPerSecond * frameState.FrameRate.Denominator / frameState.FrameRate.Numerator);
             loopDuration = TimeSpan.FromTicks(frameCount * TimeSpan.TicksPerSecond * frameState.FrameRate.Denominator / frameState.FrameRate.Numerator);
